@@ -1,0 +1,80 @@
+using Lorlemex.NpxMap.Common;
+
+namespace Lorlemex.NpxMap.Cli;
+
+public static class GenPlateLayoutExtensions
+{
+    public static PlateLayout ToPlateLayout(this GenPlateLayout value) => new(value.PlateId, value.Wells);
+
+    public static IEnumerable<GenPlateLayout> GenerateMany(ProductType productType, int amount)
+    {
+        // Plates cycle through the product's index plates, so Flex with amount 6 uses P13, P14,
+        // P15, P16, P13, P14.
+        List<IndexPlateName> indexPlates = productType switch
+        {
+            ProductType.Flex => [IndexPlateName.P13, IndexPlateName.P14, IndexPlateName.P15, IndexPlateName.P16],
+            ProductType.Focus => [IndexPlateName.F3072_01, IndexPlateName.F3072_02],
+            ProductType.Inflammation => [IndexPlateName.F3072_01],
+            _ => throw new ArgumentException($"Could not convert product type {productType} to a list of index plates"),
+        };
+        foreach (var i in Enumerable.Range(0, amount))
+        {
+            var indexPlateName = indexPlates[i % indexPlates.Count];
+            // The plate number becomes part of every sample ID, which keeps IDs unique across
+            // generated plates.
+            yield return Generate(indexPlateName, productType, plateNumber: i);
+        }
+    }
+
+    /// <summary>
+    /// Fills a full 96-well plate, A1 to H12 in row-major order.
+    /// </summary>
+    public static GenPlateLayout Generate(
+        IndexPlateName indexPlate,
+        ProductType productType,
+        int plateNumber = 1
+    )
+    {
+        List<string> rows = ["A", "B", "C", "D", "E", "F", "G", "H"];
+        var wells = new List<Well>();
+
+        foreach (var row in rows)
+        {
+            foreach (var column in Enumerable.Range(1, 12))
+            {
+                var wellName = row + column;
+                wells.Add(
+                    new Well
+                    {
+                        WellIndex = new WellIndex(wellName),
+                        SampleId = new SampleId(row + column + "_" + plateNumber + "_Qc1"),
+                        SampleType = GetSampleType(wellName),
+                    }
+                );
+            }
+        }
+
+        // The empty string is passed as the file name.
+        return new GenPlateLayout(indexPlate, wells, "", productType);
+    }
+
+    /// <summary>
+    /// Well names not in any of the lists below are ordinary samples.
+    /// </summary>
+    private static SampleType GetSampleType(string wellId)
+    {
+        List<string> au2 = ["A1", "A12", "B12"];
+        List<string> sc = ["G11", "H11"];
+        List<string> ns = ["D12", "E12", "F12", "G12", "H12"];
+
+        if (au2.Contains(wellId))
+        {
+            return SampleType.AU2;
+        }
+        if (sc.Contains(wellId))
+        {
+            return SampleType.SC;
+        }
+        return ns.Contains(wellId) ? SampleType.NS : SampleType.Sample;
+    }
+}

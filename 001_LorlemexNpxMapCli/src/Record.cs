@@ -1,0 +1,135 @@
+using System.Linq;
+
+using Lorlemex.NpxMap.Common;
+
+namespace Lorlemex.NpxMap.Cli;
+
+/// <summary>
+/// One row of the panel definition file, as mapped by RecordMap.
+/// </summary>
+internal class Record
+{
+    public required UniprotId Uniprot { get; set; }
+    public required AssayName GeneName { get; set; }
+    public required DarId DarId { get; set; }
+    public required LorlemexId OID { get; set; }
+    public required AssayType Type { get; set; }
+    public required AssayCategory Category { get; set; }
+    public required Block Block { get; set; }
+    public required Panel Panel { get; set; }
+    public required string ForwardBarcode { get; set; }
+    public required string ReverseBarcode { get; set; }
+    public required bool BimodalDistribution { get; set; }
+    public required LowerLimit? LowerLimit { get; set; }
+    public required UpperLimit? UpperLimit { get; set; }
+    public required PlateControlLotFactor PlateControlLotFactor { get; set; }
+    public required bool InCV { get; set; }
+
+    /// <summary>
+    /// Only Normal counts as included, so QC assays are never added to a lot's bimodal set even
+    /// when flagged as bimodal.
+    /// </summary>
+    public bool Included => Category == AssayCategory.Normal;
+
+    /// <summary>
+    /// Panels absent from the switch have no correlation assays, so the result is false for them.
+    /// The match is on gene name and is case sensitive.
+    /// </summary>
+    public bool IsCorrelationAssay()
+    {
+        List<string> corrleationAssays = [];
+        switch (Panel)
+        {
+            case Panel.Inf_I:
+                corrleationAssays = ["IL6", "CXCL8"];
+                break;
+            case Panel.Inf_II:
+                corrleationAssays = ["IL6", "CXCL8"];
+                break;
+            case Panel.GenomicsSBPA:
+                corrleationAssays = ["IL6", "CXCL8"];
+                break;
+            case Panel.Inf_III:
+                corrleationAssays = ["IL6", "CXCL8"];
+                break;
+            case Panel.HTI:
+                corrleationAssays = ["LMOD1", "SCRIB", "IDO1"];
+                break;
+            case Panel.HTII:
+                corrleationAssays = ["LMOD1", "SCRIB", "IDO1"];
+                break;
+            case Panel.HTIII:
+                corrleationAssays = ["LMOD1", "SCRIB", "IDO1"];
+                break;
+            case Panel.HTIV:
+                corrleationAssays = ["LMOD1", "SCRIB", "IDO1"];
+                break;
+            case Panel.Rel_I:
+                corrleationAssays = ["GBP1", "MAP2K1"];
+                break;
+            case Panel.Rel_II_HT_I:
+                corrleationAssays = ["GBP1", "MAP2K1"];
+                break;
+            case Panel.Rel_II_HT_II:
+                corrleationAssays = ["GBP1", "MAP2K1"];
+                break;
+            case Panel.Rel_II_HT_III:
+                corrleationAssays = ["GBP1", "MAP2K1"];
+                break;
+            case Panel.Rel_II_HT_IV:
+                corrleationAssays = ["GBP1", "MAP2K1"];
+                break;
+            case Panel.Rel_II_SBPA:
+                corrleationAssays = ["GBP1", "MAP2K1"];
+                break;
+            case Panel.Rel_III_SB1:
+                corrleationAssays = ["GBP1", "MAP2K1"];
+                break;
+            case Panel.Rel_III_SB2:
+                corrleationAssays = ["GBP1", "MAP2K1"];
+                break;
+        }
+        // An empty list gives false, so unlisted panels contribute nothing to CorrelationAssays.
+        return corrleationAssays.Contains(GeneName.Value);
+    }
+
+    public Assay ToAssay(ProductType productType)
+    {
+        return new Assay
+        {
+            AssayName = GeneName,
+            LorlemexId = OID,
+            UniprotId = Uniprot,
+            ForwardBarcode = new ForwardBarcode(ForwardBarcode),
+            ReverseBarcode = new ReverseBarcode(ReverseBarcode),
+            AssayType = Type,
+            AssayCategory = Category,
+            Block = productType == ProductType.XPLEX ? Block.Xplex : Block,
+            PlateControlLotFactor = PlateControlLotFactor,
+        };
+    }
+
+    /// <summary>
+    /// Unlike plain assays, control assays need both limits. A row without either limit makes the
+    /// whole parse fail instead of being skipped.
+    /// </summary>
+    public ControlAssay ToControlAssay(ProductType productType)
+    {
+        var autogenControlAssay = new ControlAssay
+        {
+            AssayName = GeneName,
+            LorlemexId = OID,
+            UniprotId = Uniprot,
+            ForwardBarcode = new ForwardBarcode(ForwardBarcode),
+            ReverseBarcode = new ReverseBarcode(ReverseBarcode),
+            AssayType = Type,
+            AssayCategory = Category,
+            Block = productType == ProductType.XPLEX ? Block.Xplex : Block,
+            LowerLimit = LowerLimit ?? throw new ExploreValidationException("Control assay must have a lower limit"),
+            UpperLimit = UpperLimit ?? throw new ExploreValidationException("Control assay must have a upper limit"),
+            PlateControlLotFactor = PlateControlLotFactor
+        };
+
+        return autogenControlAssay;
+    }
+}

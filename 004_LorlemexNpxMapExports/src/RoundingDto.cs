@@ -1,0 +1,14 @@
+using Lorlemex.NpxMap.Common;
+
+namespace Lorlemex.NpxMap.Exports;
+
+/// <summary>
+/// Type defaults to Decimal when omitted.
+/// </summary>
+public record RoundingDto(string column, int decimals, RoundingType Type = RoundingType.Decimal) : IOperationData
+{
+    public ITransformOperation Into(ExportConfigurationDto config)
+    {
+        return new RoundingOperation(new ColumnName(column), new RoundingValue(decimals), Type);
+    }
+}

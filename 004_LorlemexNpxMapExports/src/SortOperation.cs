@@ -1,0 +1,31 @@
+using System.Collections.Generic;
+using DuckDB.NET.Data;
+using Microsoft.Extensions.Logging;
+using Lorlemex.NpxMap.Common;
+
+namespace Lorlemex.NpxMap.Exports;
+
+/// <summary>
+/// Rewrites the table sorted by the given columns.
+/// </summary>
+public class SortOperation(List<ColumnName> SortColumns) : ITransformOperation
+{
+
+    public void Validate(ValidationContext context, ILogger logger)
+    {
+        // An empty ORDER BY would be invalid SQL, so this is rejected during validation.
+        if (SortColumns.Count == 0) throw new ExploreValidationException("SortOperation did not specify any columns");
+        foreach (var column in SortColumns)
+        {
+            context.EnsureColumnExists(column);
+        }
+    }
+
+    public void Apply(DuckDBCommand command, TableName tableName, ILogger logger)
+    {
+        // DESC NULLS LAST applies only to the last column listed. The earlier columns sort
+        // ascending, DuckDB's default.
+        command.CommandText = $"CREATE OR REPLACE TABLE {tableName} AS SELECT * FROM {tableName} ORDER BY {string.Join(", ", SortColumns)} DESC NULLS LAST;";
+        command.ExecuteNonQuery();
+    }
+}

@@ -1,0 +1,35 @@
+using Avalonia;
+using Avalonia.Controls;
+using Avalonia.Markup.Xaml;
+
+namespace Lorlemex.Verity.Controls;
+
+public partial class Plate : UserControl
+{
+    public static readonly StyledProperty<bool> HideSampleTypeProperty = AvaloniaProperty.Register<Dialog, bool>(nameof(HideSampleType));
+
+    public bool HideSampleType
+    {
+        get => GetValue(HideSampleTypeProperty);
+        set
+        {
+            // Adds or removes the "hide-sample-type" class, which the plate's styles match to hide
+            // both the SampleTypeShort and SampleTypeFull labels.
+            if (value)
+            {
+                Classes.Add("hide-sample-type");
+            }
+            else
+            {
+                Classes.Remove("hide-sample-type");
+            }
+
+            SetValue(HideSampleTypeProperty, value);
+        }
+    }
+
+    public Plate()
+    {
+        InitializeComponent();
+    }
+}

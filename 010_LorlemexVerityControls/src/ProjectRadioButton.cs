@@ -1,0 +1,20 @@
+using Avalonia;
+using Avalonia.Controls;
+using Avalonia.Media;
+
+namespace Lorlemex.Verity.Controls;
+
+public class ProjectRadioButton : RadioButton
+{
+    /// <summary>
+    /// Label text shown on the button; it is "Product" until another value is set.
+    /// </summary>
+    public static readonly StyledProperty<string> TextProperty =
+        AvaloniaProperty.Register<Card, string>(name: nameof(Text), defaultValue: "Product");
+
+    public string Text
+    {
+        get => GetValue(TextProperty);
+        set => SetValue(TextProperty, value);
+    }
+}
