@@ -161,9 +161,9 @@ public static partial class CountsGenerator
     private static bool ShouldAddNoise(SampleType sampleType, bool isControlAssay, bool addNoiseCV, bool addNoise)
     {
         var isSample = sampleType == SampleType.Sample;
-        var isSampleOrPass = sampleType is SampleType.Sample or SampleType.PassedQc;
+        var isSampleOrPass = sampleType is SampleType.Sample or SampleType.SampleControl;
 
-        // CV noise applies only to non-control assays of samples and passed-QC wells. Plain noise
+        // CV noise applies only to non-control assays of samples and sample controls. Plain noise
         // applies only to control assays of samples.
         var result1 = addNoiseCV && isSampleOrPass && !isControlAssay;
         var result2 = addNoise && isControlAssay && isSample;
@@ -232,11 +232,9 @@ public static partial class CountsGenerator
     {
         return sampleType switch
         {
-            SampleType.PlateControl => GetPlateControlCounts(block, lot, AssayType.IncubationDeviation, sumCounts, statusEnum),
-            SampleType.NegativeControl => GetNegativeControlCounts(block, lot, AssayType.IncubationDeviation, sumCounts, statusEnum),
-            SampleType.InvalidNegativeControl => statusEnum.HasFlag(SampleBlockQcStatus.InvalidNegativeControlPassInc) ? 500 : 501,
-            SampleType.InvalidPlateControl => statusEnum.HasFlag(SampleBlockQcStatus.InvalidNegativeControlPassInc) ? 500 : 501,
-            SampleType.Sample => GetSampleControlCounts(statusEnum, AssayType.IncubationDeviation),
+            SampleType.PlateControl => GetPlateControlCounts(block, lot, AssayType.IncubationControl, sumCounts, statusEnum),
+            SampleType.NegativeControl => GetNegativeControlCounts(block, lot, AssayType.IncubationControl, sumCounts, statusEnum),
+            SampleType.Sample => GetSampleControlCounts(statusEnum, AssayType.IncubationControl),
             _ => throw new ExploreValidationException($"Sampletype {sampleType} not accepted")
         };
     }
@@ -245,11 +243,9 @@ public static partial class CountsGenerator
     {
         return sampleType switch
         {
-            SampleType.PlateControl => GetPlateControlCounts(block, lot, AssayType.Amplification, sumCounts, statusEnum),
-            SampleType.NegativeControl => GetNegativeControlCounts(block, lot, AssayType.Amplification, sumCounts, statusEnum),
-            SampleType.InvalidNegativeControl => statusEnum.HasFlag(SampleBlockQcStatus.InvalidNegativeControlPassAmp) ? 500 : 501,
-            SampleType.InvalidPlateControl => statusEnum.HasFlag(SampleBlockQcStatus.InvalidNegativeControlPassAmp) ? 500 : 501,
-            SampleType.Sample => GetSampleControlCounts(statusEnum, AssayType.Amplification),
+            SampleType.PlateControl => GetPlateControlCounts(block, lot, AssayType.AmplificationControl, sumCounts, statusEnum),
+            SampleType.NegativeControl => GetNegativeControlCounts(block, lot, AssayType.AmplificationControl, sumCounts, statusEnum),
+            SampleType.Sample => GetSampleControlCounts(statusEnum, AssayType.AmplificationControl),
             _ => throw new ExploreValidationException($"Sampletype {sampleType} not accepted")
         };
     }
@@ -259,11 +255,9 @@ public static partial class CountsGenerator
     {
         return sampleType switch
         {
-            SampleType.PlateControl => GetPlateControlCounts(block, lot, AssayType.Extension, sumCounts, statusEnum),
-            SampleType.NegativeControl => GetNegativeControlCounts(block, lot, AssayType.Extension, sumCounts, statusEnum),
-            SampleType.InvalidNegativeControl => statusEnum.HasFlag(SampleBlockQcStatus.InvalidNegativeControlPassExt) ? 1000 : 1001,
-            SampleType.InvalidPlateControl => statusEnum.HasFlag(SampleBlockQcStatus.InvalidNegativeControlPassExt) ? 1000 : 1001,
-            SampleType.Sample => GetSampleControlCounts(statusEnum, AssayType.Extension),
+            SampleType.PlateControl => GetPlateControlCounts(block, lot, AssayType.ExtensionControl, sumCounts, statusEnum),
+            SampleType.NegativeControl => GetNegativeControlCounts(block, lot, AssayType.ExtensionControl, sumCounts, statusEnum),
+            SampleType.Sample => GetSampleControlCounts(statusEnum, AssayType.ExtensionControl),
             _ => throw new ExploreValidationException($"Sampletype {sampleType} not accepted")
         };
     }
@@ -272,9 +266,9 @@ public static partial class CountsGenerator
     {
         return assayType switch
         {
-            AssayType.IncubationDeviation => GetIncLimitCount(statusEnum),
-            AssayType.Amplification => GetAmpLimitCount(statusEnum),
-            AssayType.Extension => GetExtLimitCount(statusEnum),
+            AssayType.IncubationControl => GetIncLimitCount(statusEnum),
+            AssayType.AmplificationControl => GetAmpLimitCount(statusEnum),
+            AssayType.ExtensionControl => GetExtLimitCount(statusEnum),
             _ => throw new ExploreValidationException($"Invalid assay type {assayType}"),
         };
     }
@@ -335,21 +329,21 @@ public static partial class CountsGenerator
 
         switch (assayType)
         {
-            case AssayType.IncubationDeviation:
+            case AssayType.IncubationControl:
                 incubationControl = lot.IncubationControl(block);
                 statusToMatch = SampleBlockQcStatus.PlateControlInBoundsInc;
                 statusFailLowerLimit = SampleBlockQcStatus.PlateControlOutOfBoundsLowInc;
                 statusFailUpperLimit = SampleBlockQcStatus.PlateControlOutOfBoundsHighInc;
                 maximumCounts = 500;
                 break;
-            case AssayType.Amplification:
+            case AssayType.AmplificationControl:
                 incubationControl = lot.AmplificationControl(block);
                 statusToMatch = SampleBlockQcStatus.PlateControlInBoundsAmp;
                 statusFailLowerLimit = SampleBlockQcStatus.PlateControlOutOfBoundsLowAmp;
                 statusFailUpperLimit = SampleBlockQcStatus.PlateControlOutOfBoundsHighAmp;
                 maximumCounts = 500;
                 break;
-            case AssayType.Extension:
+            case AssayType.ExtensionControl:
                 incubationControl = lot.ExtensionControl(block);
                 statusToMatch = SampleBlockQcStatus.PlateControlInBoundsExt;
                 statusFailLowerLimit = SampleBlockQcStatus.PlateControlOutOfBoundsLowExt;
@@ -448,7 +442,7 @@ public static partial class CountsGenerator
             // gives 3302 with remainder 2, so incubation gets 3304 and the other two get 3302.
             var (countsPerAssay, remainder) = Math.DivRem(sumCounts - numNonControlAssays, 3);
 
-            return assayType is AssayType.IncubationDeviation
+            return assayType is AssayType.IncubationControl
                 ? countsPerAssay + remainder
                 : countsPerAssay;
         }
@@ -456,9 +450,9 @@ public static partial class CountsGenerator
         {
             return assayType switch
             {
-                AssayType.IncubationDeviation => statusEnum.HasFlag(SampleBlockQcStatus.InvalidNegativeControlPassInc) ? 500 : 501,
-                AssayType.Amplification => statusEnum.HasFlag(SampleBlockQcStatus.InvalidNegativeControlPassAmp) ? 500 : 501,
-                AssayType.Extension => statusEnum.HasFlag(SampleBlockQcStatus.InvalidNegativeControlPassExt) ? 1000 : 1001,
+                AssayType.IncubationControl => statusEnum.HasFlag(SampleBlockQcStatus.InvalidNegativeControlPassInc) ? 500 : 501,
+                AssayType.AmplificationControl => statusEnum.HasFlag(SampleBlockQcStatus.InvalidNegativeControlPassAmp) ? 500 : 501,
+                AssayType.ExtensionControl => statusEnum.HasFlag(SampleBlockQcStatus.InvalidNegativeControlPassExt) ? 1000 : 1001,
                 _ => throw new ExploreValidationException($"Invalid assay type: {assayType}"),
             };
         }
@@ -487,7 +481,7 @@ public static partial class CountsGenerator
         var lowNonControlAssayCount = (int)(nonControlAssaySumCounts / numNonControlAssays);
         var highNonControlAssayCount = lowNonControlAssayCount + 1;
 
-        var shouldAddControlCounts = well.SampleType is SampleType.NegativeControl or SampleType.InvalidNegativeControl;
+        var shouldAddControlCounts = well.SampleType is SampleType.NegativeControl;
         var shouldNotPassQC = !statusEnum.HasFlag(SampleBlockQcStatus.InvalidNegativeControlPassFlag);
 
         // For negative controls without the pass flag, the even split is replaced: the high count
@@ -515,8 +509,8 @@ public static partial class CountsGenerator
     /// </summary>
     private static IEnumerable<CountsRecord> GenerateExcludedAndNotUsedAssayCounts(Block block, Lot lot, string sampleIndex)
     {
-        return lot.NonControlAssays(block, AssaySelection.ExcludedAndNotUsed).Where(
-            assay => assay.AssayCategory != AssayCategory.Ok).Select(
+        return lot.NonControlAssays(block, AssaySelection.AllWithCounts).Where(
+            assay => assay.AssayCategory != AssayCategory.Included).Select(
                 assay => new CountsRecord
                 {
                     SampleIndex = sampleIndex,
@@ -856,7 +850,7 @@ public static partial class CountsGenerator
                         SampleIndex = sampleIndex,
                         ForwardBarcode = (assay).ForwardBarcode.Value,
                         ReverseBarcode = (assay).ReverseBarcode.Value,
-                        Count = 1_000 + ((addNoiseCV && well.SampleType is SampleType.PassedQc) ? random.Next(1_000) : 0)
+                        Count = 1_000 + ((addNoiseCV && well.SampleType is SampleType.SampleControl) ? random.Next(1_000) : 0)
                     });
                 }
 

@@ -36,10 +36,10 @@ public class ErrorRecord
     public string FormatMessage(ProductType productType, int maxLengthPlateId, int maxLengthAssay)
     {
         var plateIdString = $"PlateId: {PlateId.Value.PadRight(maxLengthPlateId + 4)}";
-        // The panel column appears only for Flex and the block column only for Focus; other
+        // The panel column appears only for Explore 3072 and the block column only for Explore HT; other
         // product types show neither.
-        var panelString = productType == ProductType.Flex ? $"Panel: {Panel.PadRight(28)}" : "";
-        var blockString = productType == ProductType.Focus ? $"Block {Block.ToShortName().PadRight(5)}" : "";
+        var panelString = productType == ProductType.Explore3072 ? $"Panel: {Panel.PadRight(28)}" : "";
+        var blockString = productType == ProductType.ExploreHT ? $"Block {Block.ToShortName().PadRight(5)}" : "";
         var assayString = $"Assay: {Assay.PadRight(maxLengthAssay + 4)}";
         var warningsString =
             $"Expected Assay QC: {ExpectedAssayQc.ToString().PadRight(8)}" + $"Actual Assay QC: {ActualAssayQc.ToString().PadRight(8)}";

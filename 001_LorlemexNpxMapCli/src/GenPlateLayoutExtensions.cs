@@ -8,13 +8,13 @@ public static class GenPlateLayoutExtensions
 
     public static IEnumerable<GenPlateLayout> GenerateMany(ProductType productType, int amount)
     {
-        // Plates cycle through the product's index plates, so Flex with amount 6 uses P13, P14,
-        // P15, P16, P13, P14.
+        // Plates cycle through the product's index plates, so Explore 3072 with amount 6 uses IndexPlate1, 2,
+        // 3, 4, 1, 2.
         List<IndexPlateName> indexPlates = productType switch
         {
-            ProductType.Flex => [IndexPlateName.P13, IndexPlateName.P14, IndexPlateName.P15, IndexPlateName.P16],
-            ProductType.Focus => [IndexPlateName.F3072_01, IndexPlateName.F3072_02],
-            ProductType.Inflammation => [IndexPlateName.F3072_01],
+            ProductType.Explore3072 => [IndexPlateName.IndexPlate1, IndexPlateName.IndexPlate2, IndexPlateName.IndexPlate3, IndexPlateName.IndexPlate4],
+            ProductType.ExploreHT => [IndexPlateName.IndexPlateA, IndexPlateName.IndexPlateB],
+            ProductType.Reveal => [IndexPlateName.IndexPlateA],
             _ => throw new ArgumentException($"Could not convert product type {productType} to a list of index plates"),
         };
         foreach (var i in Enumerable.Range(0, amount))
@@ -69,12 +69,12 @@ public static class GenPlateLayoutExtensions
 
         if (au2.Contains(wellId))
         {
-            return SampleType.AU2;
+            return SampleType.PlateControl;
         }
         if (sc.Contains(wellId))
         {
-            return SampleType.SC;
+            return SampleType.SampleControl;
         }
-        return ns.Contains(wellId) ? SampleType.NS : SampleType.Sample;
+        return ns.Contains(wellId) ? SampleType.NegativeControl : SampleType.Sample;
     }
 }

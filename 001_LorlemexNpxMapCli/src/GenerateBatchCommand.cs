@@ -178,18 +178,18 @@ public class GenerateBatchCommand : ICommand
             IndexPlateName indexPlateName;
             switch (productType)
             {
-                case ProductType.LorlemexExploreHT:
+                case ProductType.Explore3072:
                     // Cycles through index plates "1" to "4", so plate 5 gets "1" again.
                     indexPlateName = IndexPlateNameExtensions.ParseIndexPlateName((i % 4 + 1).ToString());
                     break;
-                case ProductType.LorlemexExplore3072:
+                case ProductType.ExploreHT:
                     const int upperCaseAAsciiCode = 65;
                     // Alternates index plates "A" and "B" by plate index: i=0 gives 'A' (65), i=1
                     // gives 'B'.
                     indexPlateName = IndexPlateNameExtensions.ParseIndexPlateName(((char)(i % 2 + upperCaseAAsciiCode)).ToString());
                     break;
-                case ProductType.Target48:
-                    indexPlateName = IndexPlateName.S1;
+                case ProductType.Reveal:
+                    indexPlateName = IndexPlateName.IndexPlateA;
                     break;
                 default:
                     throw new CommandException($"Unexpected product type {productType} when parsing plate layouts");

@@ -246,28 +246,28 @@ public class GenerateFastqCommand : ICommand
     {
         ProductType.Explore3072 => assayType switch
         {
-            AssayType.Target => size switch
+            AssayType.Assay => size switch
             {
                 FastqFileSize.Small => 2,
                 FastqFileSize.Medium => 200,
                 FastqFileSize.Large => 20000,
                 _ => 0
             },
-            AssayType.NegPC => 1000,
-            AssayType.PlateControl => 1000,
+            AssayType.Control => 1000,
+            AssayType.ProductSpecificSequence => 1000,
             _ => 0
         },
         _ => assayType switch
         {
-            AssayType.Target => size switch
+            AssayType.Assay => size switch
             {
                 FastqFileSize.Small => 1,
                 FastqFileSize.Medium => 100,
                 FastqFileSize.Large => 10000,
                 _ => 0
             },
-            AssayType.NegPC => 500,
-            AssayType.PlateControl => 500,
+            AssayType.Control => 500,
+            AssayType.ProductSpecificSequence => 500,
             _ => 0
         }
     };

@@ -56,7 +56,7 @@ namespace Lorlemex.NpxMap.Cli
                 throw new CommandException("Argument <minimum-version> must be set", 1);
             }
 
-            var productTypes = new List<ProductType> { ProductType.HT, ProductType.Explore3072, ProductType.Reveal };
+            var productTypes = new List<ProductType> { ProductType.ExploreHT, ProductType.Explore3072, ProductType.Reveal };
             // Version parses strings such as "1.2.3" and throws on malformed input.
             var currentVersion = new Version(CurrentVersion ?? "0.1.0");
             var minimumVersion = new Version(MinimumVersion ?? "0.1.0");
@@ -112,7 +112,7 @@ namespace Lorlemex.NpxMap.Cli
         {
             SpotCheckData spotCheckData = productType switch
             {
-                ProductType.HT => ExploreHTSpotCheckData.Instance,
+                ProductType.ExploreHT => ExploreHTSpotCheckData.Instance,
                 ProductType.Explore3072 => Explore3072SpotCheckData.Instance,
                 ProductType.Reveal => RevealSpotCheckData.Instance,
                 _ => throw new ArgumentException($"Unknown product type {productType}", nameof(productType))
@@ -131,7 +131,7 @@ namespace Lorlemex.NpxMap.Cli
         /// </summary>
         static string GetRmtDocName(ProductType productType) => productType switch
         {
-            ProductType.HT => "D7206.csv",
+            ProductType.ExploreHT => "D7206.csv",
             ProductType.Explore3072 => "D1141.csv",
             ProductType.Reveal => "D11758.csv",
             _ => throw new ArgumentException($"Unknown product type {productType}", nameof(productType))

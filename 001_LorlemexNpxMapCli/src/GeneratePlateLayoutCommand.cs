@@ -10,7 +10,7 @@ namespace Lorlemex.NpxMap.Cli;
 public class GeneratePlateLayoutCommand : ICommand
 {
     /// <summary>
-    /// Per-type upper bounds for randomized well counts. Sample and BridgingSample use the larger
+    /// Per-type upper bounds for randomized well counts. Sample and Empty use the larger
     /// limit.
     /// </summary>
     private const int MaxNumberOfSamples = 10;
@@ -36,12 +36,12 @@ public class GeneratePlateLayoutCommand : ICommand
     
     private int GetMinNumberOfSamples(SampleType sampleType) => sampleType switch
     {
-        SampleType.Control => 3,
+        SampleType.SampleControl => 3,
         _ => 1
     };
 
     private int GetMaxNumberOfSamples(SampleType sampleType) =>
-        sampleType is SampleType.Sample or SampleType.BridgingSample
+        sampleType is SampleType.Sample or SampleType.Empty
             ? MaxNumberOfNotUsedOrEmpty
             : MaxNumberOfSamples;
 
@@ -65,10 +65,10 @@ public class GeneratePlateLayoutCommand : ICommand
         var fixElements = new[]
         {
             SampleType.Sample,
-            SampleType.Control,
-            SampleType.Recon,
+            SampleType.SampleControl,
+            SampleType.NotUsed,
             SampleType.PlateControl,
-            SampleType.BridgingSample
+            SampleType.Empty
         };
 
         foreach (var el in fixElements)
@@ -77,8 +77,8 @@ public class GeneratePlateLayoutCommand : ICommand
                 wells.AddRange(RandomizeWells(random, el));
         }
 
-        // When NPC is excluded, leftover wells become samples instead.
-        var sampleTypeToFillWith = excluded.Contains(SampleType.NPC) ? SampleType.Sample : SampleType.NPC;
+        // When NegativeControl is excluded, leftover wells become samples instead.
+        var sampleTypeToFillWith = excluded.Contains(SampleType.NegativeControl) ? SampleType.Sample : SampleType.NegativeControl;
         // Fills the remainder up to 96 wells. The worst case of 20+10+10+10+20 = 70 leaves room,
         // so the amount stays non-negative.
         wells.AddRange(FillWithSampleType(96 - wells.Count, sampleTypeToFillWith));
@@ -132,9 +132,9 @@ public class GeneratePlateLayoutCommand : ICommand
     {
         return indexPlate.ToLower() switch
         {
-            "1" or "2" or "3" or "4" => PlateLayoutTemplateType.HT1_4,
-            "a" => PlateLayoutTemplateType.HTA,
-            "b" => PlateLayoutTemplateType.HTB,
+            "1" or "2" or "3" or "4" => PlateLayoutTemplateType.Explore3072,
+            "a" => PlateLayoutTemplateType.ExploreHTIndexPlateA,
+            "b" => PlateLayoutTemplateType.ExploreHTIndexPlateB,
             "reveal" => PlateLayoutTemplateType.Reveal,
             _ => throw new CommandException("Unknown index plate " + indexPlate),
         };
@@ -144,13 +144,13 @@ public class GeneratePlateLayoutCommand : ICommand
     {
         return indexPlate.ToLower() switch
         {
-            "1" => IndexPlateName.Index1,
-            "2" => IndexPlateName.Index2,
-            "3" => IndexPlateName.Index3,
-            "4" => IndexPlateName.Index4,
-            "a" => IndexPlateName.IndexA,
-            "b" => IndexPlateName.IndexB,
-            "reveal" => IndexPlateName.IndexA,
+            "1" => IndexPlateName.IndexPlate1,
+            "2" => IndexPlateName.IndexPlate2,
+            "3" => IndexPlateName.IndexPlate3,
+            "4" => IndexPlateName.IndexPlate4,
+            "a" => IndexPlateName.IndexPlateA,
+            "b" => IndexPlateName.IndexPlateB,
+            "reveal" => IndexPlateName.IndexPlateA,
             _ => throw new CommandException("Unknown index plate " + indexPlate),
         };
     }

@@ -264,21 +264,21 @@ public class GeneratePreprocessingRunCommand : ICommand
         {
             ProductType.Explore3072 => plate.ToLower() switch
             {
-                "1" => new IndexPlate(IndexPlateName.Plate1, IndexListVersion.FromDefault()),
-                "2" => new IndexPlate(IndexPlateName.Plate2, IndexListVersion.FromDefault()),
-                "3" => new IndexPlate(IndexPlateName.Plate3, IndexListVersion.FromDefault()),
-                "4" => new IndexPlate(IndexPlateName.Plate4, IndexListVersion.FromDefault()),
+                "1" => new IndexPlate(IndexPlateName.IndexPlate1, new IndexListVersion(1)),
+                "2" => new IndexPlate(IndexPlateName.IndexPlate2, new IndexListVersion(1)),
+                "3" => new IndexPlate(IndexPlateName.IndexPlate3, new IndexListVersion(1)),
+                "4" => new IndexPlate(IndexPlateName.IndexPlate4, new IndexListVersion(1)),
                 _ => throw new ArgumentException(plate + " is not a valid plate number for Explore3072"),
             },
-            ProductType.ExploreHt => plate.ToLower() switch
+            ProductType.ExploreHT => plate.ToLower() switch
             {
-                "a" => new IndexPlate(IndexPlateName.PlateA, IndexListVersion.FromExploreHT384()),
-                "b" => new IndexPlate(IndexPlateName.PlateB, IndexListVersion.FromExploreHT384()),
+                "a" => new IndexPlate(IndexPlateName.IndexPlateA, new IndexListVersion(2)),
+                "b" => new IndexPlate(IndexPlateName.IndexPlateB, new IndexListVersion(2)),
                 _ => throw new ArgumentException(plate + " is not a valid plate for ExploreHT"),
             },
             ProductType.Reveal => plate.ToLower() switch
             {
-                "reveal" => new IndexPlate(IndexPlateName.PlateA, IndexListVersion.FromV3_0()),
+                "reveal" => new IndexPlate(IndexPlateName.IndexPlateA, new IndexListVersion(3)),
                 _ => throw new ArgumentException(plate + " is not a valid plate number for Reveal"),
             },
             _ => throw new ArgumentException($"{ProductType} is not a valid product type"),
@@ -293,7 +293,7 @@ public class GeneratePreprocessingRunCommand : ICommand
         var (kit, amountOfRuns) = indexPlate.ProductType switch
         {
             ProductType.Explore3072 => ("3K", 1),
-            ProductType.ExploreHt => ("HT", 3),
+            ProductType.ExploreHT => ("HT", 3),
             ProductType.Reveal => ("Reveal", 7),
             _ => throw new ArgumentException($"{indexPlate.ProductType} is not a valid product type")
         };
@@ -326,31 +326,31 @@ public class GeneratePreprocessingRunCommand : ICommand
         {
             ProductType.Explore3072 => panel switch
             {
-                "1" => Panel.Inf1_Panel089,
-                "2" => Panel.Cvd2_Panel096,
-                "3" => Panel.Cvd3_Panel102,
-                "4" => Panel.Inf2_Panel108,
-                "5" => Panel.Cvd2_CVD6A_Panel097,
-                "6" => Panel.Cvd3_CVD6B_Panel103,
-                "7" => Panel.Inf2_INF6A_Panel109,
-                "8" => Panel.Inf1_INF6B_Panel090,
+                "1" => Panel.Cardiometabolic,
+                "2" => Panel.Inflammation,
+                "3" => Panel.Neurology,
+                "4" => Panel.Oncology,
+                "5" => Panel.Cardiometabolic_II,
+                "6" => Panel.Inflammation_II,
+                "7" => Panel.Neurology_II,
+                "8" => Panel.Oncology_II,
                 _ => throw new ArgumentException(panel + " is not a valid panel number")
             },
-            ProductType.ExploreHt => panel switch
+            ProductType.ExploreHT => panel switch
             {
-                "1" => Panel.Verify_1,
-                "2" => Panel.Verify_2,
-                "3" => Panel.Verify_3,
-                "4" => Panel.Verify_4,
-                "5" => Panel.Cvd_1,
-                "6" => Panel.Cvd_2,
-                "7" => Panel.Inf_1,
-                "8" => Panel.Inf_2,
+                "1" => Panel.Block_1,
+                "2" => Panel.Block_2,
+                "3" => Panel.Block_3,
+                "4" => Panel.Block_4,
+                "5" => Panel.Block_5,
+                "6" => Panel.Block_6,
+                "7" => Panel.Block_7,
+                "8" => Panel.Block_8,
                 _ => throw new ArgumentException(panel + " is not a valid block number")
             },
             ProductType.Reveal => panel switch
             {
-                "1" => Panel.Lorlemex_1023_v1,
+                "1" => Panel.Reveal,
                 _ => throw new ArgumentException(panel + " is not a valid panel number")
             },
             _ => throw new ArgumentException($"{ProductType} is not a valid product type")

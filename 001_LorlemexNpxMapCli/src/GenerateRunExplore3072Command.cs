@@ -119,28 +119,28 @@ public class GenerateRunExplore3072Command : ICommand
         if (IndexPlate1 != null)
         {
             PlateLayout plateAPlateLayout = Parsers.ParsePlateLayout(IndexPlate1.FullName).PlateLayout;
-            plateLayouts.Add(new GenPlateLayout(IndexPlateName.Plate1, plateAPlateLayout.WellsForQc.ToList(),
+            plateLayouts.Add(new GenPlateLayout(IndexPlateName.IndexPlate1, plateAPlateLayout.WellsForQc.ToList(),
                 IndexPlate1.FullName, ProductType.Explore3072));
         }
 
         if (IndexPlate2 != null)
         {
             PlateLayout plateBPlateLayout = Parsers.ParsePlateLayout(IndexPlate2.FullName).PlateLayout;
-            plateLayouts.Add(new GenPlateLayout(IndexPlateName.Plate2, plateBPlateLayout.WellsForQc.ToList(),
+            plateLayouts.Add(new GenPlateLayout(IndexPlateName.IndexPlate2, plateBPlateLayout.WellsForQc.ToList(),
                 IndexPlate2.FullName, ProductType.Explore3072));
         }
 
         if (IndexPlate3 != null)
         {
             PlateLayout plate3PlateLayout = Parsers.ParsePlateLayout(IndexPlate3.FullName).PlateLayout;
-            plateLayouts.Add(new GenPlateLayout(IndexPlateName.Plate3, plate3PlateLayout.WellsForQc.ToList(),
+            plateLayouts.Add(new GenPlateLayout(IndexPlateName.IndexPlate3, plate3PlateLayout.WellsForQc.ToList(),
                 IndexPlate3.FullName, ProductType.Explore3072));
         }
 
         if (IndexPlate4 != null)
         {
             PlateLayout plate4PlateLayout = Parsers.ParsePlateLayout(IndexPlate4.FullName).PlateLayout;
-            plateLayouts.Add(new GenPlateLayout(IndexPlateName.Plate4, plate4PlateLayout.WellsForQc.ToList(),
+            plateLayouts.Add(new GenPlateLayout(IndexPlateName.IndexPlate4, plate4PlateLayout.WellsForQc.ToList(),
                 IndexPlate4.FullName, ProductType.Explore3072));
         }
 

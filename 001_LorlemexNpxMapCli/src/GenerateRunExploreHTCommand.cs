@@ -101,15 +101,15 @@ public class GenerateRunExploreHTCommand : ICommand
         if (IndexPlateA != null)
         {
             PlateLayout plateAPlateLayout = Parsers.ParsePlateLayout(IndexPlateA.FullName).PlateLayout;
-            plateLayouts.Add(new GenPlateLayout(IndexPlateName.PlateA, plateAPlateLayout.WellsForQc.ToList(),
-                IndexPlateA.FullName, ProductType.ExploreHt));
+            plateLayouts.Add(new GenPlateLayout(IndexPlateName.IndexPlateA, plateAPlateLayout.WellsForQc.ToList(),
+                IndexPlateA.FullName, ProductType.ExploreHT));
         }
 
         if (IndexPlateB != null)
         {
             PlateLayout plateBPlateLayout = Parsers.ParsePlateLayout(IndexPlateB.FullName).PlateLayout;
-            plateLayouts.Add(new GenPlateLayout(IndexPlateName.PlateB, plateBPlateLayout.WellsForQc.ToList(),
-                IndexPlateB.FullName, ProductType.ExploreHt));
+            plateLayouts.Add(new GenPlateLayout(IndexPlateName.IndexPlateB, plateBPlateLayout.WellsForQc.ToList(),
+                IndexPlateB.FullName, ProductType.ExploreHT));
         }
 
         // Checks that all plate layouts are the same product type
@@ -117,10 +117,10 @@ public class GenerateRunExploreHTCommand : ICommand
         {
             // Every layout above is built with ExploreHt, so this check throws only if that is
             // changed.
-            if (plateLayout.ProductType != ProductType.ExploreHt)
+            if (plateLayout.ProductType != ProductType.ExploreHT)
             {
                 throw new CommandException(
-                    $"Found plate layout from other product than {ProductType.ExploreHt}");
+                    $"Found plate layout from other product than {ProductType.ExploreHT}");
             }
             // Each layout must also pass the check for the chosen generation mode before any
             // output is written.
@@ -139,7 +139,7 @@ public class GenerateRunExploreHTCommand : ICommand
     /// </summary>
     public ValueTask ExecuteAsync(IConsole console)
     {
-        panelService.LoadPanelData(ProductType.ExploreHt);
+        panelService.LoadPanelData(ProductType.ExploreHT);
 
         console.Error.WriteLine("Data generating using seed: " + Seed);
         Random random = new Random(Seed);

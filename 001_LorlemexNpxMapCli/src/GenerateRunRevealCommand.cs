@@ -50,7 +50,7 @@ public class GenerateRunRevealCommand(PanelService panelService) : ICommand
         if (IndexPlateA != null!)
         {
             var platelayout = Parsers.ParsePlateLayout(IndexPlateA.FullName).PlateLayout;
-            plateLayouts.Add(new GenPlateLayout(IndexPlateName.A, platelayout.WellsForQc.ToList(),
+            plateLayouts.Add(new GenPlateLayout(IndexPlateName.IndexPlateA, platelayout.WellsForQc.ToList(),
                 IndexPlateA.FullName, ProductType.Reveal));
         }
 

@@ -26,7 +26,7 @@ public static class IncCtrlRatioGenerator
             throw new Exception("To few samples of type Sample to simulate data for");
         }
 
-        var nrOfControlsOfPassingTypeInPlate = plateLayout.Wells.Where(x => x.SampleType is SampleType.Negative or SampleType.Plate).ToList();
+        var nrOfControlsOfPassingTypeInPlate = plateLayout.Wells.Where(x => x.SampleType is SampleType.NegativeControl or SampleType.PlateControl).ToList();
 
         var nrOfControlsToFail =
             nrOfControlsOfPassingTypeInPlate.Count(x => x.SampleId.IsFailedSample());
@@ -59,9 +59,9 @@ public static class IncCtrlRatioGenerator
                         }
 
                         break;
-                    case SampleType.Negative:
-                    case SampleType.Plate:
-                    case SampleType.Pc:
+                    case SampleType.NegativeControl:
+                    case SampleType.PlateControl:
+                    case SampleType.SampleControl:
                         // PC wells are counted by SampleType here but not in the limit check
                         // above. A PC with a "_FAIL" ID still gets failed counts.
                         if (!well.SampleId.IsFailedSample())
@@ -69,7 +69,7 @@ public static class IncCtrlRatioGenerator
                             //passed QC
                             switch (well.SampleType)
                             {
-                                case SampleType.Negative:
+                                case SampleType.NegativeControl:
                                     var incControlCountsForBlock = ControlCounts.CreateWithEqualCounts(
                                         lot.IncubationControl(block).GetPcAssayCtrlCounts(600_000),
                                         lot.ExtensionControl(block).GetPcAssayCtrlCounts(600_000),
@@ -78,11 +78,11 @@ public static class IncCtrlRatioGenerator
                                         AddSampleCountsPc(sampleIndex, lot, block, incControlCountsForBlock,
                                             600_000)); // return passed counts
                                     break;
-                                case SampleType.Plate:
+                                case SampleType.PlateControl:
                                     sampleCountsRecords.AddRange(AddSampleCounts(sampleIndex, lot, block,
                                         null, 1001)); // return passed counts
                                     break;
-                                case SampleType.Pc:
+                                case SampleType.SampleControl:
                                     sampleCountsRecords.AddRange(AddSampleCounts(sampleIndex, lot, block,
                                         GeneratePassedExtAndAmpCounts(1001, 0), 100)); // return passed counts
                                     break;

@@ -13,7 +13,7 @@ public static class LotExtensions
     public static string PanelOrBlockName(this Lot lot, ProductType productType) =>
         productType switch
         {
-            ProductType.Focus => lot.BlockName(),
+            ProductType.ExploreHT => lot.BlockName(),
             _ => lot.Panel.ToString(),
         };
 }

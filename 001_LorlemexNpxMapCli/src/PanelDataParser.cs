@@ -47,15 +47,15 @@ public static class PanelDataParser
             .Select(lotGroup => lotGroup.GroupBy(y => y.Panel).Select(panelGroup => new Lot
             {
                 ProductType = productType,
-                Panel = productType == ProductType.XPLEX ? Panel.Xplex : panelGroup.First().Panel,
+                Panel = panelGroup.First().Panel,
                 DarId = panelGroup.First().DarId,
                 CorrelationAssays = panelGroup.Where(x => x.IsCorrelationAssay()).Select(x => x.GeneName).ToHashSet(),
                 BimodalAssays = panelGroup.Where(x => x.BimodalDistribution && x.Included).Select(x => x.GeneName).ToHashSet(),
                 CVAssays = panelGroup.Where(x => x.InCV).Select(x => x.GeneName).ToHashSet(),
                 Assays = panelGroup.Where(x => x.Type == AssayType.Assay).Select(record => record.ToAssay(productType)).OrderBy(x => x.AssayName).ToList(),
-                AmplificationControls = panelGroup.Where(x => x.Type == AssayType.AmplConcentrationControl).Select(record => record.ToControlAssay(productType))
+                AmplificationControls = panelGroup.Where(x => x.Type == AssayType.AmplificationControl).Select(record => record.ToControlAssay(productType))
                     .OrderBy(x => x.AssayName).ToList(),
-                ExtensionControls = panelGroup.Where(x => x.Type == AssayType.ExtCConcentrationControl).Select(record => record.ToControlAssay(productType))
+                ExtensionControls = panelGroup.Where(x => x.Type == AssayType.ExtensionControl).Select(record => record.ToControlAssay(productType))
                     .OrderBy(x => x.AssayName).ToList(),
                 IncubationControls = panelGroup.Where(x => x.Type == AssayType.IncubationControl).Select(record => record.ToControlAssay(productType))
                     .OrderBy(x => x.AssayName).ToList(),
@@ -65,15 +65,13 @@ public static class PanelDataParser
     }
 
     /// <summary>
-    /// Categories other than Normal and the two QC kinds, including any that may be added later,
+    /// Categories other than Included, including any that may be added later,
     /// are left out of the analysis.
     /// </summary>
     internal static bool IsAnalyzedCategory(AssayCategory category) => category switch
     {
-        AssayCategory.Normal => true,
-        AssayCategory.Protein_QC => true,
-        AssayCategory.Oligonucleotide_QC => true,
-        AssayCategory.NonSample => false,
+        AssayCategory.Included => true,
+        AssayCategory.NotInProduct => false,
         AssayCategory.Excluded => false,
         _ => false,
     };

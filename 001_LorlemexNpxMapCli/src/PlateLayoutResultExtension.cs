@@ -8,7 +8,7 @@ public static class PlateLayoutResultExtension
     public static void LogWarning(this PlateLayoutResult plateLayoutResult, ILogger logger)
     {
         // Only the with-warnings status is logged; any other status passes silently.
-        if (plateLayoutResult.Status == PlateLayoutStatus.PlateLayoutWithWarnings)
+        if (plateLayoutResult.Status == PlateLayoutStatus.TooFewControls)
             logger.LogWarning(
                 "Warning in plate {Plate}, {Description}",
                 plateLayoutResult.PlateLayout.PlateId,

@@ -2,7 +2,6 @@ using CliFx;
 using Microsoft.Extensions.DependencyInjection;
 using Lorlemex.NpxMap.Common;
 using Lorlemex.NpxMap.Project;
-using Lorlemex.NpxMap.Utils.CliCommands;
 
 
 namespace Lorlemex.NpxMap.Cli;

@@ -142,24 +142,24 @@ internal sealed class LorlemexIdTypeConverter : DefaultTypeConverter
 internal sealed class BlockTypeConverter : DefaultTypeConverter
 {
     /// <summary>
-    /// Digits "1" to "8" map to Block1 to Block8 and letters "A" to "D" continue the sequence as
-    /// Block9 to Block12; any other text, including lower-case letters, throws.
+    /// Digits "1" to "8" map to Block_1 to Block_8 and letters "A" to "D" map to Block.A to
+    /// Block.D; any other text, including lower-case letters, throws.
     /// </summary>
     private static Block GetBlock(string block) =>
         block switch
         {
-            "1" => Block.Block1,
-            "2" => Block.Block2,
-            "3" => Block.Block3,
-            "4" => Block.Block4,
-            "5" => Block.Block5,
-            "6" => Block.Block6,
-            "7" => Block.Block7,
-            "8" => Block.Block8,
-            "A" => Block.Block9,
-            "B" => Block.Block10,
-            "C" => Block.Block11,
-            "D" => Block.Block12,
+            "1" => Block.Block_1,
+            "2" => Block.Block_2,
+            "3" => Block.Block_3,
+            "4" => Block.Block_4,
+            "5" => Block.Block_5,
+            "6" => Block.Block_6,
+            "7" => Block.Block_7,
+            "8" => Block.Block_8,
+            "A" => Block.A,
+            "B" => Block.B,
+            "C" => Block.C,
+            "D" => Block.D,
             _ => throw new ExploreValidationException($"Block cannot be converted: {block}"),
         };
 
@@ -197,14 +197,14 @@ internal sealed class PanelTypeConverter : DefaultTypeConverter
     private static Panel GetPanel(string block) =>
         block switch
         {
-            "1" => Panel.Block1,
-            "2" => Panel.Block2,
-            "3" => Panel.Block3,
-            "4" => Panel.Block4,
-            "5" => Panel.Block5,
-            "6" => Panel.Block6,
-            "7" => Panel.Block7,
-            "8" => Panel.Block8,
+            "1" => Panel.Block_1,
+            "2" => Panel.Block_2,
+            "3" => Panel.Block_3,
+            "4" => Panel.Block_4,
+            "5" => Panel.Block_5,
+            "6" => Panel.Block_6,
+            "7" => Panel.Block_7,
+            "8" => Panel.Block_8,
             _ => throw new ExploreValidationException($"Panel cannot be converted: {block}"),
         };
 

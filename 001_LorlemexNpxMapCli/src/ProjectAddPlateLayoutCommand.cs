@@ -103,7 +103,7 @@ public class ProjectAddPlateLayoutCommand : ICommand
                     SampleSourcePlate = GetSampleSourcePlate()!.Value,
                     RunIdentifier = new RunIdentifier("ABCDEFGH"),
                     FlowcellSide = new FlowcellSide("A"),
-                    IndexPlateName = IndexPlateName.None
+                    IndexPlateName = IndexPlateName.IndexPlateA
                 }
                 : null;
 

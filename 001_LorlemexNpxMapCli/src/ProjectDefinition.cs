@@ -6,8 +6,8 @@ namespace Lorlemex.NpxMap.Cli;
 
 public class ProjectDefinition
 {
-    public ProductType ProductType { get; set; } = ProductType.Explore;
-    public NormalizationType Normalization { get; init; } = NormalizationType.Plate;
+    public ProductType ProductType { get; set; } = ProductType.Explore3072;
+    public NormalizationType Normalization { get; init; } = NormalizationType.PlateControl;
     public Name? CustomerName { get; init; }
     public Email? CustomerEmail { get; init; }
     public Name? BusinessDevelopmentManagerName { get; init; }

@@ -9,7 +9,7 @@ using Lorlemex.NpxMap.Common;
 using Lorlemex.NpxMap.Project;
 
 /// <summary>
-/// Moves the project to Finalized. Any state other than Empty or Created is saved unchanged.
+/// Moves the project to Locked. Any state other than Draft or Unlocked is saved unchanged.
 /// </summary>
 [Command("project finalize", Description = "Finalizes a project, making it read-only.")]
 [ReadmeDescription("This verb operates on a project folder and finalizes the project. A finalized project cannot have new operations written to disk.\nReading and in-memory operations are still possible, such as export, diagnose and get.")]
@@ -33,22 +33,22 @@ public class ProjectFinalizeCommand(ProjectFactory projectFactory, PanelService 
         
         if (Revert)
         {
-            // Revert goes straight back to Empty, whatever the current state is.
-            project.AdvanceState(ProjectState.Empty);
+            // Revert goes straight back to Draft, whatever the current state is.
+            project.AdvanceState(ProjectState.Draft);
             project.Save();
             return default;
         }
        
-        // Empty has to pass through Created on its way to Finalized, because AdvanceState is
+        // Draft has to pass through Unlocked on its way to Locked, because AdvanceState is
         // called one step at a time.
-        if (project.ProjectState == ProjectState.Empty)
+        if (project.ProjectState == ProjectState.Draft)
         {
-            project.AdvanceState(ProjectState.Created);
-            project.AdvanceState(ProjectState.Finalized);
+            project.AdvanceState(ProjectState.Unlocked);
+            project.AdvanceState(ProjectState.Locked);
         }
-        else if (project.ProjectState == ProjectState.Created)
+        else if (project.ProjectState == ProjectState.Unlocked)
         {
-            project.AdvanceState(ProjectState.Finalized);
+            project.AdvanceState(ProjectState.Locked);
         }
             
         // The project is saved even when its state was left unchanged.

@@ -36,9 +36,9 @@ public static partial class ProjectStatisticsExtensions
                         Normalization = "Plate control",
                     }
                 );
-                // With QC normalization each block gets a second row for intensity normalization,
+                // With intensity normalization each block gets a second row for intensity normalization,
                 // alongside the plate-control row.
-                if (normalizationType == NormalizationType.QC)
+                if (normalizationType == NormalizationType.Intensity)
                 {
                     cvSummary.Add(
                         new CVSummaryRow
@@ -62,11 +62,11 @@ public static partial class ProjectStatisticsExtensions
     }
 
     /// <summary>
-    /// ThreeKv2 is reported as block "1"; for other names with no "Block_" digits, the regex leaves
+    /// Reveal is reported as block "1"; for other names with no "Block_" digits, the regex leaves
     /// the name unchanged.
     /// </summary>
     private static string ToBlockString(this Block block) =>
-        block == Block.ThreeKv2
+        block == Block.Reveal
             ? "1"
             : Regex().Replace(block.ToString(), "$3");
 }

@@ -8,7 +8,7 @@ public class ReadmeDescriptionAttribute : Attribute
 {
     public string ReadmeDescription { get; set; }
 
-    public ReadmeDescriptionAttribute(string description)
+    public ReadmeDescriptionAttribute(string description = "")
     {
         ReadmeDescription = description;
     }

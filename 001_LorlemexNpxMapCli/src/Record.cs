@@ -26,10 +26,10 @@ internal class Record
     public required bool InCV { get; set; }
 
     /// <summary>
-    /// Only Normal counts as included, so QC assays are never added to a lot's bimodal set even
+    /// Only Included counts as included, so other assays are never added to a lot's bimodal set even
     /// when flagged as bimodal.
     /// </summary>
-    public bool Included => Category == AssayCategory.Normal;
+    public bool Included => Category == AssayCategory.Included;
 
     /// <summary>
     /// Panels absent from the switch have no correlation assays, so the result is false for them.
@@ -40,52 +40,52 @@ internal class Record
         List<string> corrleationAssays = [];
         switch (Panel)
         {
-            case Panel.Inf_I:
+            case Panel.Cardiometabolic:
                 corrleationAssays = ["IL6", "CXCL8"];
                 break;
-            case Panel.Inf_II:
+            case Panel.Inflammation:
                 corrleationAssays = ["IL6", "CXCL8"];
                 break;
-            case Panel.GenomicsSBPA:
+            case Panel.Neurology:
                 corrleationAssays = ["IL6", "CXCL8"];
                 break;
-            case Panel.Inf_III:
+            case Panel.Oncology:
                 corrleationAssays = ["IL6", "CXCL8"];
                 break;
-            case Panel.HTI:
+            case Panel.Block_1:
                 corrleationAssays = ["LMOD1", "SCRIB", "IDO1"];
                 break;
-            case Panel.HTII:
+            case Panel.Block_2:
                 corrleationAssays = ["LMOD1", "SCRIB", "IDO1"];
                 break;
-            case Panel.HTIII:
+            case Panel.Block_3:
                 corrleationAssays = ["LMOD1", "SCRIB", "IDO1"];
                 break;
-            case Panel.HTIV:
+            case Panel.Block_4:
                 corrleationAssays = ["LMOD1", "SCRIB", "IDO1"];
                 break;
-            case Panel.Rel_I:
+            case Panel.Reveal:
                 corrleationAssays = ["GBP1", "MAP2K1"];
                 break;
-            case Panel.Rel_II_HT_I:
+            case Panel.Block_5:
                 corrleationAssays = ["GBP1", "MAP2K1"];
                 break;
-            case Panel.Rel_II_HT_II:
+            case Panel.Block_6:
                 corrleationAssays = ["GBP1", "MAP2K1"];
                 break;
-            case Panel.Rel_II_HT_III:
+            case Panel.Block_7:
                 corrleationAssays = ["GBP1", "MAP2K1"];
                 break;
-            case Panel.Rel_II_HT_IV:
+            case Panel.Block_8:
                 corrleationAssays = ["GBP1", "MAP2K1"];
                 break;
-            case Panel.Rel_II_SBPA:
+            case Panel.Cardiometabolic_II:
                 corrleationAssays = ["GBP1", "MAP2K1"];
                 break;
-            case Panel.Rel_III_SB1:
+            case Panel.Inflammation_II:
                 corrleationAssays = ["GBP1", "MAP2K1"];
                 break;
-            case Panel.Rel_III_SB2:
+            case Panel.Neurology_II:
                 corrleationAssays = ["GBP1", "MAP2K1"];
                 break;
         }
@@ -104,7 +104,7 @@ internal class Record
             ReverseBarcode = new ReverseBarcode(ReverseBarcode),
             AssayType = Type,
             AssayCategory = Category,
-            Block = productType == ProductType.XPLEX ? Block.Xplex : Block,
+            Block = Block,
             PlateControlLotFactor = PlateControlLotFactor,
         };
     }
@@ -124,7 +124,7 @@ internal class Record
             ReverseBarcode = new ReverseBarcode(ReverseBarcode),
             AssayType = Type,
             AssayCategory = Category,
-            Block = productType == ProductType.XPLEX ? Block.Xplex : Block,
+            Block = Block,
             LowerLimit = LowerLimit ?? throw new ExploreValidationException("Control assay must have a lower limit"),
             UpperLimit = UpperLimit ?? throw new ExploreValidationException("Control assay must have a upper limit"),
             PlateControlLotFactor = PlateControlLotFactor

@@ -15,8 +15,8 @@ public static class RevealSpotCheckData
     {
         Blocks =
         [
-            new(Panel.Reveal, new("R10001"), Block.Inf, 1037, 0, 37),
-            new(Panel.Reveal, new("R10002"), Block.Inf, 1037, 0, 37),
+            new(Panel.Reveal, new("R10001"), Block.Reveal, 1037, 0, 37),
+            new(Panel.Reveal, new("R10002"), Block.Reveal, 1037, 0, 37),
         ],
         BimodalAssays = new(),
         SpotChecks =

@@ -6,7 +6,7 @@ namespace Lorlemex.NpxMap.Cli;
 public static class RunExtensions
 {
     public static IEnumerable<RunGenerator> CreateRunDivision(
-        IEnumerable<GenPlateLayout> allPlateLayouts,
+        this IEnumerable<GenPlateLayout> allPlateLayouts,
         int numberOfPlates,
         List<Lot> lots,
         Random random,
@@ -18,12 +18,12 @@ public static class RunExtensions
         var productType = allPlateLayouts.First().ProductType;
         var platesPerRun = productType switch
         {
-            ProductType.Flex => 4,
-            ProductType.Focus => 2,
-            ProductType.Inflammation => 1,
+            ProductType.Explore3072 => 4,
+            ProductType.ExploreHT => 2,
+            ProductType.Reveal => 1,
             _ => throw new ArgumentException($"Could not get number of runs for product type {productType}"),
         };
-        // Rounds up so a partial last run still gets a run. For example, 5 Flex plates at 4 per
+        // Rounds up so a partial last run still gets a run. For example, 5 Explore 3072 plates at 4 per
         // run make 2 runs of 4 and 1 plates.
         var numberOfRuns = (int)Math.Ceiling((double)numberOfPlates / platesPerRun);
         foreach (var i in Enumerable.Range(0, numberOfRuns))

@@ -20,17 +20,17 @@ public class SaveLargeProject : IBenchmark
     /// </summary>
     private List<Lot> AvailableLots()
     {
-        var availableLots = _panelService.AvailableLots(ProductType.Explore384);
+        var availableLots = _panelService.AvailableLots(ProductType.Explore3072);
         List<Lot> selectedLots =
         [
             availableLots[Panel.Cardiometabolic][0],
-            availableLots[Panel.Cardiovascular2][0],
-            availableLots[Panel.Cardiovascular3][0],
-            availableLots[Panel.Development][0],
-            availableLots[Panel.Immune_Response][0],
+            availableLots[Panel.Cardiometabolic_II][0],
+            availableLots[Panel.Inflammation_II][0],
+            availableLots[Panel.Neurology_II][0],
+            availableLots[Panel.Oncology][0],
             availableLots[Panel.Inflammation][0],
             availableLots[Panel.Neurology][0],
-            availableLots[Panel.Oncology2][0]
+            availableLots[Panel.Oncology_II][0]
         ];
         return selectedLots;
     }
@@ -41,7 +41,7 @@ public class SaveLargeProject : IBenchmark
         // Creates the target folder before the project is created in it.
         Directory.CreateDirectory(_path);
 
-        var project = _projectFactory.Create(ProductType.Explore384, _path);
+        var project = _projectFactory.Create(ProductType.Explore3072, _path);
         
         // Builds 64 plates × 8 lots, which gives 512 imported run units, all saved at the end.
         foreach (var plateIndex in Enumerable.Range(1, 64))
@@ -114,10 +114,10 @@ public class SaveLargeProject : IBenchmark
         {
             Id = new RunUnitId(),
             ExperimentName = "ExperimentName",
-            InstrumentType = InstrumentType.NovaSeqXSeries,
+            InstrumentType = InstrumentType.NovaSeqX,
             PreProcessingRunTimestamp = DateTime.UtcNow,
             LibraryNumber = 1,
-            IndexPlate = new IndexPlate(IndexPlateName.Plate2, new IndexListVersion(2)),
+            IndexPlate = new IndexPlate(IndexPlateName.IndexPlate2, new IndexListVersion(1)),
             EstimatedPanel = new EstimatedPanel("ExploreHT"),
             RunId = runId,
             RunIdentifier = runId,
@@ -160,10 +160,10 @@ public class SaveLargeProject : IBenchmark
         // becomes an ordinary sample named S_plate_well, for example S_3_12.
         var (sampleId, sampleType) = wellIndex switch
         {
-            95 => (new SampleId($"SC_{plateIndex}_{wellIndex}"), SampleType.SAMPLE_CONTROL),
-            60 => (new SampleId($"PC_{plateIndex}_{wellIndex}"), SampleType.PLATE_CONTROL),
-            124 => (new SampleId($"NC_{plateIndex}_{wellIndex}"), SampleType.NEGATIVE_CONTROL),
-            _ => (new SampleId($"S_{plateIndex}_{wellIndex}"), SampleType.SAMPLE),
+            95 => (new SampleId($"SC_{plateIndex}_{wellIndex}"), SampleType.SampleControl),
+            60 => (new SampleId($"PC_{plateIndex}_{wellIndex}"), SampleType.PlateControl),
+            124 => (new SampleId($"NC_{plateIndex}_{wellIndex}"), SampleType.NegativeControl),
+            _ => (new SampleId($"S_{plateIndex}_{wellIndex}"), SampleType.Sample),
         };
         
         var wellMetadata = new Well

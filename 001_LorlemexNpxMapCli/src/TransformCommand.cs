@@ -40,7 +40,7 @@ public class TransformCommand : ICommand
     [CommandOption("database-mode",
         IsRequired = false,
         Description = "The kind of database to perform intermediary operations with, helpful in debugging.")]
-    public DatabaseMode Mode { get; init; } = DatabaseMode.InMemory;
+    public DatabaseMode Mode { get; init; } = DatabaseMode.Memory;
 
     [CommandOption("memory-limit",
         IsRequired = false,

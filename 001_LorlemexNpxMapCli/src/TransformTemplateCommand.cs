@@ -34,11 +34,11 @@ public class TransformTemplateCommand : ICommand
                 {
                     new()
                     {
-                        Type = OperationType.SuffixColumns, Data = new JsonObject() { ["column"] = "LorlemexID" },
+                        Type = OperationType.DropColumn, Data = new JsonObject() { ["column"] = "LorlemexID" },
                     },
                     new()
                     {
-                        Type = OperationType.FilterRows, Data = new JsonArray(new JsonObject
+                        Type = OperationType.Filters, Data = new JsonArray(new JsonObject
                             {
                                 ["column"] = "SampleType", ["filterType"] = "Include", ["values"] = new JsonArray("Sample"),
                             }
@@ -46,7 +46,7 @@ public class TransformTemplateCommand : ICommand
                     },
                     new()
                     {
-                        Type = OperationType.AddColumnFromFile, Data = new JsonObject
+                        Type = OperationType.Mapping, Data = new JsonObject
                         {
                             ["file"] = "mappings.csv",
                             ["defaultValue"] = "NA"
@@ -54,21 +54,21 @@ public class TransformTemplateCommand : ICommand
                     },
                     new()
                     {
-                        Type = OperationType.MoveColumn, Data = new JsonObject
+                        Type = OperationType.RenameColumn, Data = new JsonObject
                         {
                             ["from"] = "DataAnalysisRefID", ["to"] = "DarID"
                         }
                     },
                     new()
                     {
-                        Type = OperationType.RoundColumn, Data = new JsonObject
+                        Type = OperationType.Rounding, Data = new JsonObject
                         {
                             ["column"] = "NPX", ["decimals"] = 4, ["type"] = "RoundEven",
                         }
                     },
                     new()
                     {
-                        Type = OperationType.AddClauseColumn, Data = new JsonObject
+                        Type = OperationType.StaticColumn, Data = new JsonObject
                         {
                             ["name"] = "NewColumn",
                             ["default"] = "DefaultValue",
@@ -80,7 +80,7 @@ public class TransformTemplateCommand : ICommand
                     },
                     new()
                     {
-                        Type = OperationType.SortRows,
+                        Type = OperationType.Sort,
                         Data = new JsonObject
                         {
                             ["columns"] = new JsonArray("SampleID", "Assay")
@@ -88,7 +88,7 @@ public class TransformTemplateCommand : ICommand
                     },
                     new()
                     {
-                        Type = OperationType.LongToWide,
+                        Type = OperationType.Unpivot,
                         Data = new JsonObject
                         {
                             ["keyColumn"] = "ValueType",
@@ -98,7 +98,7 @@ public class TransformTemplateCommand : ICommand
                     }
                 },
                 ExportedColumns = new(),
-                FileType = TransformFileType.Csv,
+                FileType = TransformFileType.Delimited,
                 Delimiter = ";",
                 NullString = "NA",
                 ForceQuoteColumns = new List<string> {"Assay", "UniProt"}

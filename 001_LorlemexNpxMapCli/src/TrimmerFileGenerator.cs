@@ -178,23 +178,23 @@ public static class TrimmerFileGenerator
     {
         return
         [
-            new SequenceSet(ProductType.Explore, new AssayBarcodeSet(1), new IndexBarcodeSet(3)),
-            new SequenceSet(ProductType.Explore, new AssayBarcodeSet(2), new IndexBarcodeSet(3)),
-            new SequenceSet(ProductType.Explore, new AssayBarcodeSet(3), new IndexBarcodeSet(3)),
-            new SequenceSet(ProductType.Explore, new AssayBarcodeSet(4), new IndexBarcodeSet(3)),
-            new SequenceSet(ProductType.Explore, new AssayBarcodeSet(5), new IndexBarcodeSet(3)),
-            new SequenceSet(ProductType.Explore, new AssayBarcodeSet(6), new IndexBarcodeSet(3)),
-            new SequenceSet(ProductType.Explore, new AssayBarcodeSet(7), new IndexBarcodeSet(3)),
-            new SequenceSet(ProductType.Explore, new AssayBarcodeSet(8), new IndexBarcodeSet(3)),
+            new SequenceSet(ProductType.ExploreHT, new AssayBarcodeSet(1), new IndexBarcodeSet(3)),
+            new SequenceSet(ProductType.ExploreHT, new AssayBarcodeSet(2), new IndexBarcodeSet(3)),
+            new SequenceSet(ProductType.ExploreHT, new AssayBarcodeSet(3), new IndexBarcodeSet(3)),
+            new SequenceSet(ProductType.ExploreHT, new AssayBarcodeSet(4), new IndexBarcodeSet(3)),
+            new SequenceSet(ProductType.ExploreHT, new AssayBarcodeSet(5), new IndexBarcodeSet(3)),
+            new SequenceSet(ProductType.ExploreHT, new AssayBarcodeSet(6), new IndexBarcodeSet(3)),
+            new SequenceSet(ProductType.ExploreHT, new AssayBarcodeSet(7), new IndexBarcodeSet(3)),
+            new SequenceSet(ProductType.ExploreHT, new AssayBarcodeSet(8), new IndexBarcodeSet(3)),
             
-            new SequenceSet(ProductType.Explore, new AssayBarcodeSet(1), new IndexBarcodeSet(4)),
-            new SequenceSet(ProductType.Explore, new AssayBarcodeSet(2), new IndexBarcodeSet(4)),
-            new SequenceSet(ProductType.Explore, new AssayBarcodeSet(3), new IndexBarcodeSet(4)),
-            new SequenceSet(ProductType.Explore, new AssayBarcodeSet(4), new IndexBarcodeSet(4)),
-            new SequenceSet(ProductType.Explore, new AssayBarcodeSet(5), new IndexBarcodeSet(4)),
-            new SequenceSet(ProductType.Explore, new AssayBarcodeSet(6), new IndexBarcodeSet(4)),
-            new SequenceSet(ProductType.Explore, new AssayBarcodeSet(7), new IndexBarcodeSet(4)),
-            new SequenceSet(ProductType.Explore, new AssayBarcodeSet(8), new IndexBarcodeSet(4))
+            new SequenceSet(ProductType.ExploreHT, new AssayBarcodeSet(1), new IndexBarcodeSet(4)),
+            new SequenceSet(ProductType.ExploreHT, new AssayBarcodeSet(2), new IndexBarcodeSet(4)),
+            new SequenceSet(ProductType.ExploreHT, new AssayBarcodeSet(3), new IndexBarcodeSet(4)),
+            new SequenceSet(ProductType.ExploreHT, new AssayBarcodeSet(4), new IndexBarcodeSet(4)),
+            new SequenceSet(ProductType.ExploreHT, new AssayBarcodeSet(5), new IndexBarcodeSet(4)),
+            new SequenceSet(ProductType.ExploreHT, new AssayBarcodeSet(6), new IndexBarcodeSet(4)),
+            new SequenceSet(ProductType.ExploreHT, new AssayBarcodeSet(7), new IndexBarcodeSet(4)),
+            new SequenceSet(ProductType.ExploreHT, new AssayBarcodeSet(8), new IndexBarcodeSet(4))
         ];
     }
 
@@ -229,9 +229,9 @@ public static class TrimmerFileGenerator
                     // 1000 to 2000).
                     var count = sample.AssayType switch
                     {
-                        AssayType.ControlSample => 20,
-                        AssayType.Sample => 1000,
-                        AssayType.NegativeControl => 1000,
+                        AssayType.Control => 20,
+                        AssayType.Assay => 1000,
+                        AssayType.ProductSpecificSequence => 1000,
                         _ => 0
                     };
                     
@@ -291,9 +291,9 @@ public static class TrimmerFileGenerator
                 // two runs, e.g. Sample 1000 written becomes 2000, or 4000 when merged.
                 var count = (sample.AssayType switch
                 {
-                    AssayType.ControlSample => 40,
-                    AssayType.Sample => 2000,
-                    AssayType.NegativeControl => 2000,
+                    AssayType.Control => 40,
+                    AssayType.Assay => 2000,
+                    AssayType.ProductSpecificSequence => 2000,
                     _ => 0
                 }) * (merge ? 2 : 1);
                 

@@ -151,7 +151,7 @@ public class UltimaMergeCommand : ICommand
         {
             RunIdentifier = runIdentifier,
             InstrumentId = InstrumentId ?? "NA",
-            InstrumentType = InstrumentType.Ultima,
+            InstrumentType = InstrumentType.UG100,
         };
 
         try

@@ -17,7 +17,7 @@ namespace Lorlemex.NpxMap.Cli;
 /// It processes the HistogramFile to generate counts files and metadata.
 /// </summary>
 [Command("ultima standard", Description = "Perform preprocessing of an Ultima run folder")]
-[Readme.ReadmeDescription("""
+[ReadmeDescription("""
                           This is used for converting an Ultima run folder with a trimmer histogram file to a counts folder. 
                           The output is stored in the same folder as the input folder unless --output is given.
 
@@ -50,7 +50,7 @@ namespace Lorlemex.NpxMap.Cli;
                           The `RBC_name` column contains the detected reverse barcodes separated by a `+`. The `sample_index_name` column contains 
                           the detected sample index, and the `count` column contains the number of occurrences of the combination in the row.
                           """)]
-[Readme.ReadmeExample("npx-map-cli ultima standard -i /path/to/ultima_runFolder/ -o /path/to/my_counts_folders/")]
+[ReadmeExample("npx-map-cli ultima standard -i /path/to/ultima_runFolder/ -o /path/to/my_counts_folders/")]
 public class UltimaStandardCommand : ICommand
 {
     /// <summary>
@@ -119,7 +119,7 @@ public class UltimaStandardCommand : ICommand
         {
             RunIdentifier = runIdentifier,
             InstrumentId = InstrumentId ?? "NA",
-            InstrumentType = InstrumentType.Ultima
+            InstrumentType = InstrumentType.UG100
         };
         // Preprocessing failures are written to the log and swallowed, so the command still
         // returns normally; only other exception types reach CliFx.

@@ -67,19 +67,19 @@ public class Validator
                 continue;
             }
             var assays = lot.AllAssays().Where(x => x.Block == block.Block).ToList();
-            var assays0 = assays.Where(x => x is { AssayCategory: AssayCategory.Category0 }).ToList();
+            var assays0 = assays.Where(x => x is { AssayCategory: AssayCategory.Included }).ToList();
             if (block.Category0Assays != assays0.Count)
             {
                 _logger.LogError("Unexpected number of category 0 assays for {DarId}, {Block}: {Actual} != {Expected}", block.DarId, block.Block, assays0.Count, block.Category0Assays);
                 _errorsDetected = true;
             }
-            var assays1 = assays.Where(x => x is { AssayCategory: AssayCategory.Category1 }).ToList();
+            var assays1 = assays.Where(x => x is { AssayCategory: AssayCategory.Excluded }).ToList();
             if (block.Category1Assays != assays1.Count)
             {
                 _logger.LogError("Unexpected number of category 1 assays for {DarId}, {Block}: {Actual} != {Expected}", block.DarId, block.Block, assays1.Count, block.Category1Assays);
                 _errorsDetected = true;
             }
-            var assays2 = assays.Where(x => x is { AssayCategory: AssayCategory.Category2 }).ToList();
+            var assays2 = assays.Where(x => x is { AssayCategory: AssayCategory.NotInProduct }).ToList();
             if (block.Category2Assays != assays2.Count)
             {
                 _logger.LogError("Unexpected number of category 2 assays for {DarId}, {Block}: {Actual} != {Expected}", block.DarId, block.Block, assays2.Count, block.Category2Assays);
@@ -154,9 +154,9 @@ public class Validator
     /// </summary>
     private static int NumberOfControlAssaysPerBlock(ProductType productType) => productType switch
     {
-        ProductType.Explore => 3,
+        ProductType.Explore3072 => 3,
         ProductType.Reveal => 3,
-        ProductType.Focus => 3,
+        ProductType.ExploreHT => 3,
         _ => throw new ArgumentException($"Unknown product type {productType}", nameof(productType))
     };
 }

@@ -429,9 +429,9 @@ public class VerifyAssayQcCommand : ICommand
     {
         return assayQcWarn switch
         {
-            "NA" => AssayQcWarn.NotApplicable,
-            "PASS" => AssayQcWarn.Pass,
-            "WARN" => AssayQcWarn.Warn,
+            "NA" => AssayQcWarn.NA,
+            "PASS" => AssayQcWarn.PASS,
+            "WARN" => AssayQcWarn.WARN,
             _ => throw new ExploreException($"AssayQCWarn \"{assayQcWarn}\" not recognized")
         };
     }
@@ -444,14 +444,14 @@ public class VerifyAssayQcCommand : ICommand
     {
         return panel switch
         {
-            Panel.ExploreHT1
-                or Panel.ExploreHT2
-                or Panel.ExploreHT3
-                or Panel.ExploreHT4
-                or Panel.ExploreHT5
-                or Panel.ExploreHT6
-                or Panel.ExploreHT7
-                or Panel.ExploreHT8 => "Explore_HT",
+            Panel.Block_1
+                or Panel.Block_2
+                or Panel.Block_3
+                or Panel.Block_4
+                or Panel.Block_5
+                or Panel.Block_6
+                or Panel.Block_7
+                or Panel.Block_8 => "Explore_HT",
             Panel.Cardiometabolic => "Cardiometabolic",
             Panel.Inflammation => "Inflammation",
             Panel.Reveal => "Reveal",

@@ -1,20 +1,20 @@
 namespace Lorlemex.NpxMap.Common
 {
     /// <summary>
-    /// Value wrappers; the setters are internal and marked for testing and deserialisation only.
+    /// Value wrappers; the wrapped value is read-only.
     /// </summary>
     public interface IIntegerType
     {
-        public int Value { get; [ForTestingAndDeserializingOnly] internal set; }
+        public int Value { get; }
     }
 
     public interface IDoubleType
     {
-        public double Value { get; [ForTestingAndDeserializingOnly] internal set; }
+        public double Value { get; }
     }
 
     public interface IStringType
     {
-        public string Value { get; [ForTestingAndDeserializingOnly] internal set; }
+        public string Value { get; }
     }
 }

@@ -9,7 +9,6 @@ using System.Text;
 using System.Text.Json;
 using CsvHelper;
 using CsvHelper.Configuration;
-using Lorlemex.NpxMap.Common.Remote.Model.RunMetadata;
 
 namespace Lorlemex.NpxMap.Common;
 

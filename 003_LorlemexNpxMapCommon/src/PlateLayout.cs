@@ -10,6 +10,13 @@ public partial class PlateLayout
 {
     private readonly ImmutableList<Well> _wells;
 
+    public PlateLayout(PlateId plateId, IEnumerable<Well> wells, PlateMetaData? plateMetaData = null)
+    {
+        PlateId = plateId;
+        _wells = wells.ToImmutableList();
+        PlateMetaData = plateMetaData;
+    }
+
     public PlateId PlateId { get; init; }
 
     public PlateMetaData? PlateMetaData { get; init; }

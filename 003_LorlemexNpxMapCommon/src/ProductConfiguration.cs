@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Lorlemex.NpxMap.Common.Remote.Model.Product;
 
 namespace Lorlemex.NpxMap.Common;
 

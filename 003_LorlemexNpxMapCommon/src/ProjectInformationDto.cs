@@ -1,5 +1,3 @@
-using Lorlemex.NpxMap.Model.Inbound.v1.PlateSetup;
-
 namespace Lorlemex.NpxMap.Common;
 
 /// <summary>

@@ -1,4 +1,3 @@
-using Lorlemex.NpxMap.Common.Utilities;
 using System.Text.Json.Serialization;
 
 namespace Lorlemex.NpxMap.Common;
@@ -42,9 +41,9 @@ public class RunUnitMetadata
 
     public bool Matches(ProductType productType, Panel? panel, IndexPlateName indexPlate, LibraryNumber libraryNumber)
     {
-        // The panel check is skipped for the Lorlemex product type. A null panel compares as an
+        // The panel check is skipped for Reveal, the single-panel product. A null panel compares as an
         // empty string, since a null Nullable's ToString returns "".
-        if (productType != ProductType.Lorlemex && EstimatedPanel.Value != panel.ToString()) return false;
+        if (productType != ProductType.Reveal && EstimatedPanel.Value != panel.ToString()) return false;
 
         if (IndexPlate.Name != indexPlate) return false;
 

@@ -1,7 +1,5 @@
 using System.Diagnostics.CodeAnalysis;
 using Google.Protobuf.WellKnownTypes;
-using Lorlemex.NpxMap.Model.Common;
-using Lorlemex.NpxMap.Model.Exceptions;
 
 namespace Lorlemex.NpxMap.Common;
 

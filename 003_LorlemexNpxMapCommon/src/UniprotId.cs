@@ -1,5 +1,4 @@
 using System.Text.RegularExpressions;
-using Lorlemex.NpxMap.Model.Exceptions;
 
 namespace Lorlemex.NpxMap.Common;
 

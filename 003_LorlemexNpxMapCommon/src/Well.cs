@@ -1,5 +1,4 @@
 using CsvHelper.Configuration.Attributes;
-using Lorlemex.NpxMap.Model.Common;
 
 namespace Lorlemex.NpxMap.Common;
 

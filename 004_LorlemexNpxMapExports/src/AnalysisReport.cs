@@ -37,7 +37,7 @@ public class AnalysisReport
         public ProjectName ProjectName { get; set; }
         public SampleMatrix? SampleMatrix { get; set; }
 
-        public ProductType ProductType { get; set; } = ProductType.Explore_3072;
+        public ProductType ProductType { get; set; } = ProductType.Explore3072;
         public Name? CustomerName { get; set; }
         public Email? CustomerEmail { get; set; }
         public Name? BusinessDevelopmentManagerName { get; set; }

@@ -236,7 +236,7 @@ public class AnalysisReportBuilder
         return SamplesIdsPerDarId.Keys.Select(x => _panelService.Lot(x))
             .SelectMany(lot => lot.DistinctBlocks()
                 .SelectMany(block =>
-                    lot.NonControlAssays(block, AssaySelection.All)
+                    lot.NonControlAssays(block, AssaySelection.AllInProduct)
                         .Select(assay => new
                         {
                             Lot = lot,

@@ -120,7 +120,7 @@ public class CsvFile(
 			{
 				// Rows per block are assays times filtered samples. For example, 2 blocks of 92
 				// assays over 88 samples give 2 * 92 * 88 = 16192 rows for that run unit.
-				int c = unit.Blocks.Select(block => block.GetAllAssays(applyHiddenStatus: false).Count() * unit.Item1.Count()).Sum();
+				int c = unit.Blocks.Select(block => block.GetAllAssays(includeAll: true).Count() * unit.Item1.Count()).Sum();
 				return sum + c;
 			});
 
@@ -147,10 +147,10 @@ public class CsvFile(
 	}
 
 	/// <summary>
-	/// Sample types not in this list, including BLANK, are filtered out of every export.
+	/// Sample types not in this list, such as EMPTY, are filtered out of every export.
 	/// </summary>
 	private static List<SampleType> GetAllowedSampleTypes()
-		=> [SampleType.SAMPLE, SampleType.ON_PLATE_CONTROL, SampleType.PLATE_CONTROL, SampleType.PLATE_CONTROL_SPIKEIN];
+		=> [SampleType.Sample, SampleType.SampleControl, SampleType.PlateControl, SampleType.NegativeControl];
 
 	private sealed class NpxFileDataPoint : DataPoint
 	{
@@ -176,13 +176,13 @@ public class CsvFile(
 			Panel = WriteCsvStringValue(runUnitData.Info.Panel.ToExportedName());
 			Block = WriteCsvStringValue(block.Block.ToExportedName());
 			// Non-assay entries always report a count of 0.
-			Count = assay.AssayCategory != AssayCategory.ASSAY ? 0 : sampleExportData.Counts[sampleIndex].Value;
-			// ExtNPX is blanked when no values exist, the block QC is worse than WARN, the sample
-			// failed block QC or the well is a blank.
+			Count = assay.AssayCategory != AssayCategory.Included ? 0 : sampleExportData.Counts[sampleIndex].Value;
+			// ExtNPX is blanked when no values exist, the block QC is worse than PASS, the sample
+			// failed block QC or the well is a negative control.
 			double extNpx = (sampleExportData.ExtNPX.Count != 0
-				&& block.BlockQcStatus <= BlockQCStatus.WARN
+				&& block.BlockQcStatus <= BlockQCStatus.PASS
 				&& !blockExportData.SampleBlockQcStatus[sampleIndex].IsFailed()
-				&& well.SampleType != Lorlemex.NpxMap.Common.SampleType.BLANK)
+				&& well.SampleType != Lorlemex.NpxMap.Common.SampleType.NegativeControl)
 				? sampleExportData.ExtNPX[sampleIndex].Value
 				: double.NaN;
 			ExtNPX = WriteCsvFloatValue(extNpx);
@@ -191,7 +191,7 @@ public class CsvFile(
 			double npx = sampleExportData.NPX.Count == 0 ? double.NaN : sampleExportData.NPX[sampleIndex];
 			NPX = WriteCsvFloatValue(npx);
 			// Non-assay entries are marked EXCLUDED instead of the normalization name.
-			Normalization = WriteCsvStringValue(assay.AssayCategory == AssayCategory.ASSAY
+			Normalization = WriteCsvStringValue(assay.AssayCategory == AssayCategory.Included
 				? normalizationType.ToExportedName()
 				: "EXCLUDED");
 			double pcNormalizedNpx = sampleExportData.PCNormalizedNPX.Count != 0
@@ -199,18 +199,18 @@ public class CsvFile(
 				: double.NaN;
 			PCNormalizedNPX = WriteCsvFloatValue(pcNormalizedNpx);
 			// Non-assay entries always report PASS, since they have no slot in AssayQcWarns.
-			AssayQC = WriteCsvStringValue(assay.AssayCategory == AssayCategory.ASSAY
+			AssayQC = WriteCsvStringValue(assay.AssayCategory == AssayCategory.Included
 				? block.AssayQcWarns[assayIndex].ToString()
 				: AssayQcWarn.PASS.ToString());
 			// For non-assay entries every QC input is forced to PASS, so sample QC does not depend
 			// on block state.
-			SampleQC = WriteCsvStringValue(WriterHelpers.GetSampleQC(assay.AssayCategory == AssayCategory.ASSAY
+			SampleQC = WriteCsvStringValue(WriterHelpers.GetSampleQC(assay.AssayCategory == AssayCategory.Included
 				? blockExportData.SampleBlockQcWarn[sampleIndex]
 				: SampleBlockQcWarn.PASS,
-				assay.AssayCategory == AssayCategory.ASSAY
+				assay.AssayCategory == AssayCategory.Included
 					? blockExportData.SampleBlockQcFail[sampleIndex]
 					: SampleBlockQcFail.PASS,
-				assay.AssayCategory == AssayCategory.ASSAY
+				assay.AssayCategory == AssayCategory.Included
 					? block.BlockQcStatus
 					: BlockQCStatus.PASS));
 			SoftwareVersion = WriteCsvStringValue(runUnitData.Info.Version.SoftwareInformation.Version.ToString());
@@ -300,16 +300,16 @@ public class CsvFile(
 			double interCv = GetInterCv(runUnitData, normalizationType, assay, projectStatistics);
 			InterCV = WriteCsvFloatValue(interCv);
 			// The QC columns hold raw enum values as integers, and 0 for non-assay entries.
-			SampleBlockQCWarn = assay.AssayCategory == AssayCategory.ASSAY
+			SampleBlockQCWarn = assay.AssayCategory == AssayCategory.Included
 				? (int)blockExportData.SampleBlockQcWarn[sampleIndex]
 				: 0;
-			SampleBlockQCFail = assay.AssayCategory == AssayCategory.ASSAY
+			SampleBlockQCFail = assay.AssayCategory == AssayCategory.Included
 				? (int)blockExportData.SampleBlockQcFail[sampleIndex]
 				: 0;
-			BlockQCFail = assay.AssayCategory == AssayCategory.ASSAY
+			BlockQCFail = assay.AssayCategory == AssayCategory.Included
 				? (int)block.BlockQcStatus
 				: 0;
-			AssayQCWarn = assay.AssayCategory == AssayCategory.ASSAY
+			AssayQCWarn = assay.AssayCategory == AssayCategory.Included
 				? (int)block.AssayQcWarns[assayIndex]
 				: 0;
 		}
@@ -321,9 +321,9 @@ public class CsvFile(
 			if (projectStatistics.TryGetValue(runUnitData.Info.DarId, out LotStatistics? lotStats)
 				&& lotStats.AssayCVs.TryGetValue(assay.LorlemexId, out AssayStatistics? assayStats))
 			{
-				// BasicNpxExport uses the intensity-based inter-CV; every other normalization uses
+				// Intensity uses the intensity-based inter-CV; every other normalization uses
 				// the plate-control based one.
-				return normalizationType == NormalizationType.BasicNpxExport
+				return normalizationType == NormalizationType.Intensity
 					? assayStats.InterCVInt.Value
 					: assayStats.InterCVPc.Value;
 			}
@@ -403,7 +403,7 @@ internal class RecordGenerator<T>
 			// Hidden assays are skipped here, while GetRecordsToBeWritten counts with
 			// applyHiddenStatus false, so the pre-check can only overestimate the rows actually
 			// written.
-			foreach (var assay in block.GetAllAssays(applyHiddenStatus: true))
+			foreach (var assay in block.GetAllAssays(includeAll: true))
 			{
 				SampleExportData sampleExportData = new()
 				{
@@ -427,7 +427,7 @@ internal class RecordGenerator<T>
 				// assayIndex advances only for ASSAY-category entries, because it indexes
 				// block.AssayQcWarns; non-assay entries reuse the current index and their data
 				// points never read AssayQcWarns.
-				if (assay.AssayCategory == AssayCategory.ASSAY)
+				if (assay.AssayCategory == AssayCategory.Included)
 				{
 					assayIndex++;
 				}

@@ -15,23 +15,23 @@ namespace Lorlemex.NpxMap.Exports
         /// <returns></returns>
         public static string ToExportedName(this Block block)
         {
-            // Blocks 9 to 12 export as letters, and B13 exports as "1", the same label as B1, so
-            // exported labels are not unique per block.
+            // Blocks A to D export as letters, and Reveal exports as "1", the same label as Block_1,
+            // so exported labels are not unique per block.
             return block switch
             {
-                Block.B1 => "1",
-                Block.B2 => "2",
-                Block.B3 => "3",
-                Block.B4 => "4",
-                Block.B5 => "5",
-                Block.B6 => "6",
-                Block.B7 => "7",
-                Block.B8 => "8",
-                Block.B9 => "A",
-                Block.B10 => "B",
-                Block.B11 => "C",
-                Block.B12 => "D",
-                Block.B13 => "1",
+                Block.Block_1 => "1",
+                Block.Block_2 => "2",
+                Block.Block_3 => "3",
+                Block.Block_4 => "4",
+                Block.Block_5 => "5",
+                Block.Block_6 => "6",
+                Block.Block_7 => "7",
+                Block.Block_8 => "8",
+                Block.A => "A",
+                Block.B => "B",
+                Block.C => "C",
+                Block.D => "D",
+                Block.Reveal => "1",
                 _ => "NA"
             };
         }
@@ -49,14 +49,14 @@ namespace Lorlemex.NpxMap.Exports
             // to the enum member name.
             return panel switch
             {
-                Panel.Neuro => "Explore_HT",
-                Panel.Inflammation => "Explore_HT",
-                Panel.CvDoneII => "Explore_HT",
-                Panel.CvII => "Explore_HT",
-                Panel.Onc => "Explore_HT",
-                Panel.OncII => "Explore_HT",
-                Panel.Cvd3 => "Explore_HT",
-                Panel.Cvd2 => "Explore_HT",
+                Panel.Block_1 => "Explore_HT",
+                Panel.Block_2 => "Explore_HT",
+                Panel.Block_3 => "Explore_HT",
+                Panel.Block_4 => "Explore_HT",
+                Panel.Block_5 => "Explore_HT",
+                Panel.Block_6 => "Explore_HT",
+                Panel.Block_7 => "Explore_HT",
+                Panel.Block_8 => "Explore_HT",
                 Panel.Reveal => "Reveal",
                 _ => panel.ToString()
             };
@@ -73,10 +73,10 @@ namespace Lorlemex.NpxMap.Exports
             // Any assay type not listed here exports as "unknown" rather than failing.
             return assayType switch
             {
-                AssayType.Sample => "assay",
-                AssayType.Amplification => "amp_ctrl",
-                AssayType.Incubation => "inc_ctrl",
-                AssayType.Extension => "ext_ctrl",
+                AssayType.Assay => "assay",
+                AssayType.AmplificationControl => "amp_ctrl",
+                AssayType.IncubationControl => "inc_ctrl",
+                AssayType.ExtensionControl => "ext_ctrl",
                 _ => "unknown"
             };
         }
@@ -96,7 +96,7 @@ namespace Lorlemex.NpxMap.Exports
         {
             // A bimodal assay in the lot always exports as plate normalization, whatever type was
             // requested.
-            return lot.BimodalAssays.Contains(assayName) ? NormalizationType.Plate : normalizationType;
+            return lot.BimodalAssays.Contains(assayName) ? NormalizationType.PlateControl : normalizationType;
         }
 
         /// <summary>
@@ -107,7 +107,7 @@ namespace Lorlemex.NpxMap.Exports
         {
             return normalizationType switch
             {
-                NormalizationType.Plate => "Plate control",
+                NormalizationType.PlateControl => "Plate control",
                 NormalizationType.Intensity => "Intensity",
                 _ => "Unspecified",
             };

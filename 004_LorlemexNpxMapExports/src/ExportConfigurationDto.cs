@@ -99,15 +99,17 @@ public class ExportConfigurationDto
 
     public ExportConfiguration Convert()
     {
-        var config = new ExportConfiguration();
-        // Operations keep the order they were listed in the file, and each receives this DTO so it
-        // can read the other settings.
-        config.Operations = [.. _parsedOperations.Select(x => x.Into(this))];
-        config.ExportedColumns = [.. ExportedColumns.Select(x => new ColumnName(x))];
-        config.FileType = FileType;
-        config.Delimiter = new Delimiter(Delimiter);
-        config.NullString = new NullString(NullString);
-        config.ForceQuoteColumns = [.. ForceQuoteColumns.Select(x => new ColumnName(x))];
+        var config = new ExportConfiguration
+        {
+            // Operations keep the order they were listed in the file, and each receives this DTO so it
+            // can read the other settings.
+            Operations = [.. _parsedOperations.Select(x => x.Into(this))],
+            ExportedColumns = [.. ExportedColumns.Select(x => new ColumnName(x))],
+            FileType = FileType,
+            Delimiter = new Delimiter(Delimiter),
+            NullString = new NullString(NullString),
+            ForceQuoteColumns = [.. ForceQuoteColumns.Select(x => new ColumnName(x))]
+        };
         return config;
     }
 

@@ -18,13 +18,13 @@ public static class ExportProfileExtension
 
     public static List<SampleType> GetAllowedSampleTypes(this ExportProfile profile)
     {
-        var list = new List<SampleType> { SampleType.Sample, SampleType.NegativeControl, SampleType.Plate, SampleType.PlateControl };
+        var list = new List<SampleType> { SampleType.Sample, SampleType.NegativeControl, SampleType.PlateControl, SampleType.SampleControl };
 
         // This relies on the enum order: every profile declared after NPXFile also gets
-        // PlateControlExt rows.
+        // Empty rows.
         if (profile > ExportProfile.NPXFile)
         {
-            list.Add(SampleType.PlateControlExt);
+            list.Add(SampleType.Empty);
         }
 
         return list;

@@ -54,7 +54,7 @@ public class MappingOperation : ITransformOperation
         );
 
         // The file is read into a throwaway in-memory database only to learn its columns.
-        using var connection = DatabaseMode.Memory.CreateConnection(logger: logger);
+        using var connection = DatabaseMode.Memory.CreateConnection(null, logger);
         connection.Open();
         using var command = connection.CreateCommand();
 

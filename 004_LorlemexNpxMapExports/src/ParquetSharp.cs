@@ -63,7 +63,7 @@ public class ParquetFile
             profile.GetMetadata(_projectMetadata));
         // Excluded run units are written only for profiles above the extended NPX file; each run
         // unit becomes one row group.
-        foreach (var runUnit in _runUnits.Where(x => x.Info.Included || profile > ExportProfile.ExtendedNpxFile))
+        foreach (var runUnit in _runUnits.Where(x => x.Info.Included || profile > ExportProfile.ExtendedNPXFile))
             WriteRunUnitRowGroup(runUnit, schema, sampleTypes, fileWriter, allStatistics);
     }
 
@@ -86,7 +86,7 @@ public class ParquetFile
         while (await channel.Reader.WaitToReadAsync())
         {
             var runUnit = await channel.Reader.ReadAsync();
-            if (runUnit.Info.Included || profile > ExportProfile.ExtendedNpxFile)
+            if (runUnit.Info.Included || profile > ExportProfile.ExtendedNPXFile)
                 WriteRunUnitRowGroup(runUnit, schema, sampleTypes, fileWriter);
         }
     }

@@ -22,7 +22,7 @@ public static partial class ParquetWriters
         // Analyzed assays take their filtered PC NPX values; others are padded with NaN.
         var data = new List<double>(context.NumDatapoints);
         foreach (var assayData in runUnit.GetAllAssays(true))
-            if (assayData.AssayCategory == AssayCategory.Analyzed)
+            if (assayData.AssayCategory == AssayCategory.Included)
                 data.AddRange(assayData.GetFilteredPcNpx(context.SampleFilter).Select(d => d.Value));
             else
                 data.AddRange(Enumerable.Repeat(double.NaN, context.SampleFilter.Count())); // for non-analyzed boosters, no measurements at this point.
@@ -41,7 +41,7 @@ public static partial class ParquetWriters
     {
         var data = new List<double>(context.NumDatapoints);
         foreach (var assayData in runUnit.GetAllAssays(true))
-            if (assayData.AssayCategory == AssayCategory.Analyzed)
+            if (assayData.AssayCategory == AssayCategory.Included)
                 data.AddRange(assayData.GetFilteredIntNpx(context.SampleFilter).Select(d => d.Value));
             else
                 data.AddRange(Enumerable.Repeat(double.NaN, context.SampleFilter.Count())); // for non-analyzed boosters, no measurements at this point.
@@ -62,7 +62,7 @@ public static partial class ParquetWriters
         var data = new List<int>(context.NumDatapoints);
 
         foreach (var assayData in runUnit.GetAllAssays(true))
-            if (assayData.AssayCategory == AssayCategory.Analyzed)
+            if (assayData.AssayCategory == AssayCategory.Included)
                 data.AddRange(Enumerable.Repeat((int)assayData.SystematicEffects, context.SampleFilter.Count()));
             else
                 data.AddRange(Enumerable.Repeat((int)0, context.SampleFilter.Count())); // for non-analyzed boosters, no measurements at this point. 
@@ -83,7 +83,7 @@ public static partial class ParquetWriters
         var data = new List<int>(context.NumDatapoints);
         foreach (var block in runUnit.Blocks)
             foreach (var assayData in block.GetAllAssays(true))
-                if (assayData.AssayCategory == AssayCategory.Analyzed)
+                if (assayData.AssayCategory == AssayCategory.Included)
                     data.AddRange(Enumerable.Repeat((int)block.SystematicEffects, context.SampleFilter.Count()));
                 else
                     data.AddRange(Enumerable.Repeat((int)0, context.SampleFilter.Count())); // for non-analyzed boosters, no measurements at this point.
@@ -104,7 +104,7 @@ public static partial class ParquetWriters
         var data = new List<int>(context.NumDatapoints);
         foreach (var block in runUnit.Blocks)
             foreach (var assayData in block.GetAllAssays(true))
-                if (assayData.AssayCategory == AssayCategory.Analyzed)
+                if (assayData.AssayCategory == AssayCategory.Included)
                     data.AddRange(block.GetFilteredSampleBlockQcStatus(context.SampleFilter).Select(b => (int)b));
                 else
                     data.AddRange(Enumerable.Repeat((int)0, context.SampleFilter.Count())); // for non-analyzed boosters, no measurements at this point.
@@ -116,7 +116,7 @@ public static partial class ParquetWriters
     }
 
     /// <summary>
-    /// ExtNpx (<c>double</c>). NaN for the whole block when its QC status is above <see cref="BlockQCStatus.BimodalEffect"/>,
+    /// ExtNpx (<c>double</c>). NaN for the whole block when its QC status is above <see cref="BlockQCStatus.PASS"/>,
     /// and per sample when the sample block QC failed, the sample is a negative control or the assay is not analyzed.
     /// Expanded N×M.
     /// </summary>
@@ -125,13 +125,13 @@ public static partial class ParquetWriters
         var data = new List<double>(context.NumDatapoints);
         foreach (var block in runUnit.Blocks)
         {
-            // Statuses above BimodalEffect blank every row of the block; BimodalEffect itself
-            // still exports values.
-            if (block.BlockQcStatus > BlockQCStatus.BimodalEffect)
+            // Statuses above PASS blank every row of the block; PASS itself still exports
+            // values.
+            if (block.BlockQcStatus > BlockQCStatus.PASS)
                 data.AddRange(Enumerable.Repeat(double.NaN, block.GetAllAssays(true).Count() * runUnit.Info.GetFilteredSamples(context.SampleFilter).Count())); // all NaN if the block failed.
             else
                 foreach (var assayData in block.GetAllAssays(true))
-                    if (assayData.AssayCategory == AssayCategory.Analyzed)
+                    if (assayData.AssayCategory == AssayCategory.Included)
                         // NaN if sample block qc failed or the sample is a negative control
                         data.AddRange(
                             assayData.GetExtNpx
@@ -157,7 +157,7 @@ public static partial class ParquetWriters
     {
         var data = new List<double>(context.NumDatapoints);
         foreach (var assayData in runUnit.GetAllAssays(true))
-            if(assayData.AssayCategory == AssayCategory.Analyzed)
+            if(assayData.AssayCategory == AssayCategory.Included)
                 data.AddRange(assayData.GetFilteredNoQcExtValues(context.SampleFilter, runUnit.GetAllSamples().Select(x => x.SampleType).ToList()));
             else
                 data.AddRange(Enumerable.Repeat(double.NaN, runUnit.Info.GetFilteredSamples(context.SampleFilter).Count())); // for non-analyzed boosters, no measurements at this point.
@@ -190,15 +190,15 @@ public static partial class ParquetWriters
     }
     
     /// <summary> 
-    /// Intensity-normalized value without QC (<c>double</c>); all NaN when no sample control is among the filtered samples.
+    /// Intensity-normalized value without QC (<c>double</c>); all NaN when no sample is among the filtered samples.
     /// Expanded N×M.
     /// </summary>
     internal static void WriteNoQcIntensityNormalizeValue(RowGroupWriter writer, RunUnitData runUnit, ParquetWriterContext context)
     {
         var data = new List<double>(context.NumDatapoints);
 
-        // If there are no filtered sample control samples, no normalization has been performed
-        if (runUnit.Info.GetFilteredSamples(context.SampleFilter).All(x => x.SampleType != SampleType.SampleControl))
+        // If there are no filtered samples, no normalization has been performed
+        if (runUnit.Info.GetFilteredSamples(context.SampleFilter).All(x => x.SampleType != SampleType.Sample))
             data.AddRange(Enumerable.Repeat(double.NaN, context.NumDatapoints));
         else
             foreach (var blockData in runUnit.Blocks)

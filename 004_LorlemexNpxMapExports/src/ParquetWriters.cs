@@ -200,7 +200,7 @@ public static partial class ParquetWriters
         // still fills M rows.
         var data = new List<int>(context.NumDatapoints);
         foreach (var assayData in runUnit.GetAllAssays(true))
-            if (assayData.AssayCategory == AssayCategory.Analyzed)
+            if (assayData.AssayCategory == AssayCategory.Included)
                 data.AddRange(assayData.GetFilteredCounts(context.SampleFilter).Select(d => d.Value));
             else
                 data.AddRange(Enumerable.Repeat(0, context.SampleFilter.Count())); // for non-analyzed boosters, no counts at this point. 
@@ -221,7 +221,7 @@ public static partial class ParquetWriters
         var backingLot = context.PanelService.Lot(runUnit.Info.DarId);
         var data = new List<double>(context.NumDatapoints);
         foreach (var assayData in runUnit.GetAllAssays(true))
-            if (assayData.AssayCategory == AssayCategory.Analyzed)
+            if (assayData.AssayCategory == AssayCategory.Included)
                 data.AddRange(assayData.GetFilteredNpx(context.SampleFilter, backingLot, context.ProjectMetadata.NormalizationType));
             else
                 data.AddRange(Enumerable.Repeat(double.NaN, context.SampleFilter.Count())); // for non-analyzed boosters, no measurements at this point. 
@@ -242,7 +242,7 @@ public static partial class ParquetWriters
         var backingLot = context.PanelService.Lot(runUnit.Info.DarId);
         var data = new List<string>(context.NumDatapoints);
         foreach (var assayData in runUnit.GetAllAssays(true))
-            if (assayData.AssayCategory == AssayCategory.Analyzed)
+            if (assayData.AssayCategory == AssayCategory.Included)
             {
                 // Resolved per assay name, so assays in one run unit may export different
                 // normalization labels.
@@ -333,7 +333,7 @@ public static partial class ParquetWriters
         var data = new List<int>(numDatapoints);
         foreach (var block in runUnit.Blocks)
             foreach (var assayData in block.GetAllAssays(true))
-                if (assayData.AssayCategory == AssayCategory.Analyzed)
+                if (assayData.AssayCategory == AssayCategory.Included)
                     data.AddRange(block.GetFilteredSampleBlockQcWarn(runUnit.Info.GetAllSamples().Select(x => x.SampleType), sampleFilter).Select(b => (int)b));
                 else
                     data.AddRange(Enumerable.Repeat(0, sampleFilter.Count())); // for non-analyzed boosters, no measurements at this point.
@@ -362,7 +362,7 @@ public static partial class ParquetWriters
         var data = new List<int>(numDatapoints);
         foreach (var block in runUnit.Blocks)
             foreach (var assayData in block.GetAllAssays(true))
-                if (assayData.AssayCategory == AssayCategory.Analyzed)
+                if (assayData.AssayCategory == AssayCategory.Included)
                     data.AddRange(block.GetFilteredSampleBlockQcFail(sampleFilter).Select(b => (int)b));
                 else
                     data.AddRange(Enumerable.Repeat(0, sampleFilter.Count())); // for non-analyzed boosters, no measurements at this point.
@@ -391,7 +391,7 @@ public static partial class ParquetWriters
         var data = new List<int>(numDatapoints);
         foreach (var blockData in runUnit.Blocks)
             foreach (var assayData in blockData.GetAllAssays(true))
-                if (assayData.AssayCategory == AssayCategory.Analyzed)
+                if (assayData.AssayCategory == AssayCategory.Included)
                     data.AddRange(Enumerable.Repeat((int)blockData.BlockQcStatus, sampleFilter.Count()));
                 else
                     data.AddRange(Enumerable.Repeat(0, sampleFilter.Count())); // for non-analyzed boosters, no measurements at this point.
@@ -412,7 +412,7 @@ public static partial class ParquetWriters
             // Reset for each block because the warning list is per block.
             int i = 0;
             foreach (var assayData in block.GetAllAssays(true))
-                if (assayData.AssayCategory == AssayCategory.Analyzed)
+                if (assayData.AssayCategory == AssayCategory.Included)
                 {
                     // Post-increment: the next analyzed assay reads the next entry; non-analyzed
                     // assays consume none.
@@ -429,7 +429,7 @@ public static partial class ParquetWriters
     }
 
     /// <summary>
-    /// Assay QC (<c>string</c>), the assay QC warning as text; <c>Pass</c> for non-analyzed assays.
+    /// Assay QC (<c>string</c>), the assay QC warning as text; <c>PASS</c> for non-analyzed assays.
     /// </summary>
     internal static void WriteAssayQc(RowGroupWriter writer, RunUnitData runUnit, ParquetWriterContext context)
     {
@@ -439,10 +439,10 @@ public static partial class ParquetWriters
             // Same per-block counter as the warning column so the text and numeric columns agree.
             int i = 0;
             foreach (var assayData in block.GetAllAssays(true))
-                if (assayData.AssayCategory == AssayCategory.Analyzed)
+                if (assayData.AssayCategory == AssayCategory.Included)
                     data.AddRange(Enumerable.Repeat(block.AssayQcWarns[i++].ToString(), context.SampleFilter.Count()));
                 else
-                    data.AddRange(Enumerable.Repeat(AssayQcWarn.Pass.ToString(), context.SampleFilter.Count())); // for non-analyzed boosters, no measurements at this point.
+                    data.AddRange(Enumerable.Repeat(AssayQcWarn.PASS.ToString(), context.SampleFilter.Count())); // for non-analyzed boosters, no measurements at this point.
         }
 
         data.EnsureSize(context.NumDatapoints);

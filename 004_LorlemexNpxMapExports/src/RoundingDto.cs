@@ -3,9 +3,9 @@ using Lorlemex.NpxMap.Common;
 namespace Lorlemex.NpxMap.Exports;
 
 /// <summary>
-/// Type defaults to Decimal when omitted.
+/// Type defaults to Common when omitted.
 /// </summary>
-public record RoundingDto(string column, int decimals, RoundingType Type = RoundingType.Decimal) : IOperationData
+public record RoundingDto(string column, int decimals, RoundingType Type = RoundingType.Common) : IOperationData
 {
     public ITransformOperation Into(ExportConfigurationDto config)
     {

@@ -18,10 +18,10 @@ namespace Lorlemex.NpxMap.Exports;
             (sampleBlockQcWarn, sampleBlockQcFail, blockQCFail) switch
             {
                 // It's fine to write NA as this will just be a converter -> Explore conversion concern
-                (SampleBlockQcWarn.NotApplicable, SampleBlockQcFail.NotApplicable, BlockQCStatus.NotApplicable) => "NA",
-                (<= SampleBlockQcWarn.Pass, SampleBlockQcFail.Pass, BlockQCStatus.Pass) => "PASS",
-                (> SampleBlockQcWarn.Pass, SampleBlockQcFail.Pass, BlockQCStatus.Pass) => "WARN", 
-                (_, > SampleBlockQcFail.Pass, _) or (_, _, > BlockQCStatus.Pass) => "FAIL", 
+                (SampleBlockQcWarn.NA, SampleBlockQcFail.NA, BlockQCStatus.NA) => "NA",
+                (<= SampleBlockQcWarn.PASS, SampleBlockQcFail.PASS, BlockQCStatus.PASS) => "PASS",
+                (> SampleBlockQcWarn.PASS, SampleBlockQcFail.PASS, BlockQCStatus.PASS) => "WARN", 
+                (_, > SampleBlockQcFail.PASS, _) or (_, _, > BlockQCStatus.PASS) => "FAIL", 
                 (var warn, var fail, var block) => throw new ArgumentException($"Unexpected input {nameof(SampleBlockQcWarn)} {warn}, {nameof(SampleBlockQcFail)} {fail}, {nameof(BlockQCStatus)} {block}"), 
             };
 

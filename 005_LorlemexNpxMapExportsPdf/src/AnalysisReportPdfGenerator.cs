@@ -250,7 +250,7 @@ namespace Lorlemex.NpxMap.Exports.Pdf
 
             // --- Bimodal assays (if normalisation by median) ---
             if (_report.AnalysisInformation.AssaysWithBimodalDistribution.Count > 0 &&
-                _report.AnalysisInformation.NormalizationType == NormalizationType.ExtNpx)
+                _report.AnalysisInformation.NormalizationType == NormalizationType.Intensity)
             {
                 var projectCommentsParagraph2 = section.AddParagraph();
                 var uniqueAssayNames = _report.AnalysisInformation
@@ -265,7 +265,7 @@ namespace Lorlemex.NpxMap.Exports.Pdf
             }
 
             // --- Notes about LOD method ---
-            if (_report.AnalysisInformation.NormalizationType == NormalizationType.ExtNpx)
+            if (_report.AnalysisInformation.NormalizationType == NormalizationType.Intensity)
             {
                 var projectCommentsParagraph3 = section.AddParagraph();
                 projectCommentsParagraph3.AddFormattedText(Exports.Pdf.Resources.Resources.ProjectCommentsParagraph3, Fonts.Body.Clone());
@@ -298,9 +298,9 @@ namespace Lorlemex.NpxMap.Exports.Pdf
             tableBodyRow.Cells.Row.VerticalAlignment = VerticalAlignment.Center;
             tableBodyRow.Format.Font = Fonts.TableBody.Clone();
             tableBodyRow.Cells[0].AddParagraph($"{_report.AnalysisInformation.NumberOfSamples}");
-            // ExtNpx is reported as the intensity method; every other normalization type is
+            // Intensity is reported as the intensity method; every other normalization type is
             // reported as plate control.
-            tableBodyRow.Cells[1].AddParagraph(_report.AnalysisInformation.NormalizationType == NormalizationType.ExtNpx ? 
+            tableBodyRow.Cells[1].AddParagraph(_report.AnalysisInformation.NormalizationType == NormalizationType.Intensity ? 
                 Exports.Pdf.Resources.Resources.NormalizationMethodIntensity :
                 Exports.Pdf.Resources.Resources.NormalizationMethodPlateControl);
         }

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Text.Json;
 
 using Common;
-using Common.Extensions;
 
 public readonly struct Assay
 {

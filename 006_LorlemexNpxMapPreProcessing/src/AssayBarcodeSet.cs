@@ -32,14 +32,14 @@ public readonly struct AssayBarcodeSet : IEquatable<AssayBarcodeSet>
         ProductType.Explore3072 => throw new PreProcessingException($"Converting AssayBarcodeSet to Panel for Explore 3072"),
         ProductType.ExploreHT => this.Value switch
         {
-            1 => Panel.ExploreHT_Block1,
-            2 => Panel.ExploreHT_Block2,
-            3 => Panel.ExploreHT_Block3,
-            4 => Panel.ExploreHT_Block4,
-            5 => Panel.ExploreHT_Block5,
-            6 => Panel.ExploreHT_Block6,
-            7 => Panel.ExploreHT_Block7,
-            8 => Panel.ExploreHT_Block8,
+            1 => Panel.Block_1,
+            2 => Panel.Block_2,
+            3 => Panel.Block_3,
+            4 => Panel.Block_4,
+            5 => Panel.Block_5,
+            6 => Panel.Block_6,
+            7 => Panel.Block_7,
+            8 => Panel.Block_8,
             _ => throw new PreProcessingException($"Converting AssayBarcodeSet {this.Value} to Explore HT block"),
         },
         ProductType.Reveal => this.Value switch

@@ -4,7 +4,6 @@ using System;
 using System.Text.Json;
 
 using Common;
-using Common.Extensions;
 
 /// <summary>
 /// Wraps Console.ReadLine behind IConsole so input can be supplied by another implementation.

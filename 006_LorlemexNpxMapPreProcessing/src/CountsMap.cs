@@ -6,7 +6,6 @@ using System.Linq;
 using System.Text.Json;
 
 using Common;
-using Common.Extensions;
 using CsvHelper;
 using Microsoft.Extensions.Logging;
 
@@ -39,8 +38,9 @@ internal static class CountsMap
         // we can detect if we are using the wrong product or not.
         foreach (ProductType p in Enum.GetValues<ProductType>().Cast<ProductType>())
         {
-            // The chosen product is skipped here because its sets were already fully seeded above.
-            if (p == product) continue;
+            // The chosen product is skipped here because its sets were already fully seeded above;
+            // None names no product.
+            if (p == product || p == ProductType.None) continue;
             PreSeedProductDetection(p, corrections, counts);
         }
 
@@ -78,9 +78,9 @@ internal static class CountsMap
             // control assays are also there.
             PreSeedControlAssays(product, corrections, counts);
         }
-        else if (product == ProductType.Signature48)
+        else if (product == ProductType.Reveal)
         {
-            // If we're checking for the sig48,
+            // If we're checking for Reveal,
             // we don't check for the control 
             // sequences.
             PreSeedProductSpecificSequences(product, corrections, counts);

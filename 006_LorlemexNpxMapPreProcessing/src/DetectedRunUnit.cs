@@ -17,10 +17,10 @@ namespace Lorlemex.NpxMap.PreProcessing
         public required SequenceSet SequenceSet { get; set; }
 
         /// <summary>
-        /// Plate A is P4 and plate B is P5.
+        /// Plate A is IndexPlateA and plate B is IndexPlateB.
         /// </summary>
-        public bool IsIndexPlateA() => SequenceSet.IndexPlate == IndexPlateName.P4;
-        public bool IsIndexPlateB() => SequenceSet.IndexPlate == IndexPlateName.P5;
+        public bool IsIndexPlateA() => SequenceSet.IndexPlate == IndexPlateName.IndexPlateA;
+        public bool IsIndexPlateB() => SequenceSet.IndexPlate == IndexPlateName.IndexPlateB;
 
         public IndexPlateName GetIndexPlate() => SequenceSet.IndexPlate;
     }

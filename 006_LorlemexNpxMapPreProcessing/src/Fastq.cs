@@ -25,7 +25,7 @@ public class Fastq
 
     public Fastq(FastqDefinition fastqDefinition, Action<long>? updateProgress)
     {
-        bool useStdin = fastqDefinition.InputType == FastqInputType.FastqStdin;
+        bool useStdin = fastqDefinition.InputType == FastqInputType.Stdin;
         var fastqFiles = fastqDefinition.FastqFiles;
         // Stdin and file input are exclusive; a stdin directive with any file path is rejected
         // instead of silently ignoring the files.
@@ -54,8 +54,8 @@ public class Fastq
 
     internal static SequenceCorrection GetSequenceCorrection(ProductType product, InstrumentType instrument)
     {
-        // The Count product gets no correction at all, whatever the instrument.
-        if (product == ProductType.Count)
+        // Explore 3072 gets no correction at all, whatever the instrument.
+        if (product == ProductType.Explore3072)
         {
             return SequenceCorrection.None;
         }

@@ -11,7 +11,7 @@ internal class InMemoryNgsRunFolder : INgsRunFolder
 
     // INgsRunFolder
     public string Root { get; init; }
-    public IEnumerable<RunUnitMetadata> Metadata => _runMetadata;
+    public IEnumerable<RunUnitMetadata> Metadata => (List<RunUnitMetadata>)_runMetadata;
     public string InstrumentId { get; init; }
     public InstrumentType? InstrumentType { get; init; }
 

@@ -18,13 +18,13 @@ public static class ProductTypeExtensions
             : new Dictionary<ForwardBarcode, Panel>
             {
                 { new ForwardBarcode("FB0107"), Panel.Cardiometabolic },
-                { new ForwardBarcode("FB0518"), Panel.CardiometabolicII },
-                { new ForwardBarcode("FB0314"), Panel.Cardiovascular },
-                { new ForwardBarcode("FB0397"), Panel.CardiovascularII },
-                { new ForwardBarcode("FB0458"), Panel.CardiovascularIII },
-                { new ForwardBarcode("FB0423"), Panel.InflammationII },
+                { new ForwardBarcode("FB0518"), Panel.Cardiometabolic_II },
+                { new ForwardBarcode("FB0314"), Panel.Oncology },
+                { new ForwardBarcode("FB0397"), Panel.Oncology_II },
+                { new ForwardBarcode("FB0458"), Panel.Neurology_II },
+                { new ForwardBarcode("FB0423"), Panel.Inflammation_II },
                 { new ForwardBarcode("FB0240"), Panel.Inflammation },
-                { new ForwardBarcode("FB0549"), Panel.NeuroExplore },
+                { new ForwardBarcode("FB0549"), Panel.Neurology },
             };
     }
     

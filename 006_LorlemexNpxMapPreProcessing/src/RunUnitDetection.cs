@@ -230,10 +230,10 @@ namespace Lorlemex.NpxMap.PreProcessing
                 .ToList();
 
             // Exactly one barcode at or below the limit is needed to name the panel; none or
-            // several give Panel.None.
+            // several give Panel.Undefined.
             if (detectedBarcodesUnique.Count != 1)
             {
-                return Panel.None;
+                return Panel.Undefined;
             }
 
             return detectionAssays[detectedBarcodesUnique.First()];
@@ -324,18 +324,18 @@ namespace Lorlemex.NpxMap.PreProcessing
 
         internal static void ExpandDetectionRule2ExploreHT(List<DetectedRunUnit> detectedRunUnits)
         {
-            // Blocks are paired 1-2, 3-4, 5-6 and 7-8; any other panel, such as Panel.None, throws
-            // while running this rule.
+            // Blocks are paired 1-2, 3-4, 5-6 and 7-8; any other panel, such as Panel.Undefined,
+            // throws while running this rule.
             static Panel GetPartnerBlock(Panel block) => block switch
             {
-                Panel.B1 => Panel.B2,
-                Panel.B2 => Panel.B1,
-                Panel.B3 => Panel.B4,
-                Panel.B4 => Panel.B3,
-                Panel.B5 => Panel.B6,
-                Panel.B6 => Panel.B5,
-                Panel.B7 => Panel.B8,
-                Panel.B8 => Panel.B7,
+                Panel.Block_1 => Panel.Block_2,
+                Panel.Block_2 => Panel.Block_1,
+                Panel.Block_3 => Panel.Block_4,
+                Panel.Block_4 => Panel.Block_3,
+                Panel.Block_5 => Panel.Block_6,
+                Panel.Block_6 => Panel.Block_5,
+                Panel.Block_7 => Panel.Block_8,
+                Panel.Block_8 => Panel.Block_7,
                 _ => throw new PreProcessingException($"Cannot find partner block of {block} in Explore HT detection"),
             };
         
@@ -361,8 +361,8 @@ namespace Lorlemex.NpxMap.PreProcessing
 
         internal static void ExpandDetectionRule3ExploreHT(List<DetectedRunUnit> detectedRunUnits)
         {
-            var block1_4 = new List<Panel> { Panel.B1, Panel.B2, Panel.B3, Panel.B4 };
-            var block5_8 = new List<Panel> { Panel.B5, Panel.B6, Panel.B7, Panel.B8 };
+            var block1_4 = new List<Panel> { Panel.Block_1, Panel.Block_2, Panel.Block_3, Panel.Block_4 };
+            var block5_8 = new List<Panel> { Panel.Block_5, Panel.Block_6, Panel.Block_7, Panel.Block_8 };
 
             // Rule 3: If any run unit of block 1-4 has index plate A and any run unit of block 5-8 has index plate A 
             // then all run units with index plate A are selected.

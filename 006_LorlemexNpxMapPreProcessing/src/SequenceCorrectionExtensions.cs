@@ -6,7 +6,6 @@ using System.Linq;
 using System.Text.Json;
 
 using Common;
-using Common.Extensions;
 
 public static class SequenceCorrectionExtensions
 {

@@ -52,7 +52,7 @@ public class SequenceSet
     public IEnumerable<Assay> GetAllAssays()
     {
         foreach (Assay assay in Assays) {
-            if (assay.AssayType == AssayType.Protein || assay.AssayType == AssayType.Control)
+            if (assay.AssayType == AssayType.Assay || assay.AssayType == AssayType.Control)
             {
                 yield return assay;
             }
@@ -65,7 +65,7 @@ public class SequenceSet
     public IEnumerable<Assay> GetAllAssaysWithPss()
     {
         foreach (Assay assay in Assays) {
-            if (assay.AssayType == AssayType.Protein || assay.AssayType == AssayType.Control || assay.AssayType == AssayType.ProductSpecificSequence)
+            if (assay.AssayType == AssayType.Assay || assay.AssayType == AssayType.Control || assay.AssayType == AssayType.ProductSpecificSequence)
             {
                 yield return assay;
             }
@@ -78,7 +78,7 @@ public class SequenceSet
     public IEnumerable<Assay> GetAssays()
     {
         foreach (Assay assay in Assays) {
-            if (assay.AssayType == AssayType.Protein)
+            if (assay.AssayType == AssayType.Assay)
             {
                 yield return assay;
             }

@@ -56,8 +56,71 @@ public partial class UltimaTrimmerFile
         _logger.LogInformation("Detected sample index version {IndexVersion}", libraryVersion);
         CollectCountsAndWriteCountsFiles(barcodeRecordCounts, outputPath);
     }
-    
-    
+
+    /// <summary>
+    /// Writes one counts file per version 2 Explore HT sequence set straight into the output folder,
+    /// with a row per index and assay holding its trimmer count (0 when not seen), then
+    /// run_metadata.json beside them.
+    /// </summary>
+    private void CollectCountsAndWriteCountsFiles(Dictionary<BarcodeRecord, int> barcodeRecordCounts, string outputPath)
+    {
+        Directory.CreateDirectory(outputPath);
+        string assessedOn = DateTime.UtcNow.Date.ToString("yyyy-MM-dd");
+        var runMetadata = new RunMetadataV5Dto
+        {
+            Version = 5,
+            Id = Guid.NewGuid(),
+            RunIdentifier = _runIdentifier.Value,
+            InstrumentId = _instrumentId,
+            InstrumentType = InstrumentType.UG100,
+            ExperimentName = _experimentName,
+            PreProcessingDataFormat = PreProcessingDataFormat.UltimaTrimmerHistogram.ToString(),
+            PreProcessingMethod = (int)SequenceCorrection.None,
+            Reads = barcodeRecordCounts.Values.Sum(c => (long)c),
+        };
+
+        long totalMatchedCounts = 0;
+        foreach (var sequenceSet in GetHTSequenceSetsV2())
+        {
+            string indexPlate = sequenceSet.IndexPlate.ToShortName();
+            string assayLibrary = sequenceSet.AssayBarcodeSet.GetPanel(ProductType.ExploreHT).ToString().Replace(" ", "_");
+            string countsFileName = $"counts_{assessedOn}_{_ultimaBarcode}_L1_P{indexPlate}_{assayLibrary}.csv";
+            _logger.LogDebug("Writing counts file {CountsFileName}", countsFileName);
+
+            long matchedCounts = 0;
+            using (StreamWriter writer = new(File.Create(Path.Join(outputPath, countsFileName))))
+            {
+                writer.WriteLine("sample_index;forward_barcode;reverse_barcode;count");
+                foreach (var index in sequenceSet.GetIndices())
+                {
+                    foreach (var assay in sequenceSet.GetAllAssays())
+                    {
+                        barcodeRecordCounts.TryGetValue(new BarcodeRecord(assay.ForwardBarcode, assay.ReverseBarcode, index.IndexBarcode), out var count);
+                        matchedCounts += count;
+                        writer.WriteLine($"{index.IndexBarcode};{assay.ForwardBarcode};{assay.ReverseBarcode};{count}");
+                    }
+                }
+            }
+
+            runMetadata.RunUnits.Add(new RunUnitMetadataV5Dto
+            {
+                Id = Guid.NewGuid(),
+                CountsFileName = countsFileName,
+                IndexPlateName = indexPlate,
+                IndexListVersion = sequenceSet.IndexListVersion.Value,
+                DetectedAssayLibrary = assayLibrary,
+                IncludedDueToExpansion = false,
+                MatchedCounts = matchedCounts
+            });
+            totalMatchedCounts += matchedCounts;
+            UpdateProgress?.Invoke(totalMatchedCounts);
+        }
+
+        _logger.LogDebug("Writing run metadata file {RunMetadata}", "run_metadata.json");
+        var json = System.Text.Json.JsonSerializer.Serialize(runMetadata, Serializer.DefaultOptions(true));
+        using StreamWriter runMetaDataWriter = new(File.Create(Path.Join(outputPath, "run_metadata.json")));
+        runMetaDataWriter.WriteLine(json);
+    }
 
     /// <summary>
     /// Reads every file in order and sums counts per matched barcode record; rows with no single
@@ -184,22 +247,22 @@ public partial class UltimaTrimmerFile
     {
         return new List<SequenceSet>
         {
-            new(ProductType.Explore, new AssayBarcodeSet(1),  new IndexBarcodeSet(3)),
-            new(ProductType.Explore, new AssayBarcodeSet(2),  new IndexBarcodeSet(3)),
-            new(ProductType.Explore, new AssayBarcodeSet(3),  new IndexBarcodeSet(3)),
-            new(ProductType.Explore, new AssayBarcodeSet(4),  new IndexBarcodeSet(3)),
-            new(ProductType.Explore, new AssayBarcodeSet(5),  new IndexBarcodeSet(3)),
-            new(ProductType.Explore, new AssayBarcodeSet(6),  new IndexBarcodeSet(3)),
-            new(ProductType.Explore, new AssayBarcodeSet(7),  new IndexBarcodeSet(3)),
-            new(ProductType.Explore, new AssayBarcodeSet(8),  new IndexBarcodeSet(3)),
-            new(ProductType.Explore, new AssayBarcodeSet(1),  new IndexBarcodeSet(4)),
-            new(ProductType.Explore, new AssayBarcodeSet(2),  new IndexBarcodeSet(4)),
-            new(ProductType.Explore, new AssayBarcodeSet(3),  new IndexBarcodeSet(4)),
-            new(ProductType.Explore, new AssayBarcodeSet(4),  new IndexBarcodeSet(4)),
-            new(ProductType.Explore, new AssayBarcodeSet(5),  new IndexBarcodeSet(4)),
-            new(ProductType.Explore, new AssayBarcodeSet(6),  new IndexBarcodeSet(4)),
-            new(ProductType.Explore, new AssayBarcodeSet(7),  new IndexBarcodeSet(4)),
-            new(ProductType.Explore, new AssayBarcodeSet(8),  new IndexBarcodeSet(4)),
+            new(ProductType.ExploreHT, new AssayBarcodeSet(1),  new IndexBarcodeSet(3)),
+            new(ProductType.ExploreHT, new AssayBarcodeSet(2),  new IndexBarcodeSet(3)),
+            new(ProductType.ExploreHT, new AssayBarcodeSet(3),  new IndexBarcodeSet(3)),
+            new(ProductType.ExploreHT, new AssayBarcodeSet(4),  new IndexBarcodeSet(3)),
+            new(ProductType.ExploreHT, new AssayBarcodeSet(5),  new IndexBarcodeSet(3)),
+            new(ProductType.ExploreHT, new AssayBarcodeSet(6),  new IndexBarcodeSet(3)),
+            new(ProductType.ExploreHT, new AssayBarcodeSet(7),  new IndexBarcodeSet(3)),
+            new(ProductType.ExploreHT, new AssayBarcodeSet(8),  new IndexBarcodeSet(3)),
+            new(ProductType.ExploreHT, new AssayBarcodeSet(1),  new IndexBarcodeSet(4)),
+            new(ProductType.ExploreHT, new AssayBarcodeSet(2),  new IndexBarcodeSet(4)),
+            new(ProductType.ExploreHT, new AssayBarcodeSet(3),  new IndexBarcodeSet(4)),
+            new(ProductType.ExploreHT, new AssayBarcodeSet(4),  new IndexBarcodeSet(4)),
+            new(ProductType.ExploreHT, new AssayBarcodeSet(5),  new IndexBarcodeSet(4)),
+            new(ProductType.ExploreHT, new AssayBarcodeSet(6),  new IndexBarcodeSet(4)),
+            new(ProductType.ExploreHT, new AssayBarcodeSet(7),  new IndexBarcodeSet(4)),
+            new(ProductType.ExploreHT, new AssayBarcodeSet(8),  new IndexBarcodeSet(4)),
         };
     }
     

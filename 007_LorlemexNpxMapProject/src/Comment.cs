@@ -1,6 +1,6 @@
 using Lorlemex.NpxMap.Common;
 
-namespace Lorlemex.NpxMap.Project;
+namespace Lorlemex.NpxMap.Common;
 
 public struct Comment : IStringType
 {

@@ -8,6 +8,7 @@ using System.Globalization;
 using System.IO.Compression;
 using System.Security.Cryptography;
 using System.Text;
+using Enum = System.Enum;
 
 namespace Lorlemex.NpxMap.Project;
 

@@ -8,8 +8,10 @@ using Lorlemex.NpxMap.Common;
 using Lorlemex.NpxMap.Project.Proto;
 using Lorlemex.NpxMap.QC;
 using Assay = Lorlemex.NpxMap.Common.Assay;
+using PlateLayout = Lorlemex.NpxMap.Common.PlateLayout;
 using RunUnit = Lorlemex.NpxMap.QC.RunUnit;
 using RunUnitData = Lorlemex.NpxMap.QC.RunUnitData;
+using RunUnitMetadata = Lorlemex.NpxMap.Common.RunUnitMetadata;
 
 namespace Lorlemex.NpxMap.Project;
 

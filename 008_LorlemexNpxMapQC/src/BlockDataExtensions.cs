@@ -335,7 +335,7 @@ public static class BlockDataExtensions
         block.BlockQcStatus |= filteredPcSamples.Count(status => !status.IsFailed()) >
                                Math.Max(2, filteredPcSamples.Count * 0.5)
             ? BlockQCStatus.PASS
-            : BlockQCStatus.PLATE_CONTROL_FAIL;
+            : BlockQCStatus.PlateControlFail;
     }
 
     internal static void PerformNcQc(this BlockData block, SampleFilter ncFilter)
@@ -344,7 +344,7 @@ public static class BlockDataExtensions
         // At least one negative control must not have failed.
         block.BlockQcStatus |= filteredNcSamples.Count(status => !status.IsFailed()) > 0
             ? BlockQCStatus.PASS
-            : BlockQCStatus.NEGATIVE_CONTROL_FAIL;
+            : BlockQCStatus.NegativeControlFail;
     }
 
     internal static void PerformAssayQc(this BlockData block, SampleFilter ncFilter)
@@ -369,7 +369,7 @@ public static class BlockDataExtensions
             var i = filteredAssay.Zip(controlMedianByItemValue, (assay, median) => assay.Value >= median ? 1 : 0).Sum();
             // An assay warns when every filtered negative control reads at or above its control
             // median. With no filtered counts, 0 >= 0 makes it a warning.
-            assayWarns.Add(i >= filteredAssay.Count ? AssayQcWarn.Warn : AssayQcWarn.Pass);
+            assayWarns.Add(i >= filteredAssay.Count ? AssayQcWarn.WARN : AssayQcWarn.PASS);
         }
 
         block.AssayQcWarns = assayWarns;

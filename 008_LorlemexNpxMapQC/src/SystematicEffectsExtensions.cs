@@ -4,8 +4,8 @@ public static class SystematicEffectsExtensions
 {
     /// <summary>
     /// Ranks detected patterns. Any gradient, alternating-column or four-column effect hides the
-    /// left/right and top/bottom patterns, and a column gradient also hides the extreme-value
-    /// effects. NA is always added to the result.
+    /// individual column and row effects, and a column gradient also hides the four-column
+    /// patterns. NA is always added to the result.
     /// </summary>
     public static SystematicEffects GetSystematicEffectsByBlockPriority(this SystematicEffects systematicEffects)
     {
@@ -13,17 +13,17 @@ public static class SystematicEffectsExtensions
 
         if ((systematicEffects & HighPrioEffects) != 0)
         {
-            temp &= ~SystematicEffects.LeftRightPattern;
-            temp &= ~SystematicEffects.TopBottomPattern;
+            temp &= ~SystematicEffects.Column;
+            temp &= ~SystematicEffects.Row;
         }
 
         // Tests temp, not the input, but ColumnGradient is never cleared first, so either one
         // gives the same result.
         if (temp.HasFlag(SystematicEffects.ColumnGradient))
         {
-            temp &= ~SystematicEffects.ExtremeValues1;
-            temp &= ~SystematicEffects.ExtremeValues2;
-            temp &= ~SystematicEffects.ExtremeValues3;
+            temp &= ~SystematicEffects.FourColPattern1;
+            temp &= ~SystematicEffects.FourColPattern2;
+            temp &= ~SystematicEffects.FourColPattern3;
         }
 
         return temp;

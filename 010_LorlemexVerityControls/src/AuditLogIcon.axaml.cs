@@ -1,5 +1,4 @@
 using Avalonia.Media;
-using Avalonia.SimpleIcons.Controls.Common;
 
 namespace Lorlemex.Verity.Controls;
 

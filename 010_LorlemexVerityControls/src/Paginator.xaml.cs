@@ -17,7 +17,7 @@ public class Paginator : ContentControl
     public static readonly AvaloniaProperty<int?> ItemsPerPageProperty = AvaloniaProperty.Register<Paginator, int?>("ItemsPerPage", DefaultItemsPerPageOptions.First(), false, Avalonia.Data.BindingMode.TwoWay);
     public static readonly AvaloniaProperty<bool> ItemsPerPageVisibleProperty = AvaloniaProperty.Register<Paginator, bool>("ItemsPerPageVisible", true);
 
-    public static readonly AvaloniaProperty<int?> CurrentPageProperty = AvaloniaProperty.Register<Paginator, int?>("CurrentPage", 0, false, Avalonia.Data.BindingMode.TwoWay);
+    public static readonly AvaloniaProperty<int?> CurrentPageProperty = AvaloniaProperty.Register<Paginator, int?>("CurrentPage", 1, false, Avalonia.Data.BindingMode.TwoWay);
     internal static readonly AvaloniaProperty<int> PageCountProperty = AvaloniaProperty.Register<Paginator, int>("PageCount");
     internal static readonly AvaloniaProperty<List<int>?> PagesProperty = AvaloniaProperty.Register<Paginator, List<int>?>("Pages", null, false, Avalonia.Data.BindingMode.TwoWay);
     internal static readonly AvaloniaProperty<List<int>?> ItemsPerPageOptionsProperty = AvaloniaProperty.Register<Paginator, List<int>?>("ItemsPerPageOptions", DefaultItemsPerPageOptions, false, Avalonia.Data.BindingMode.TwoWay);

@@ -6,7 +6,7 @@ namespace Lorlemex.Verity.Controls;
 
 public partial class Plate : UserControl
 {
-    public static readonly StyledProperty<bool> HideSampleTypeProperty = AvaloniaProperty.Register<Dialog, bool>(nameof(HideSampleType));
+    public static readonly StyledProperty<bool> HideSampleTypeProperty = AvaloniaProperty.Register<Plate, bool>(nameof(HideSampleType));
 
     public bool HideSampleType
     {

@@ -1,3 +1,4 @@
+using Lorlemex.NpxMap.Common;
 using Comment = Lorlemex.NpxMap.Common.Comment;
 using IndexListVersion = Lorlemex.NpxMap.Common.IndexListVersion;
 using IndexPlate = Lorlemex.NpxMap.Common.IndexPlate;
@@ -13,7 +14,7 @@ using RunUnitMetadata = Lorlemex.NpxMap.Common.RunUnitMetadata;
 using RunUnitVersion = Lorlemex.NpxMap.QC.RunUnitVersion;
 using SampleId = Lorlemex.NpxMap.Common.SampleId;
 using SampleType = Lorlemex.NpxMap.Common.SampleType;
-using User = Lorlemex.NpxMap.Common.User;
+using User = Lorlemex.NpxMap.Project.User;
 using Well = Lorlemex.NpxMap.Common.Well;
 using WellIndex = Lorlemex.NpxMap.Common.WellIndex;
 

@@ -1,6 +1,7 @@
 using System.Diagnostics.CodeAnalysis;
 using System.Text.Json;
 using System.Text.RegularExpressions;
+using Lorlemex.NpxMap.Common;
 using Lorlemex.NpxMap.Project.Legacy.Model;
 using User = Lorlemex.NpxMap.Project.Legacy.Model.User;
 
@@ -100,8 +101,8 @@ public static class ExploreProjectDataExtensions
                     Timestamp = DateTime.UtcNow,
                     User = new User
                     {
-                        Id = Common.User.CurrentUser.Id,
-                        Name = Common.User.CurrentUser.Name
+                        Id = Project.User.CurrentUser.Id,
+                        Name = Project.User.CurrentUser.Name
                     },
                     Reason =
                         $"Old project name \"{oldName}\" was replaced with \"{projectData.ProjectName}\""
@@ -192,11 +193,11 @@ public static class ExploreProjectDataExtensions
 
     private static void MigrateProjectState(this ProjectData projectData)
     {
-        // Only a true value moves the project to Published; false or a missing field leaves the
-        // state as it is.
+        // Only a true value moves the project to Locked (finalized); false or a missing field leaves
+        // the state as it is.
         if (projectData.TryGetOldBooleanField("finalized", out var oldFinalized) && oldFinalized!.Value)
         {
-            projectData.ProjectState = Common.ProjectState.Published;
+            projectData.ProjectState = Common.ProjectState.Locked;
         }
     }
 }

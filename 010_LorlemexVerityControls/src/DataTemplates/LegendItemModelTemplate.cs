@@ -19,7 +19,7 @@ public class LegendItemModelTemplate
         get
         {
             return new FuncDataTemplate<LegendItemModel>(
-                (legendItem, _) => legendItem is not null,
+                legendItem => legendItem is not null,
                 BuildLegendItem);
         }
     }

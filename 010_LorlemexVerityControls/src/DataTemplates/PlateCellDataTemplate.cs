@@ -65,7 +65,7 @@ public class PlateCellDataTemplate
     {
         var textBlock = new TextBlock
         {
-            Name = headerModel.PlateType == PlateKind.PlateLayoutMap ? "PlateLayoutHeader" : "PlateDataHeader",
+            Name = headerModel.PlateType == PlateType.PlateLayoutMap ? "PlateLayoutHeader" : "PlateDataHeader",
             Text = headerModel.Header,
             HorizontalAlignment = HorizontalAlignment.Center,
             VerticalAlignment = VerticalAlignment.Bottom,
@@ -85,7 +85,7 @@ public class PlateCellDataTemplate
     {
         var textBlock = new TextBlock
         {
-            Name = headerModel.PlateType == PlateKind.PlateLayoutMap ? "PlateLayoutHeader" : "PlateDataHeader",
+            Name = headerModel.PlateType == PlateType.PlateLayoutMap ? "PlateLayoutHeader" : "PlateDataHeader",
             Text = headerModel.Header,
             HorizontalAlignment = HorizontalAlignment.Left,
             VerticalAlignment = VerticalAlignment.Center,

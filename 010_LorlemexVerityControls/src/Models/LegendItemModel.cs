@@ -1,4 +1,3 @@
-using Lorlemex.Verity.Controls.Shapes;
 namespace Lorlemex.Verity.Controls.Models;
 
 /// <summary>

@@ -134,7 +134,7 @@ public class CreateProjectCommand : ICommand
         var projectName = new ProjectName(this.Name);
 
         // The project is always created as the HT product, whatever product the lots belong to.
-        var project = this.projectFactory.Create(ProductType.Lorlemex_Explore_HT, Path.Combine(this.Output.FullName, projectName.Value));
+        var project = this.projectFactory.Create(ProductType.ExploreHT, Path.Combine(this.Output.FullName, projectName.Value));
         project.ProjectInformation.ProjectName = new ProjectName(this.Name);
 
         var runUnitResults = new List<Task<RunUnitResult>>();
@@ -213,7 +213,7 @@ public class CreateProjectCommand : ICommand
                 {
                     PlateLayout = c.PlateLayout.PlateId,
                     LibraryNumber = new LibraryNumber(1),
-                    IndexPlate = i < 8 ? IndexPlateName.NPX_K9268 : IndexPlateName.NPX_K9269,
+                    IndexPlate = i < 8 ? IndexPlateName.IndexPlateA : IndexPlateName.IndexPlateB,
                     Panel = c.Lot.Panel,
                 });
             }

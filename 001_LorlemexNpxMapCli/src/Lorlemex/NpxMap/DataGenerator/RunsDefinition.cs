@@ -12,8 +12,8 @@ internal class RunsDefinition
     {
         this.ProjectName = new ProjectName(projectName);
         // Product type and normalization are fixed here, regardless of the DarIds passed in.
-        this.ProductType = ProductType.Lorlemex_Explore_HT;
-        this.Normalization = NormalizationType.NPX;
+        this.ProductType = ProductType.ExploreHT;
+        this.Normalization = NormalizationType.Intensity;
         // The list is kept by reference, not copied, so later changes to the caller's list show up
         // in the definition.
         this.SelectedDataAnalysisRefIds = selectedDataAnalysisRefIds;

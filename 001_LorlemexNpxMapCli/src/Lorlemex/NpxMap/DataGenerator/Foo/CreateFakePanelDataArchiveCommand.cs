@@ -77,8 +77,8 @@ public class CreateFakePanelDataArchiveCommand : ICommand
     {
         // Both lists are indexed by the loop index 0 to 7, so their order must match each other.
         // Their length of 8 must match the count that ValidateOptions enforces.
-        var blocks = new List<Block> {Block.Block1, Block.Block2, Block.Block3, Block.Block4, Block.Block5, Block.Block6, Block.Block7, Block.Block8};
-        var panels = new List<Panel> {Panel.HtBlock1, Panel.HtBlock2, Panel.HtBlock3, Panel.HtBlock4, Panel.HtBlock5, Panel.HtBlock6, Panel.HtBlock7, Panel.HtBlock8};
+        var blocks = new List<Block> {Block.Block_1, Block.Block_2, Block.Block_3, Block.Block_4, Block.Block_5, Block.Block_6, Block.Block_7, Block.Block_8};
+        var panels = new List<Panel> {Panel.Block_1, Panel.Block_2, Panel.Block_3, Panel.Block_4, Panel.Block_5, Panel.Block_6, Panel.Block_7, Panel.Block_8};
         var lots = new Dictionary<DarId, Lot>();
 
         // Starts at 3 and is incremented before use, so the first generated assay is number 4.
@@ -99,9 +99,9 @@ public class CreateFakePanelDataArchiveCommand : ICommand
                 assayId++;
                 assays.Add(new Assay
                 {
-                    AssayCategory = AssayCategory.Assay,
+                    AssayCategory = AssayCategory.Included,
                     AssayName = new AssayName($"Assay{assayId}"),
-                    AssayType = AssayType.Normal,
+                    AssayType = AssayType.Assay,
                     Block = blocks[i],
                     ForwardBarcode = new ForwardBarcode($"FB{assayId:D4}"),
                     ReverseBarcode = new ReverseBarcode($"RB{assayId:D4}"),
@@ -124,14 +124,14 @@ public class CreateFakePanelDataArchiveCommand : ICommand
                 CorrelationAssays = [],
                 CVAssays = assays.GetRange(0, 21).Select(a => a.AssayName).ToHashSet(),
                 Panel = panels[i],
-                ProductType = ProductType.Main,
+                ProductType = ProductType.ExploreHT,
                 DarId = darId,
                 AmplificationControls = [
                     new ControlAssay
                     {
                         // The three control assays are identical in every lot except for Block.
                         // They share names, barcodes and LorlemexIds across all eight blocks.
-                        AssayCategory = AssayCategory.Assay,
+                        AssayCategory = AssayCategory.Included,
                         AssayName = new AssayName("Amplification Control 1"),
                         AssayType = AssayType.AmplificationControl,
                         Block = blocks[i],
@@ -147,7 +147,7 @@ public class CreateFakePanelDataArchiveCommand : ICommand
                 ExtensionControls = [
                     new ControlAssay
                     {
-                        AssayCategory = AssayCategory.Assay,
+                        AssayCategory = AssayCategory.Included,
                         AssayName = new AssayName("Extension Control 1"),
                         AssayType = AssayType.ExtensionControl,
                         Block = blocks[i],
@@ -163,7 +163,7 @@ public class CreateFakePanelDataArchiveCommand : ICommand
                 IncubationControls = [
                     new ControlAssay
                     {
-                        AssayCategory = AssayCategory.Assay,
+                        AssayCategory = AssayCategory.Included,
                         AssayName = new AssayName("Incubation Control 1"),
                         AssayType = AssayType.IncubationControl,
                         Block = blocks[i],
@@ -244,7 +244,7 @@ public class CreateFakePanelDataArchiveCommand : ICommand
                         CorrelationAssays = [],
                         CVAssays = [],
                         DarId = new DarId("cardioX"),
-                        ProductType = ProductType.Explore,
+                        ProductType = ProductType.Explore3072,
                         ExtensionControls = [],
                         IncubationControls = [],
                         Panel = Panel.Cardiometabolic,
@@ -260,7 +260,7 @@ public class CreateFakePanelDataArchiveCommand : ICommand
                         CorrelationAssays = [],
                         CVAssays = [],
                         DarId = new DarId("infX"),
-                        ProductType = ProductType.Explore,
+                        ProductType = ProductType.Explore3072,
                         ExtensionControls = [],
                         IncubationControls = [],
                         Panel = Panel.Inflammation,
@@ -276,7 +276,7 @@ public class CreateFakePanelDataArchiveCommand : ICommand
                         CorrelationAssays = [],
                         CVAssays = [],
                         DarId = new DarId("neuX"),
-                        ProductType = ProductType.Explore,
+                        ProductType = ProductType.Explore3072,
                         ExtensionControls = [],
                         IncubationControls = [],
                         Panel = Panel.Neurology,
@@ -292,7 +292,7 @@ public class CreateFakePanelDataArchiveCommand : ICommand
                         CorrelationAssays = [],
                         CVAssays = [],
                         DarId = new DarId("oncX"),
-                        ProductType = ProductType.Explore,
+                        ProductType = ProductType.Explore3072,
                         ExtensionControls = [],
                         IncubationControls = [],
                         Panel = Panel.Oncology,
@@ -308,10 +308,10 @@ public class CreateFakePanelDataArchiveCommand : ICommand
                         CorrelationAssays = [],
                         CVAssays = [],
                         DarId = new DarId("cardioIIX"),
-                        ProductType = ProductType.Explore,
+                        ProductType = ProductType.Explore3072,
                         ExtensionControls = [],
                         IncubationControls = [],
-                        Panel = Panel.CardiometabolicII,
+                        Panel = Panel.Cardiometabolic_II,
                         Version = CurrentVersion
                     }
                 },
@@ -324,10 +324,10 @@ public class CreateFakePanelDataArchiveCommand : ICommand
                         CorrelationAssays = [],
                         CVAssays = [],
                         DarId = new DarId("infIIX"),
-                        ProductType = ProductType.Explore,
+                        ProductType = ProductType.Explore3072,
                         ExtensionControls = [],
                         IncubationControls = [],
-                        Panel = Panel.InflammationII,
+                        Panel = Panel.Inflammation_II,
                         Version = CurrentVersion
                     }
                 },
@@ -340,10 +340,10 @@ public class CreateFakePanelDataArchiveCommand : ICommand
                         CorrelationAssays = [],
                         CVAssays = [],
                         DarId = new DarId("neuIIX"),
-                        ProductType = ProductType.Explore,
+                        ProductType = ProductType.Explore3072,
                         ExtensionControls = [],
                         IncubationControls = [],
-                        Panel = Panel.NeurologyII,
+                        Panel = Panel.Neurology_II,
                         Version = CurrentVersion
                     }
                 },
@@ -356,10 +356,10 @@ public class CreateFakePanelDataArchiveCommand : ICommand
                         CorrelationAssays = [],
                         CVAssays = [],
                         DarId = new DarId("oncIIX"),
-                        ProductType = ProductType.Explore,
+                        ProductType = ProductType.Explore3072,
                         ExtensionControls = [],
                         IncubationControls = [],
-                        Panel = Panel.OncologyII,
+                        Panel = Panel.Oncology_II,
                         Version = CurrentVersion
                     }
                 }

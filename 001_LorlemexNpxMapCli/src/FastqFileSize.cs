@@ -1,0 +1,11 @@
+namespace Lorlemex.NpxMap.Cli;
+
+/// <summary>
+/// How many reads each generated sequence gets.
+/// </summary>
+public enum FastqFileSize
+{
+    Small,
+    Medium,
+    Large
+}

@@ -1,0 +1,50 @@
+using Lorlemex.NpxMap.Common;
+using Lorlemex.NpxMap.PreProcessing;
+
+namespace Lorlemex.NpxMap.Tests.PreProcessing;
+
+/// <summary>
+/// Matching of sequencer reads and trimmer rows to assay and index barcodes.
+/// </summary>
+public class BarcodeMatchingTests
+{
+    private static UltimaTrimmerFile.TrimmerRecord Row(string forward, string reverse) =>
+        new() { ForwardBarcodes = forward, ReverseBarcodes = reverse, SampleIndex = "i5001", Count = 7 };
+
+    [Fact]
+    public void TrimmerRowWithOneSharedAssayIndexMatchesThatAssay()
+    {
+        Assert.True(UltimaTrimmerFile.TryGetMatchedBarcode(Row("FB100012+FB100040", "RB100012"), out var record));
+        Assert.Equal(
+            new BarcodeRecord(new ForwardBarcode("FB100012"), new ReverseBarcode("RB100012"), new IndexBarcode("i5001")),
+            record);
+    }
+
+    [Theory]
+    [InlineData("FB100012", "RB100040")]
+    [InlineData("FB100012+FB100040", "RB100040+RB100012")]
+    public void TrimmerRowWithNoneOrSeveralSharedAssayIndicesIsRejected(string forward, string reverse) =>
+        Assert.False(UltimaTrimmerFile.TryGetMatchedBarcode(Row(forward, reverse), out _));
+
+    [Fact]
+    public void ReadsOf24And66CyclesMapToTheSameDatapoint()
+    {
+        var key = new Sequence24("ACGTACGTTTGGCCAACCAGAGGT");
+        var counts = new Dictionary<ISequence, int> { [key] = 0 };
+        string read66 = "ACGTACGT" + new string('G', 20) + "TTGGCCAA" + new string('C', 22) + "CCAGAGGT";
+
+        Fastq.MapDarkCycles24(counts, [new Read(key.Value), new Read("ACGTACGTTTGGCCAACCAGAGGA")]);
+        Fastq.MapCycles66(counts, [new Read(read66)]);
+
+        Assert.Equal(2, counts[key]);
+    }
+
+    [Theory]
+    [InlineData("TACGTGCAAG", true)]  // exact
+    [InlineData("TACGTGCAGT", true)]  // one base of the AA homopolymer missing
+    [InlineData("TTACGTGCAAG", true)] // one extra base repeated before the expected one
+    [InlineData("TTCGTGCAAG", false)] // a substituted base
+    public void HomopolymerIndexComparisonAllowsOneError(string read, bool matches) =>
+        Assert.Equal(matches,
+            HomopolymerCorrection.CompareIndex(new SeqIndexC3T(new IndexSequence("ACGTGCAA")), new SeqIndexRead(read)));
+}
