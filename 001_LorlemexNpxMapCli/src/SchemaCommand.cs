@@ -9,7 +9,7 @@ using Lorlemex.NpxMap.Cli.Dto;
 namespace Lorlemex.NpxMap.Cli;
 
 using static PropertyNameResolvers;
-using static JsonSchemaBuilderExtensions;
+using static Json.Schema.Generation.JsonSchemaBuilderExtensions;
 
 [Command("schema", Description = "Outputs the json schema for different command input types")]
 [ReadmeDescription("Outputs the json schema for different command input types")]

@@ -79,6 +79,26 @@ public partial class PlateLayout
     }
 
     /// <summary>
+    /// Only checked when both layouts carry metadata; the same sample plate may not be run twice on
+    /// the same flowcell side.
+    /// </summary>
+    public void ValidateSamplePlate(PlateLayout other)
+    {
+        if (!IsLorlemexPlateLayout || !other.IsLorlemexPlateLayout)
+        {
+            return;
+        }
+
+        if (SamplePlate == other.SamplePlate &&
+            PlateMetaData!.RunIdentifier == other.PlateMetaData!.RunIdentifier &&
+            PlateMetaData.FlowcellSide == other.PlateMetaData.FlowcellSide)
+        {
+            throw new PlateLayoutImportException(
+                $"Sample plate {SamplePlate} already exists on another plate layout for flowcell {PlateMetaData.RunIdentifier}");
+        }
+    }
+
+    /// <summary>
     /// Only checked when both layouts carry metadata; two such layouts may not share a sample
     /// source plate.
     /// </summary>

@@ -400,9 +400,8 @@ internal class RecordGenerator<T>
 			};
 
 			var assayIndex = 0;
-			// Hidden assays are skipped here, while GetRecordsToBeWritten counts with
-			// applyHiddenStatus false, so the pre-check can only overestimate the rows actually
-			// written.
+			// Every assay, excluded ones too, is written, as in the parquet export and as
+			// GetRecordsToBeWritten counts them.
 			foreach (var assay in block.GetAllAssays(includeAll: true))
 			{
 				SampleExportData sampleExportData = new()

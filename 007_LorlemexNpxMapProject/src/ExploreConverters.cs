@@ -425,8 +425,8 @@ public static class ExploreConverters
                 blockData.AssayQcWarnings.Add((int)warning);
             }
 
-            // Excluded assays that carry a reason are kept so their exclusion survives a reload.
-            foreach (var assay in block.GetNonControlAssays(includeExcludedWithReason: true))
+            // Assays of every category are kept so they survive a reload.
+            foreach (var assay in block.GetNonControlAssays(includeAll: true))
             {
                 blockData.Assays.Add(assay.Into());
             }

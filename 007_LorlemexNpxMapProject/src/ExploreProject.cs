@@ -295,9 +295,9 @@ internal class ExploreProject : IExploreProject
             foreach (var existingPlateLayout in _data.PlateLayouts.Values)
             {
                 // Each existing layout is checked against the new one; the 3072 sample source
-                // check applies only to Npx projects.
+                // check applies only to Explore 3072 projects.
                 plateLayout.ValidateSamplePlate(existingPlateLayout);
-                if (ProductType == ProductType.Npx)
+                if (ProductType == ProductType.Explore3072)
                 {
                     plateLayout.ValidateSampleSourcePlate3072(existingPlateLayout);
                 }
@@ -623,7 +623,7 @@ internal class ExploreProject : IExploreProject
             // Sample, plate control, control and negative wells always count; empty wells count
             // only without ExcludeEmptyWells.
             var numberOfSamples = _data.PlateLayouts[runUnit.PlateId].Wells
-                .Count(w => w.SampleType is SampleType.Sample or SampleType.PlateControl or SampleType.Control or SampleType.Negative ||
+                .Count(w => w.SampleType is SampleType.Sample or SampleType.PlateControl or SampleType.SampleControl or SampleType.NegativeControl ||
                             (!datapointFilter.HasFlag(DatapointFilter.ExcludeEmptyWells) && w.SampleType is SampleType.Empty));
             
             // Example: 92 counted assays on a plate layout with 88 counted wells adds 8096

@@ -8,6 +8,13 @@ public partial class ProjectFieldOperation : ProjectOperationBase
 {
     private readonly ProjectField _field;
     private readonly IStringType _obj;
+
+    public ProjectFieldOperation(ProjectField field, IStringType? obj)
+        : base($"Changed {field} to {obj}")
+    {
+        _field = field;
+        _obj = obj!;
+    }
     
     /// <summary>
     /// Replays the change through the ProjectInformation setter, so the setter's change check and

@@ -11,7 +11,7 @@ internal class ProjectInformation : IProjectInformation
 {
     private ProjectName _projectName = ProjectName.CreateDefault();
     private SampleMatrix? _sampleMatrix;
-    private NormalizationType _normalizationType = NormalizationType.Npx;
+    private NormalizationType _normalizationType = NormalizationType.PlateControl;
     private Name? _customerName;
     private Email? _customerEmail;
     private Name? _businessDevelopmentManagerName;
@@ -211,7 +211,7 @@ internal class ProjectInformation : IProjectInformation
     public IEnumerable<ProjectComment> Comments => _comments;
 
     /// <summary>
-    /// Starts from the defaults: the default project name, Npx normalization, and empty comments
+    /// Starts from the defaults: the default project name, plate control normalization, and empty comments
     /// and annotations.
     /// </summary>
     public ProjectInformation(IHistory history)

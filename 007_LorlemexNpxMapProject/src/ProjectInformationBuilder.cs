@@ -12,7 +12,7 @@ internal class ProjectInformationBuilder
 {
     private ProjectName _projectName = ProjectName.CreateDefault();
     private SampleMatrix? _sampleMatrix;
-    private NormalizationType _normalizationType = NormalizationType.Npx;
+    private NormalizationType _normalizationType = NormalizationType.PlateControl;
     private Name? _customerName;
     private Email? _customerEmail;
     private Name? _businessDevelopmentManagerName;

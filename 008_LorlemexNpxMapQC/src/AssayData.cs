@@ -50,7 +50,7 @@ public class AssayData
             .Zip(filter.Value, (npx, retained) => (npx, retained))
             .Where(tuple => tuple.retained)
             .Select(tuple =>
-                projectNormalization == NormalizationType.INT && !bimodalAssays.Contains(AssayName)
+                projectNormalization == NormalizationType.Intensity && !bimodalAssays.Contains(AssayName)
                     ? tuple.npx.npxIntNorm.Value
                     : tuple.npx.npxPcNorm.Value
             );
@@ -84,20 +84,20 @@ public class AssayData
                     sampleTypes,
                     filter.Value.AsEnumerable())
                 .Where(x => x.Item3)
-                .Select(x => x.Item2 == SampleType.SAMPLE_CONTROL ? double.NaN : x.Item1.Value);
+                .Select(x => x.Item2 == SampleType.SampleControl ? double.NaN : x.Item1.Value);
     }
 
     public IEnumerable<double> GetFilteredNoQcPcNorm(RunUnitData runUnit, SampleFilter filter)
     {
-        var plateControlsFilter = runUnit.GetSampleFilter(SampleType.PLATE_CONTROL);
+        var plateControlsFilter = runUnit.GetSampleFilter(SampleType.PlateControl);
 
         var samples = new List<SampleType>
-            { SampleType.SAMPLE, SampleType.PLATE_CONTROL, SampleType.NEGATIVE_CONTROL, SampleType.PLATE_CONTROL_BLANK };
+            { SampleType.Sample, SampleType.PlateControl, SampleType.NegativeControl, SampleType.SampleControl };
         var sampleFilter = runUnit.GetSampleFilter(samples);
 
         // Without plate controls there is no median to normalize against, so each kept well gets
         // NaN; for 5 kept wells that is 5 NaNs.
-        if (AssayCategory != AssayCategory.NPX || !plateControlsFilter.Value.Contains(true))
+        if (AssayCategory != AssayCategory.Included || !plateControlsFilter.Value.Contains(true))
         {
             return Enumerable.Repeat(double.NaN, filter.Value.Count(x => x));
         }
@@ -123,13 +123,13 @@ public class AssayData
 
     public IEnumerable<double> GetFilteredNoQcIntNorm(RunUnitData runUnit, Lot lot, SampleFilter filter)
     {
-        var samplesFilter = runUnit.GetSampleFilter(SampleType.SAMPLE);
+        var samplesFilter = runUnit.GetSampleFilter(SampleType.Sample);
 
         var samples = new List<SampleType>
-            { SampleType.SAMPLE, SampleType.PLATE_CONTROL, SampleType.NEGATIVE_CONTROL, SampleType.PLATE_CONTROL_BLANK };
+            { SampleType.Sample, SampleType.PlateControl, SampleType.NegativeControl, SampleType.SampleControl };
         var sampleFilter = runUnit.GetSampleFilter(samples);
 
-        if (AssayCategory != AssayCategory.NPX)
+        if (AssayCategory != AssayCategory.Included)
         {
             return Enumerable.Repeat(double.NaN, filter.Value.Count(x => x)).ToList();
         }

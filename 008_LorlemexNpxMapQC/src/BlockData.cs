@@ -39,12 +39,12 @@ public class BlockData
     public IEnumerable<AssayData> GetNonControlAssaysPassedQc() =>
          GetAllAssays()
             .Zip(AssayQcWarns, (assay, assayQcWarn) => (assay, assayQcWarn))
-            .Where(x => x.assay.AssayType==AssayType.Npx)
+            .Where(x => x.assay.AssayType==AssayType.Assay)
             .Where(x => x.assayQcWarn == AssayQcWarn.PASS)
             .Select(x => x.assay);
 
     public IEnumerable<AssayData> GetNonControlAssays(bool includeAll = false) =>
-        Assays.Where(x=> includeAll || x.AssayCategory == AssayCategory.Regular);
+        Assays.Where(x=> includeAll || x.AssayCategory == AssayCategory.Included);
 
     public IEnumerable<AssayData> GetCVAssays(Lot lot) => Assays.Where(x => lot.IsCVAssay(x.AssayName));
     /// <summary>

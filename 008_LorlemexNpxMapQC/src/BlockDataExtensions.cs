@@ -309,7 +309,7 @@ public static class BlockDataExtensions
                     SampleType.Sample => SampleBlockQcStatus.LowIncCtrlRatioWarning,
                     SampleType.NegativeControl => SampleBlockQcStatus.LowIncCtrlRatioFail,
                     SampleType.PlateControl => SampleBlockQcStatus.LowIncCtrlRatioFail,
-                    SampleType.DeliveryControl => SampleBlockQcStatus.LowIncCtrlRatioFail,
+                    SampleType.SampleControl => SampleBlockQcStatus.LowIncCtrlRatioFail,
                     _ => SampleBlockQcStatus.NA
                 };
             }
@@ -404,7 +404,7 @@ public static class BlockDataExtensions
             SampleType.Sample,
             SampleType.PlateControl,
             SampleType.NegativeControl,
-            SampleType.DeliveryControl
+            SampleType.SampleControl
         };
         SampleFilter calculateNpxPcNormFilter = runUnit.GetSampleFilterNoFailed(block, sampleTypesForNormalization);
 
@@ -440,7 +440,7 @@ public static class BlockDataExtensions
             SampleType.Sample,
             SampleType.PlateControl,
             SampleType.NegativeControl,
-            SampleType.DeliveryControl
+            SampleType.SampleControl
         };
         SampleFilter calculateNpxIntNormFilter = runUnit.GetSampleFilterNoFailed(block, sampleTypesForNormalization);
 
@@ -474,7 +474,7 @@ public static class BlockDataExtensions
     {
         SampleFilter filterForSystematicEffects = runUnit.GetSampleFilter(new List<SampleType>
         {
-            SampleType.DeliveryControl,
+            SampleType.SampleControl,
             SampleType.Sample,
             SampleType.NegativeControl,
             SampleType.PlateControl
@@ -586,7 +586,7 @@ public static class BlockDataExtensions
 
     internal static void CalculateIntraCV(this BlockData block, RunUnitData runUnit, Lot lot)
     {
-        SampleFilter intraCvFilter = runUnit.GetSampleFilterNoFailed(block, SampleType.DeliveryControl);
+        SampleFilter intraCvFilter = runUnit.GetSampleFilterNoFailed(block, SampleType.SampleControl);
         foreach (var assay in block.GetNonControlAssays())
         {
             if (lot.IsCVAssay(assay.AssayName))

@@ -142,7 +142,7 @@ namespace Lorlemex.NpxMap.QC
         {
             // Includes samples, negative controls, plate controls and empty wells, so only failed
             // wells are left out.
-            SampleFilter filter = GetSampleFilterNoFailed(block: block, [SampleType.Sample, SampleType.NegativeControl, SampleType.Pc, SampleType.Empty]);
+            SampleFilter filter = GetSampleFilterNoFailed(block: block, [SampleType.Sample, SampleType.NegativeControl, SampleType.PlateControl, SampleType.Empty]);
             return GetFilteredSamples(filter);
         }
 
@@ -171,7 +171,7 @@ namespace Lorlemex.NpxMap.QC
             new BlockData
             {
                 Block = block,
-                Assays = [.. lot.NonControlAssays(block, AssaySelection.UseLatestForEachBlock).Select(assay => CreateAssayData(assay, samples, countsLookup))],
+                Assays = [.. lot.NonControlAssays(block, AssaySelection.AllWithCounts).Select(assay => CreateAssayData(assay, samples, countsLookup))],
                 AmpCtrl = CreateAssayData(lot.AmplificationControl(block),samples, countsLookup),
                 ExtCtrl = CreateAssayData(lot.ExtensionControl(block),samples, countsLookup),
                 IncCtrl = CreateAssayData(lot.IncubationControl(block), samples, countsLookup),

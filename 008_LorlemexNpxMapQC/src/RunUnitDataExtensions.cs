@@ -17,13 +17,13 @@ namespace Lorlemex.NpxMap.QC
             var sampleTypes = runUnit.GetAllSamples().Select(sample => sample.SampleType).ToList();
 
             // Calculate and check count on samples
-            var ncCountsFilter = runUnit.GetSampleFilter([SampleType.NC, SampleType.CALIBRATOR]);
-            var ncFilter = runUnit.GetSampleFilter(SampleType.NC);
-            var pcFilter = runUnit.GetSampleFilter(SampleType.PC);
+            var ncCountsFilter = runUnit.GetSampleFilter([SampleType.NegativeControl, SampleType.Empty]);
+            var ncFilter = runUnit.GetSampleFilter(SampleType.NegativeControl);
+            var pcFilter = runUnit.GetSampleFilter(SampleType.PlateControl);
 
             // PC and SC samples are pooled for the count check, just as NC and calibrators are
             // pooled above.
-            var pcCountsFilter = runUnit.GetSampleFilter([SampleType.PC, SampleType.SC]);
+            var pcCountsFilter = runUnit.GetSampleFilter([SampleType.PlateControl, SampleType.SampleControl]);
 
             foreach (var block in runUnit.Blocks)
             {
@@ -32,7 +32,7 @@ namespace Lorlemex.NpxMap.QC
 
                 // Assay QC uses only the NC samples that have not failed in this block, so it must
                 // come after the counts QC.
-                var skipList = runUnit.GetSampleFilterNoFailed(block, SampleType.NC);
+                var skipList = runUnit.GetSampleFilterNoFailed(block, SampleType.NegativeControl);
                 block.PerformAssayQc(skipList);
 
                 // Data transformation calculations
@@ -53,10 +53,10 @@ namespace Lorlemex.NpxMap.QC
         /// </summary>
         public static IEnumerable<QualityControlSummary> ToQualityControlSummary(this RunUnitData runUnit)
         {
-            var sampleFilter = runUnit.GetSampleFilter(SampleType.NPX);
-            var pcFilter = runUnit.GetSampleFilter(SampleType.PC);
-            var ncFilter = runUnit.GetSampleFilter(SampleType.NC);
-            var scFilter = runUnit.GetSampleFilter(SampleType.SC);
+            var sampleFilter = runUnit.GetSampleFilter(SampleType.Sample);
+            var pcFilter = runUnit.GetSampleFilter(SampleType.PlateControl);
+            var ncFilter = runUnit.GetSampleFilter(SampleType.NegativeControl);
+            var scFilter = runUnit.GetSampleFilter(SampleType.SampleControl);
 
 
             foreach (var block in runUnit.Blocks)

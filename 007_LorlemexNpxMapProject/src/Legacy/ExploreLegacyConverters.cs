@@ -46,8 +46,8 @@ public static class ExploreLegacyConverters
     {
         return sampleType switch
         {
-            "Control" => SampleType.Control,
-            "ManuallyNotUsed" => SampleType.Outlier,
+            "Control" => SampleType.SampleControl,
+            "ManuallyNotUsed" => SampleType.NotUsed,
             _ => Enum.Parse<SampleType>(sampleType)
         };
     }

@@ -99,7 +99,7 @@ public static class ExploreProjectDataExtensions
                 projectData.Events.Add(new Model.ProjectEvent
                 {
                     Timestamp = DateTime.UtcNow,
-                    User = new User
+                    User = new Model.User
                     {
                         Id = Project.User.CurrentUser.Id,
                         Name = Project.User.CurrentUser.Name
@@ -133,7 +133,7 @@ public static class ExploreProjectDataExtensions
             projectData.Comments.Add(new Model.ProjectComment
             {
                 Timestamp = DateTime.UtcNow,
-                User = new User
+                User = new Model.User
                 {
                     Id = "0",
                     Name = "Unknown user"

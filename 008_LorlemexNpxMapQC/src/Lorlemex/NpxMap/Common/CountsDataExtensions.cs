@@ -14,7 +14,7 @@ public static class CountsDataExtensions
         // to a count of 1 per sample.
         if (!countsData.TryGetValue(assay.ForwardBarcode, out var assayCounts))
         {
-            if (assay.ForwardBarcode.ProductType == ProductType.Explore)
+            if (assay.ForwardBarcode.ProductType == ProductType.Explore3072)
             {
                 throw new CountsException($"Expected forward barcode {assay.ForwardBarcode} was not found in counts file");
             }
