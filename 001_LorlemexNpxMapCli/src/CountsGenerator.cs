@@ -234,6 +234,8 @@ public static partial class CountsGenerator
         {
             SampleType.PlateControl => GetPlateControlCounts(block, lot, AssayType.IncubationControl, sumCounts, statusEnum),
             SampleType.NegativeControl => GetNegativeControlCounts(block, lot, AssayType.IncubationControl, sumCounts, statusEnum),
+            SampleType.SampleControl => statusEnum.HasFlag(SampleBlockQcStatus.InvalidNegativeControlPassInc) ? 500 : 501,
+            SampleType.Empty => statusEnum.HasFlag(SampleBlockQcStatus.InvalidNegativeControlPassInc) ? 500 : 501,
             SampleType.Sample => GetSampleControlCounts(statusEnum, AssayType.IncubationControl),
             _ => throw new ExploreValidationException($"Sampletype {sampleType} not accepted")
         };
@@ -245,6 +247,8 @@ public static partial class CountsGenerator
         {
             SampleType.PlateControl => GetPlateControlCounts(block, lot, AssayType.AmplificationControl, sumCounts, statusEnum),
             SampleType.NegativeControl => GetNegativeControlCounts(block, lot, AssayType.AmplificationControl, sumCounts, statusEnum),
+            SampleType.SampleControl => statusEnum.HasFlag(SampleBlockQcStatus.InvalidNegativeControlPassAmp) ? 500 : 501,
+            SampleType.Empty => statusEnum.HasFlag(SampleBlockQcStatus.InvalidNegativeControlPassAmp) ? 500 : 501,
             SampleType.Sample => GetSampleControlCounts(statusEnum, AssayType.AmplificationControl),
             _ => throw new ExploreValidationException($"Sampletype {sampleType} not accepted")
         };
@@ -257,6 +261,8 @@ public static partial class CountsGenerator
         {
             SampleType.PlateControl => GetPlateControlCounts(block, lot, AssayType.ExtensionControl, sumCounts, statusEnum),
             SampleType.NegativeControl => GetNegativeControlCounts(block, lot, AssayType.ExtensionControl, sumCounts, statusEnum),
+            SampleType.SampleControl => statusEnum.HasFlag(SampleBlockQcStatus.InvalidNegativeControlPassExt) ? 1000 : 1001,
+            SampleType.Empty => statusEnum.HasFlag(SampleBlockQcStatus.InvalidNegativeControlPassExt) ? 1000 : 1001,
             SampleType.Sample => GetSampleControlCounts(statusEnum, AssayType.ExtensionControl),
             _ => throw new ExploreValidationException($"Sampletype {sampleType} not accepted")
         };
@@ -481,7 +487,7 @@ public static partial class CountsGenerator
         var lowNonControlAssayCount = (int)(nonControlAssaySumCounts / numNonControlAssays);
         var highNonControlAssayCount = lowNonControlAssayCount + 1;
 
-        var shouldAddControlCounts = well.SampleType is SampleType.NegativeControl;
+        var shouldAddControlCounts = well.SampleType is SampleType.NegativeControl or SampleType.SampleControl;
         var shouldNotPassQC = !statusEnum.HasFlag(SampleBlockQcStatus.InvalidNegativeControlPassFlag);
 
         // For negative controls without the pass flag, the even split is replaced: the high count

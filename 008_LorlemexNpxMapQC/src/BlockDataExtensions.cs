@@ -415,7 +415,7 @@ public static class BlockDataExtensions
             if (block.BlockQcStatus == BlockQCStatus.PASS)
             {
                 var plateControlExtNpxsMedian =
-                    assay.GetFilteredExtNpx(plateControlFilter).Median(convertToInt: false);
+                    assay.GetFilteredExtNpx(plateControlFilter).Median(false);
 
                 assay.NpxPcNorm = assay.GetExtNpx
                     .Zip(calculateNpxPcNormFilter.Value, (extNpx, calculate) => (extNpx, calculate))
@@ -454,7 +454,7 @@ public static class BlockDataExtensions
             else if (block.BlockQcStatus == BlockQCStatus.PASS && internalControlFilter.Value.Contains(true))
             {
                 double sampleExtNpxsMedian = assay.GetFilteredExtNpx(internalControlFilter)
-                    .Median(convertToInt: false);
+                    .Median(false);
 
                 assay.NpxIntNorm = assay.GetExtNpx
                     .Zip(calculateNpxIntNormFilter.Value, (extNpx, calculate) => (extNpx, calculate))

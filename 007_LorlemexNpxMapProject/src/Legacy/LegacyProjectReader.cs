@@ -40,7 +40,7 @@ internal static class LegacyProjectReader
 
     /// <summary>
     /// Builds an Explore 3072 project without a file path from the legacy data; the migration is
-    /// recorded as a pending operation, stored by the first save.
+    /// recorded as an event after the legacy ones, so a finalized project can be saved too.
     /// </summary>
     internal static IExploreProject Migrate(ProjectData projectData, string filePath, PanelService panelService,
         ILogger logger)
@@ -48,7 +48,9 @@ internal static class LegacyProjectReader
         projectData.Migrate();
 
         var productType = ProductType.Explore3072;
-        var history = new History(productType, panelService, projectData.Events.Into().ToList());
+        var history = new History(productType, panelService, projectData.Events.Into()
+            .Append(((IProjectOperation)new MigrateProjectOperation()).Event(SoftwareInformation.Current,
+                panelService.Version)).ToList());
         var projectInformation = new ProjectInformationBuilder(history)
             .WithProjectName(projectData.ProjectName)
             .WithSampleMatrix(projectData.SampleMatrix)
@@ -76,7 +78,6 @@ internal static class LegacyProjectReader
             })
         };
 
-        history.AddOperation(new MigrateProjectOperation());
         logger.LogInformation("Migrated legacy project at {File}", filePath);
         return new ExploreProject(productType, panelService, logger, runData, projectInformation, history,
             projectData.ProjectState);

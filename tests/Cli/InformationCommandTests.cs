@@ -1,0 +1,124 @@
+using System.Text.Json;
+
+namespace Lorlemex.NpxMap.Tests.Cli;
+
+/// <summary>
+/// Issue 8: both programs start, and the information commands (info, readme, schema, group
+/// commands, --help) do their job.
+/// </summary>
+public class InformationCommandTests : IDisposable
+{
+    private readonly string _dir = Directory.CreateTempSubdirectory("npx-cli-").FullName;
+
+    public void Dispose() => Directory.Delete(_dir, true);
+
+    [Fact]
+    public void Info_WithoutArchive_PrintsVersions()
+    {
+        var result = CliRunner.Run("info");
+
+        Assert.Equal(0, result.ExitCode);
+        using var json = JsonDocument.Parse(result.Output);
+        var versions = json.RootElement.GetProperty("versions");
+        Assert.Equal("1.0.0", versions.GetProperty("softwareVersion").GetString());
+        Assert.True(json.RootElement.TryGetProperty("panelDataError", out _));
+    }
+
+    [Fact]
+    public void Info_WithGeneratedArchive_ListsProductsAndLots()
+    {
+        var archive = Path.Combine(_dir, "panel.dat");
+        var generate = CliRunner.Run("generate", "fake-panel-data-archive", "-o", archive,
+            "-n", "21", "22", "23", "24", "25", "26", "27", "28", "-v", "1.0.0", "-m", "1.0.0");
+        Assert.True(generate.ExitCode == 0, generate.Error);
+
+        var result = CliRunner.Run("info", "-p", archive);
+
+        Assert.Equal(0, result.ExitCode);
+        using var json = JsonDocument.Parse(result.Output);
+        var products = json.RootElement.GetProperty("panelData").GetProperty("products").EnumerateArray().ToList();
+        Assert.Contains(products, p => p.GetProperty("product").GetString() == "ExploreHT");
+        var lots = products.SelectMany(p => p.GetProperty("panels").EnumerateArray())
+            .SelectMany(p => p.GetProperty("lots").EnumerateArray()).ToList();
+        Assert.Contains(lots, l => l.GetProperty("darId").GetString() == "D10000X"
+                                   && l.GetProperty("numberOfAssays").GetProperty("included").GetInt32() == 21);
+    }
+
+    [Fact]
+    public void Readme_PrintsEveryExternalVerbWithItsOptions()
+    {
+        var result = CliRunner.Run("readme");
+
+        Assert.Equal(0, result.ExitCode);
+        foreach (var verb in new[] { "info", "fastq", "ultima standard", "ultima merge", "runs", "project create", "project export", "schema", "readme" })
+        {
+            Assert.Contains("* " + verb, result.Output);
+        }
+        Assert.Contains("--panel-data-archive", result.Output);
+        Assert.Contains("--input", result.Output);
+    }
+
+    [Fact]
+    public void Readme_UnknownVerb_FailsWithMessage()
+    {
+        var result = CliRunner.Run("readme", "-v", "nosuchverb");
+
+        Assert.Equal(1, result.ExitCode);
+        Assert.Contains("Unknown verb: nosuchverb", result.Error);
+    }
+
+    [Theory]
+    [InlineData("fastq", "uniqueRunIdentifier")]
+    [InlineData("runs", "plateLayouts")]
+    [InlineData("create", "plateLayouts")]
+    public void Schema_PrintsJsonSchema(string type, string property)
+    {
+        var result = CliRunner.Run("schema", type);
+
+        Assert.Equal(0, result.ExitCode);
+        using var json = JsonDocument.Parse(result.Output);
+        Assert.True(json.RootElement.GetProperty("properties").TryGetProperty(property, out _));
+    }
+
+    [Theory]
+    [InlineData("project", "project create")]
+    [InlineData("generate", "generate fake-panel-data-archive")]
+    [InlineData("ultima", "ultima standard")]
+    [InlineData("verify", "verify assay-qc")]
+    [InlineData("benchmark", "benchmark run")]
+    public void GroupCommand_ListsItsSubcommands(string group, string subcommand)
+    {
+        var result = CliRunner.Run(group);
+
+        Assert.Equal(0, result.ExitCode);
+        Assert.Contains(subcommand, result.Output);
+    }
+
+    [Fact]
+    public void Help_PrintsRootHelpWithProductAttributes()
+    {
+        var result = CliRunner.Run("--help");
+
+        Assert.Equal(0, result.ExitCode);
+        Assert.Contains("NPX Map CLI", result.Output);
+        Assert.Contains("npx-map-cli", result.Output);
+        Assert.Contains("transform", result.Output);
+    }
+
+    [Fact]
+    public void ExternalProgram_RegistersItsElevenCommandsAndStarts()
+    {
+        var help = CliRunner.RunExternal("--help");
+        var info = CliRunner.RunExternal("info");
+
+        Assert.Equal(0, help.ExitCode);
+        foreach (var verb in new[] { "project", "ultima", "fastq", "info", "readme", "runs", "schema" })
+        {
+            Assert.Contains(verb, help.Output);
+        }
+        Assert.DoesNotContain("transform", help.Output);
+        Assert.Equal(0, CliRunner.RunExternal("project").ExitCode);
+        Assert.Equal(0, info.ExitCode);
+        Assert.Contains("softwareVersion", info.Output);
+    }
+}
