@@ -40,7 +40,7 @@ public class Batch : List<BatchEntry>
         return new Batch(
             records.Select(record =>
             {
-                BatchEntry entry = record;
+                BatchEntry entry = (BatchEntry)record;
                 entry.ResolveRelativePaths(root);
 
                 return entry;

@@ -198,7 +198,7 @@ public class BatchCommand : ICommand
         // The internal parquet file is always written, whichever export flags are set.
         var parquetFileName = Path.Join(outputDir.Value, OutputName + ".parquet");
         var parquetFile = new ParquetFile(projectMetadata, _panelService, runData);
-        parquetFile.WriteParquet(parquetFileName, ExportProfile.CliInternal);
+        parquetFile.WriteParquet(parquetFileName, ExportProfile.CliDataExportFileInternal);
 
         if (ExportCVSummary)
         {
@@ -213,14 +213,14 @@ public class BatchCommand : ICommand
         // file name.
         if (ExportAll)
         {
-            var allParquetFileName = Path.Join(outputDir.Value, ExportFileType.AnalysisReport.ToFileName());
-            parquetFile.WriteParquet(allParquetFileName, ExportProfile.AnalysisReport);
+            var allParquetFileName = Path.Join(outputDir.Value, ExportFileType.CliDataExport.ToFileName(""));
+            parquetFile.WriteParquet(allParquetFileName, ExportProfile.CliDataExportFile);
 
-            var npxParquetFileName = Path.Join(outputDir.Value, ExportFileType.Npx.ToFileName());
-            parquetFile.WriteParquet(npxParquetFileName, ExportProfile.NpxFile);
+            var npxParquetFileName = Path.Join(outputDir.Value, ExportFileType.Npx.ToFileName(""));
+            parquetFile.WriteParquet(npxParquetFileName, ExportProfile.NPXFile);
 
-            var extNpxParquetFileName = Path.Join(outputDir.Value, ExportFileType.ExtendedNpx.ToFileName());
-            parquetFile.WriteParquet(extNpxParquetFileName, ExportProfile.ExtendedNpxFile);
+            var extNpxParquetFileName = Path.Join(outputDir.Value, ExportFileType.ExtendedNpx.ToFileName(""));
+            parquetFile.WriteParquet(extNpxParquetFileName, ExportProfile.ExtendedNPXFile);
         }
 
         return ValueTask.CompletedTask;

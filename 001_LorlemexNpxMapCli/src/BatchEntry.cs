@@ -33,7 +33,7 @@ public class BatchEntry
     public PlateLayout GetPlateLayout(ILogger logger)
     {
         var plateLayoutResult = Parsers
-            .ParsePlateLayout(PlateLayoutFile, plateId: PlateId);
+            .ParsePlateLayout(PlateLayoutFile, name: PlateId);
         plateLayoutResult.LogWarning(logger);
         return plateLayoutResult.PlateLayout;
     }

@@ -16,11 +16,11 @@ public static class ColumnScopeExtensions
             ColumnScope.Plate => "plate",
             ColumnScope.AssayPlate => "assay-plate",
             ColumnScope.Library => "library",
-            ColumnScope.Run => "run unit",
+            ColumnScope.RunUnit => "run unit",
             ColumnScope.Block => "block",
             ColumnScope.Sample => "sample",
             ColumnScope.Assay => "assay",
-            ColumnScope.DataPoint => "datapoint",
+            ColumnScope.Datapoint => "datapoint",
             _ => throw new InvalidOperationException($"Unknown {nameof(ColumnScope)}: {scope}"),
         };
 }

@@ -17,7 +17,7 @@ public static partial class CountsGenerator
     /// Builds the counts for the chosen scenario and writes them as a semicolon-separated file to
     /// countFile.FilePath. Any value without its own case falls through to the flag-driven counts.
     /// </summary>
-    public static void WriteCountRecords(CountFile countFile, bool addNoiseCV, GenerateCountType generateCountType, Random random)
+    public static void WriteCountRecords(this CountFile countFile, bool addNoiseCV, GenerateCountType generateCountType, Random random)
     {
         List<CountsRecord> countRecords;
 

@@ -171,17 +171,17 @@ public static class ExploreHTSpotCheckData
             // Initialize SpotChecks
             SpotChecks = new List<SpotCheckEntry>(capacity: 11)
             {
-                new SpotCheckEntry(lorlemexId: new LorlemexId("OID45296"), new DarId("D60001"), uniprotId: new AssayName("WARS1")),
-                new SpotCheckEntry(lorlemexId: new LorlemexId("OID42282"), new DarId("D30002"), uniprotId: new AssayName("CERT1")),
-                new SpotCheckEntry(lorlemexId: new LorlemexId("OID44431"), new DarId("D50002"), uniprotId: new AssayName("MARS1")),
-                new SpotCheckEntry(lorlemexId: new LorlemexId("OID43741"), new DarId("D40003"), uniprotId: new UniprotId("P0DPI2")),
-                new SpotCheckEntry(lorlemexId: new LorlemexId("OID43741"), new DarId("D40003"), uniprotId: new AssayName("GATD3")),
-                new SpotCheckEntry(lorlemexId: new LorlemexId("OID43232"), new DarId("D30004"), uniprotId: new UniprotId("Q13114")),
-                new SpotCheckEntry(lorlemexId: new LorlemexId("OID43232"), new DarId("D30004"), uniprotId: new AssayName("TRAF3")),
-                new SpotCheckEntry(lorlemexId: new LorlemexId("OID44095"), new DarId("D40004"), uniprotId: new UniprotId("Q8WXW3")),
-                new SpotCheckEntry(lorlemexId: new LorlemexId("OID44095"), new DarId("D40004"), uniprotId: new AssayName("PIBF1")),
-                new SpotCheckEntry(lorlemexId: new LorlemexId("OID45440"), new DarId("D80004"), uniprotId: new UniprotId("O75882")),
-                new SpotCheckEntry(lorlemexId: new LorlemexId("OID45440"), new DarId("D80004"), uniprotId: new AssayName("ATRN")),
+                new SpotCheckEntry(new LorlemexId("OID45296"), new DarId("D60001"), new AssayName("WARS1")),
+                new SpotCheckEntry(new LorlemexId("OID42282"), new DarId("D30002"), new AssayName("CERT1")),
+                new SpotCheckEntry(new LorlemexId("OID44431"), new DarId("D50002"), new AssayName("MARS1")),
+                new SpotCheckEntry(new LorlemexId("OID43741"), new DarId("D40003"), new UniprotId("P0DPI2")),
+                new SpotCheckEntry(new LorlemexId("OID43741"), new DarId("D40003"), new AssayName("GATD3")),
+                new SpotCheckEntry(new LorlemexId("OID43232"), new DarId("D30004"), new UniprotId("Q13114")),
+                new SpotCheckEntry(new LorlemexId("OID43232"), new DarId("D30004"), new AssayName("TRAF3")),
+                new SpotCheckEntry(new LorlemexId("OID44095"), new DarId("D40004"), new UniprotId("Q8WXW3")),
+                new SpotCheckEntry(new LorlemexId("OID44095"), new DarId("D40004"), new AssayName("PIBF1")),
+                new SpotCheckEntry(new LorlemexId("OID45440"), new DarId("D80004"), new UniprotId("O75882")),
+                new SpotCheckEntry(new LorlemexId("OID45440"), new DarId("D80004"), new AssayName("ATRN")),
             }
         };
     }

@@ -37,7 +37,7 @@ public class ExportFiles : IBenchmark
         _logger.LogInformation("Starting export of parquet file ...");
         stopwatch.Restart();
         // Run unit data is fetched again here, so the Parquet time includes that fetch.
-        new ParquetFile(project.Metadata(), _panelService, project.GetAllRunUnitData().ToList()).WriteParquet("parquet_export.parquet");
+        new ParquetFile(project.Metadata(), _panelService, project.GetAllRunUnitData().ToList()).WriteParquet("parquet_export.parquet", ExportProfile.CliDataExportFile);
         stopwatch.Stop();
         _logger.LogInformation("Exporting parquetFile file took {Elapsed} seconds", stopwatch.Elapsed.TotalSeconds);
     }

@@ -1,7 +1,6 @@
 using CliFx;
 using CliFx.Attributes;
 using CliFx.Infrastructure;
-using Lorlemex.NpxMap.Exports.Countfile;
 
 namespace Lorlemex.NpxMap.Cli;
 

@@ -20,7 +20,7 @@ public class JsonConverters
             Converters =
             {
                 new EnumConverter<BlockQCStatus>(),
-                new EnumConverter<Dto.InstrumentType>(),
+                new EnumConverter<Common.InstrumentType>(),
                 new EnumConverter<FastqInputType>(),
                 new EnumConverter<GenerationMode>(),
                 new EnumConverter<SystematicEffects>(),

@@ -61,7 +61,7 @@ public class ProjectAddRunCommand(
         panelService.LoadPanelData((FileInfo?)null);
         var project = projectFactory.Load(Output.FullName);
         var tasks = new List<Task<RunUnitResult>>();
-        var runFolder = ParseRunFolder(Input.FullName);
+        INgsRunFolder runFolder = ParseRunFolder(Input.FullName);
 
         // A product-type mismatch between the run and the project is only logged as a warning and
         // does not stop the import.

@@ -182,7 +182,7 @@ public class ProjectCreateCommand(
             throw new CommandException("Input file must be a json file");
 
         var input = File.ReadAllText(filename.FullName);
-        var def = ProjectDefinition.Parse(input, JsonConverters.CreateOptions(humanReadable: false));
+        var def = ProjectDefinition.Parse(input, JsonConverters.CreateOptions(indented: false));
         // Relative paths inside the file are resolved against the file's own folder, not the
         // working directory.
         def.ResolveRelativePaths(Directory.GetParent(filename.FullName)?.FullName);

@@ -156,7 +156,7 @@ public class ProjectExportCommand(
         {
             var outputFile = Path.Join(commandOutput.Value,
                 ExportFileType.Npx.ToFileName(prefix, DateTimeFormat));
-            parquetFile.WriteParquet(outputFile, ExportProfile.Npx);
+            parquetFile.WriteParquet(outputFile, ExportProfile.NPXFile);
         }
 
         // --all does not cover the CSV exports; each one must be asked for explicitly.
@@ -181,7 +181,7 @@ public class ProjectExportCommand(
         {
             var outputFile = Path.Join(commandOutput.Value,
                 ExportFileType.ExtendedNpx.ToFileName(prefix, DateTimeFormat));
-            parquetFile.WriteParquet(outputFile, ExportProfile.ExtendedNpx);
+            parquetFile.WriteParquet(outputFile, ExportProfile.ExtendedNPXFile);
         }
 
         if (ExtendedNpxCsv)
@@ -205,7 +205,7 @@ public class ProjectExportCommand(
         {
             var outputFile = Path.Join(commandOutput.Value,
                 ExportFileType.CliDataExport.ToFileName(prefix, DateTimeFormat));
-            parquetFile.WriteParquet(outputFile, ExportProfile.CliDataExport);
+            parquetFile.WriteParquet(outputFile, ExportProfile.CliDataExportFile);
         }
 
         return default;

@@ -33,7 +33,7 @@ public class ProjectInspectCommand : ICommand {
 
     public ValueTask ExecuteAsync(IConsole console) {
         // This command has no archive option, so panel data is always loaded with null.
-        _panelService.LoadPanelData(null);
+        _panelService.LoadPanelData((FileInfo?)null);
 
         var ex = _projectFactory.Load(Input.FullName);
 

@@ -177,7 +177,7 @@ public class ReadmeCommand : ICommand
                 {
                     // When restricted is true, fields whose profile is Internal are left out. The
                     // full README passes true, so internal columns never appear in it.
-                    if ((restricted == false || a.Profile != ExportProfile.Internal))
+                    if ((restricted == false || a.Profile != ExportProfile.CliDataExportFileInternal))
                     {
                         // Only static fields whose value is a ParquetColumn produce a row.
                         // Instance fields and other value types are skipped without any error.

@@ -209,13 +209,13 @@ public class RunsCommand(PanelService panelService, ILogger<RunsCommand> logger)
             Annotations = definition.Annotations ?? new Dictionary<string, string>()
         };
 
-        var path = Path.Join(outDir.FullName, ExportFileType.ToFileName());
+        var path = Path.Join(outDir.FullName, ExportFileType.ToFileName(""));
         _logger.LogInformation("Generating parquet file {File} ...", path);
 
         // The bounded channel of capacity 10 streams run units to the writer, so memory stays
         // fixed no matter how many run units there are; InterCV needs all plates at once, so this
         // path is taken only when it is not exported or is skipped.
-        if (ExportProfile == ExportProfile.NPX || SkipAggregation)
+        if (ExportProfile == ExportProfile.NPXFile || SkipAggregation)
         {
             // Buffered output approach - memory usage is independent of number of run units
             var channel = Channel.CreateBounded<RunUnitData>(10);
@@ -313,18 +313,18 @@ public class RunsCommand(PanelService panelService, ILogger<RunsCommand> logger)
     // later in the writer.
     private ExportProfile ExportProfile => NpxExportFile switch
     {
-        NpxExportFile.NPX => ExportProfile.NPX,
-        NpxExportFile.ExtendedNPX => ExportProfile.ExtendedNPX,
-        NpxExportFile.CLIDataExport => ExportProfile.CLIDataExport,
+        NpxExportFile.NPX => ExportProfile.NPXFile,
+        NpxExportFile.ExtendedNPX => ExportProfile.ExtendedNPXFile,
+        NpxExportFile.CLIDataExport => ExportProfile.CliDataExportFile,
         _ => throw new InvalidOperationException($"Unknown export file: {NpxExportFile}")
     };
     
     // Decides the output file name inside the output directory, kept in step with ExportProfile.
     private ExportFileType ExportFileType => NpxExportFile switch
     {
-        NpxExportFile.NPX => ExportFileType.NPX,
-        NpxExportFile.ExtendedNPX => ExportFileType.ExtendedNPX,
-        NpxExportFile.CLIDataExport => ExportFileType.CLIDataExport,
+        NpxExportFile.NPX => ExportFileType.Npx,
+        NpxExportFile.ExtendedNPX => ExportFileType.ExtendedNpx,
+        NpxExportFile.CLIDataExport => ExportFileType.CliDataExport,
         _ => throw new InvalidOperationException($"Unknown export file: {NpxExportFile}")
     };
 }

@@ -62,9 +62,8 @@ public class VerbSection
 
     private static string PrintShortOpt(CommandOptionAttribute option)
     {
-        // ShortName is a char, and ToString on a char always gives a one-character string, so this
-        // check never fails and "-x " is always written. When no short name is set, the default
-        // char appears after the dash.
+        // ShortName is null when the option has none, and its ToString is then empty, so only
+        // options with a short name get "-x ".
         if (!string.IsNullOrEmpty(option.ShortName.ToString()))
             return $"-{option.ShortName} ";
 
@@ -118,7 +117,7 @@ public class ParquetSection
     /// Defaults to true, which gives the five-column table; the Reference and TypeOfCanBeNaN
     /// columns appear only when this is set to false.
     /// </summary>
-    public bool Restricted { get; init; } = true;
+    public bool Restricted { get; set; } = true;
     
     /// <summary>
     /// Unlike VerbSection.Print, this writes to the process Console, not to a CliFx IConsole. It

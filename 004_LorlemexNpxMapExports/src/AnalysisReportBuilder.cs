@@ -262,7 +262,7 @@ public class AnalysisReportBuilder
         foreach (BlockData block in runUnit.Blocks)
         {
             List<SampleBlockQcStatus> qcStatuses = block.GetFilteredSampleBlockQcStatus(sampleFilter);
-            int numberOfSamplesWithoutWarning = qcStatuses.Count(w => w == SampleBlockQcStatus.Pass);
+            int numberOfSamplesWithoutWarning = qcStatuses.Count(w => w == SampleBlockQcStatus.PASS);
             // A sample counts once per block, so a data point is one sample times one non-control
             // assay of that block; 10 samples in a block with 92 such assays add 920.
             TotalNumberOfDatapoints[darId] += qcStatuses.Count * block.GetNonControlAssays().Count();

@@ -222,8 +222,6 @@ public class CsvFile(
 			InstrumentType = runUnitData.Info.Metadata.InstrumentType?.GetEnumDescription() ?? "NA";
 		}
 
-		public int Count { get; private set; }
-
 		public override DataPoint Create(RunUnitData runUnitData, NormalizationType normalizationType,
 			BlockData block, Well well, int sampleIndex,
 			AssayData assay, int assayIndex, ProjectStatistics projectStatistics,
@@ -253,6 +251,8 @@ public class CsvFile(
 
 		public string Block { get; private set; } = string.Empty;
 
+		public int Count { get; private set; }
+
 		public string ExtNPX { get; private set; } = string.Empty;
 
 		public string NPX { get; private set; } = string.Empty;
@@ -280,10 +280,6 @@ public class CsvFile(
 
 	private sealed class ExtendedNpxFileDataPoint : DataPoint
 	{
-		public string IntraCV { get; private set; } = string.Empty;
-
-		public string InterCV { get; private set; } = string.Empty;
-
 		public ExtendedNpxFileDataPoint() { }
 
 		private ExtendedNpxFileDataPoint(RunUnitData runUnitData, NormalizationType normalizationType,
@@ -331,6 +327,10 @@ public class CsvFile(
 		}
 
 		public NpxFileDataPoint NpxFileDataPoint { get; private set; }
+
+		public string IntraCV { get; private set; } = string.Empty;
+
+		public string InterCV { get; private set; } = string.Empty;
 
 		public int SampleBlockQCWarn { get; init; }
 

@@ -37,9 +37,9 @@ public sealed class CommandOptionAttribute : Attribute
     public string? Name { get; }
 
     /// <summary>
-    /// The default char when the option has no short name.
+    /// Null when the option has no short name.
     /// </summary>
-    public char ShortName { get; }
+    public char? ShortName { get; }
 
     public bool IsRequired { get; set; }
 

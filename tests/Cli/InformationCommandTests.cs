@@ -1,4 +1,7 @@
+using System.Reflection;
 using System.Text.Json;
+using CliFx.Attributes;
+using Lorlemex.NpxMap.Cli;
 
 namespace Lorlemex.NpxMap.Tests.Cli;
 
@@ -41,7 +44,7 @@ public class InformationCommandTests : IDisposable
         var lots = products.SelectMany(p => p.GetProperty("panels").EnumerateArray())
             .SelectMany(p => p.GetProperty("lots").EnumerateArray()).ToList();
         Assert.Contains(lots, l => l.GetProperty("darId").GetString() == "D10000X"
-                                   && l.GetProperty("numberOfAssays").GetProperty("included").GetInt32() == 21);
+                                   && l.GetProperty("numberOfAssays").GetProperty("included").GetInt32() == 24);
     }
 
     [Fact]
@@ -50,12 +53,21 @@ public class InformationCommandTests : IDisposable
         var result = CliRunner.Run("readme");
 
         Assert.Equal(0, result.ExitCode);
-        foreach (var verb in new[] { "info", "fastq", "ultima standard", "ultima merge", "runs", "project create", "project export", "schema", "readme" })
+        Type[] verbs =
+        [
+            typeof(InfoCommand), typeof(FastqCommand), typeof(UltimaCommand), typeof(UltimaStandardCommand),
+            typeof(UltimaMergeCommand), typeof(RunsCommand), typeof(ProjectCommand), typeof(ProjectCreateCommand),
+            typeof(ProjectExportCommand), typeof(SchemaCommand), typeof(ReadmeCommand)
+        ];
+        foreach (var verb in verbs)
         {
-            Assert.Contains("* " + verb, result.Output);
+            Assert.Contains("### Verb: " + verb.GetCustomAttribute<CommandAttribute>()!.Name, result.Output);
+            foreach (var option in verb.GetProperties().Select(p => p.GetCustomAttribute<CommandOptionAttribute>()).OfType<CommandOptionAttribute>())
+            {
+                Assert.Contains("--" + option.Name, result.Output);
+            }
         }
-        Assert.Contains("--panel-data-archive", result.Output);
-        Assert.Contains("--input", result.Output);
+        Assert.DoesNotContain("\0", result.Output);
     }
 
     [Fact]
@@ -109,15 +121,21 @@ public class InformationCommandTests : IDisposable
     public void ExternalProgram_RegistersItsElevenCommandsAndStarts()
     {
         var help = CliRunner.RunExternal("--help");
+        var project = CliRunner.RunExternal("project");
+        var ultima = CliRunner.RunExternal("ultima");
         var info = CliRunner.RunExternal("info");
 
         Assert.Equal(0, help.ExitCode);
         foreach (var verb in new[] { "project", "ultima", "fastq", "info", "readme", "runs", "schema" })
         {
-            Assert.Contains(verb, help.Output);
+            Assert.Contains("  " + verb + " ", help.Output);
         }
         Assert.DoesNotContain("transform", help.Output);
-        Assert.Equal(0, CliRunner.RunExternal("project").ExitCode);
+        Assert.Contains("project create", project.Output);
+        Assert.Contains("project export", project.Output);
+        Assert.DoesNotContain("project add-run", project.Output);
+        Assert.Contains("ultima standard", ultima.Output);
+        Assert.Contains("ultima merge", ultima.Output);
         Assert.Equal(0, info.ExitCode);
         Assert.Contains("softwareVersion", info.Output);
     }

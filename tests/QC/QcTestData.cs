@@ -8,7 +8,7 @@ namespace Lorlemex.NpxMap.Tests.QC;
 /// </summary>
 internal static class QcTestData
 {
-    internal const Common.Block TestBlock = Common.Block.Block_1;
+    internal const Lorlemex.NpxMap.Common.Block TestBlock = Lorlemex.NpxMap.Common.Block.Block_1;
 
     internal static AssayData Assay(int number, IEnumerable<int> counts, AssayType type = AssayType.Assay) => new()
     {
