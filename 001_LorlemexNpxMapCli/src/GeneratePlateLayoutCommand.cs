@@ -10,7 +10,7 @@ namespace Lorlemex.NpxMap.Cli;
 public class GeneratePlateLayoutCommand : ICommand
 {
     /// <summary>
-    /// Per-type upper bounds for randomized well counts. Sample and Empty use the larger
+    /// Per-type upper bounds for randomized well counts. Empty and NotUsed use the larger
     /// limit.
     /// </summary>
     private const int MaxNumberOfSamples = 10;
@@ -36,12 +36,12 @@ public class GeneratePlateLayoutCommand : ICommand
     
     private int GetMinNumberOfSamples(SampleType sampleType) => sampleType switch
     {
-        SampleType.SampleControl => 3,
+        SampleType.NegativeControl => 3,
         _ => 1
     };
 
     private int GetMaxNumberOfSamples(SampleType sampleType) =>
-        sampleType is SampleType.Sample or SampleType.Empty
+        sampleType is SampleType.Empty or SampleType.NotUsed
             ? MaxNumberOfNotUsedOrEmpty
             : MaxNumberOfSamples;
 
@@ -64,11 +64,11 @@ public class GeneratePlateLayoutCommand : ICommand
         var wells = new List<Well>();
         var fixElements = new[]
         {
-            SampleType.Sample,
+            SampleType.Empty,
+            SampleType.NegativeControl,
             SampleType.SampleControl,
-            SampleType.NotUsed,
             SampleType.PlateControl,
-            SampleType.Empty
+            SampleType.NotUsed
         };
 
         foreach (var el in fixElements)
@@ -77,8 +77,8 @@ public class GeneratePlateLayoutCommand : ICommand
                 wells.AddRange(RandomizeWells(random, el));
         }
 
-        // When NegativeControl is excluded, leftover wells become samples instead.
-        var sampleTypeToFillWith = excluded.Contains(SampleType.NegativeControl) ? SampleType.Sample : SampleType.NegativeControl;
+        // When Sample is excluded, leftover wells become empty instead.
+        var sampleTypeToFillWith = excluded.Contains(SampleType.Sample) ? SampleType.Empty : SampleType.Sample;
         // Fills the remainder up to 96 wells. The worst case of 20+10+10+10+20 = 70 leaves room,
         // so the amount stays non-negative.
         wells.AddRange(FillWithSampleType(96 - wells.Count, sampleTypeToFillWith));
@@ -98,13 +98,13 @@ public class GeneratePlateLayoutCommand : ICommand
     /// </summary>
     private IEnumerable<Well> RandomizeWells(Random random, SampleType sampleType)
     {
-        // The upper bound of Next is exclusive, hence +1, e.g. Control draws 3..10.
+        // The upper bound of Next is exclusive, hence +1, e.g. NegativeControl draws 3..10.
         var amount = random.Next(GetMinNumberOfSamples(sampleType), GetMaxNumberOfSamples(sampleType) + 1);
         foreach (var _ in Enumerable.Range(1, amount))
         {
             yield return new Well
             {
-                WellIndex = new WellIndex(_currentWellIndex - StartIndex.GetValueOrDefault(1) + 1),
+                WellIndex = new WellIndex(_currentWellIndex - ResolveStartIndex() + 1),
                 SampleId = new SampleId($"Random_Sample_{_currentWellIndex}{_sampleIdSuffix}"),
                 SampleType = sampleType,
             };
@@ -118,7 +118,7 @@ public class GeneratePlateLayoutCommand : ICommand
         {
             yield return new Well
             {
-                WellIndex = new WellIndex(_currentWellIndex - StartIndex.GetValueOrDefault(1) + 1),
+                WellIndex = new WellIndex(_currentWellIndex - ResolveStartIndex() + 1),
                 SampleId = new SampleId($"Random_Sample_{_currentWellIndex}{_sampleIdSuffix}"),
                 SampleType = sampleType,
             };

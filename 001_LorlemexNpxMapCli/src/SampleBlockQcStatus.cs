@@ -3,13 +3,14 @@ namespace Lorlemex.NpxMap.Cli;
 /// <summary>
 /// The QC outcome that CountsGenerator makes a generated well's counts give, read from the
 /// "QC&lt;number&gt;" tag of its sample id (e.g. "_Qc1"). Not the QC result flags of
-/// Lorlemex.NpxMap.QC: these say which control counts to generate. The pass flags share the value 1,
-/// so the usual "_Qc1" tag gives passing counts for every sample type.
+/// Lorlemex.NpxMap.QC: these say which control counts to generate. SampleControlPassFlag puts a
+/// sample's total at QC's 10000-read limit, so it has a bit of its own: the usual "_Qc1" tag
+/// (InvalidNegativeControlPassFlag) gives passing counts for every sample type.
 /// </summary>
 [Flags]
 public enum SampleBlockQcStatus
 {
-    SampleControlPassFlag = 1,
+    SampleControlPassFlag = 1 << 22,
     InvalidNegativeControlPassFlag = 1,
     SampleControlPassInc = 1 << 1,
     SampleControlPassAmp = 1 << 2,

@@ -63,7 +63,7 @@ public class TransformTemplateCommand : ICommand
                     {
                         Type = OperationType.Rounding, Data = new JsonObject
                         {
-                            ["column"] = "NPX", ["decimals"] = 4, ["type"] = "RoundEven",
+                            ["column"] = "NPX", ["decimals"] = 4, ["type"] = "BankersRounding",
                         }
                     },
                     new()

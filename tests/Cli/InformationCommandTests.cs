@@ -23,7 +23,7 @@ public class InformationCommandTests : IDisposable
         Assert.Equal(0, result.ExitCode);
         using var json = JsonDocument.Parse(result.Output);
         var versions = json.RootElement.GetProperty("versions");
-        Assert.Equal("1.0.0", versions.GetProperty("softwareVersion").GetString());
+        Assert.Equal(typeof(Program).Assembly.GetName().Version!.ToString(3), versions.GetProperty("softwareVersion").GetString());
         Assert.True(json.RootElement.TryGetProperty("panelDataError", out _));
     }
 
@@ -67,7 +67,7 @@ public class InformationCommandTests : IDisposable
                 Assert.Contains("--" + option.Name, result.Output);
             }
         }
-        Assert.DoesNotContain("\0", result.Output);
+        Assert.DoesNotContain("\0", result.Output, StringComparison.Ordinal);
     }
 
     [Fact]
@@ -112,7 +112,9 @@ public class InformationCommandTests : IDisposable
         var result = CliRunner.Run("--help");
 
         Assert.Equal(0, result.ExitCode);
-        Assert.Contains("NPX Map CLI", result.Output);
+        var assembly = typeof(Program).Assembly;
+        Assert.Contains(assembly.GetCustomAttribute<AssemblyProductAttribute>()!.Product, result.Output);
+        Assert.Contains(assembly.GetCustomAttribute<AssemblyCopyrightAttribute>()!.Copyright, result.Output);
         Assert.Contains("npx-map-cli", result.Output);
         Assert.Contains("transform", result.Output);
     }
