@@ -65,8 +65,15 @@ public class Batch : List<BatchEntry>
                                               var lot = panelService.Lot(entry.DarID);
                                               CountsData countsData = entry.GetCountsData();
                                               PlateLayout plateLayout = entry.GetPlateLayout(logger);
+                                              // A batch row has no run metadata: the run metadata
+                                              // columns get dummy values.
+                                              var metadata = new RunUnitMetadata
+                                              {
+                                                  Id = new RunUnitId(),
+                                                  IndexPlate = new IndexPlate(entry.ProductType, entry.ProductType == ProductType.Explore3072 ? IndexPlateName.IndexPlate1 : IndexPlateName.IndexPlateA, new IndexPlateVersion(1)),
+                                              };
 
-                                              return RunUnitData.Create(lot, plateLayout, countsData, null, true);
+                                              return RunUnitData.Create(lot, plateLayout, countsData, metadata, true);
                                           }))
                              .ToArray();
 

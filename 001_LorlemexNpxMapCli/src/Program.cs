@@ -143,7 +143,8 @@ internal sealed class BlockTypeConverter : DefaultTypeConverter
 {
     /// <summary>
     /// Digits "1" to "8" map to Block_1 to Block_8 and letters "A" to "D" map to Block.A to
-    /// Block.D; any other text, including lower-case letters, throws.
+    /// Block.D and "Reveal" maps to Block.Reveal (the block of Panel.Reveal); any other text,
+    /// including lower-case letters, throws.
     /// </summary>
     private static Block GetBlock(string block) =>
         block switch
@@ -160,6 +161,7 @@ internal sealed class BlockTypeConverter : DefaultTypeConverter
             "B" => Block.B,
             "C" => Block.C,
             "D" => Block.D,
+            "Reveal" => Block.Reveal,
             _ => throw new ExploreValidationException($"Block cannot be converted: {block}"),
         };
 

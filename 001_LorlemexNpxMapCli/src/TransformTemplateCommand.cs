@@ -40,7 +40,7 @@ public class TransformTemplateCommand : ICommand
                     {
                         Type = OperationType.Filters, Data = new JsonArray(new JsonObject
                             {
-                                ["column"] = "SampleType", ["filterType"] = "Include", ["values"] = new JsonArray("Sample"),
+                                ["column"] = "SampleType", ["filterType"] = "Include", ["values"] = new JsonArray("SAMPLE"),
                             }
                         )
                     },

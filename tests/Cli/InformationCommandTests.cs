@@ -23,7 +23,7 @@ public class InformationCommandTests : IDisposable
         Assert.Equal(0, result.ExitCode);
         using var json = JsonDocument.Parse(result.Output);
         var versions = json.RootElement.GetProperty("versions");
-        Assert.Equal(typeof(Program).Assembly.GetName().Version!.ToString(3), versions.GetProperty("softwareVersion").GetString());
+        Assert.Equal(typeof(Lorlemex.NpxMap.Cli.Program).Assembly.GetName().Version!.ToString(3), versions.GetProperty("softwareVersion").GetString());
         Assert.True(json.RootElement.TryGetProperty("panelDataError", out _));
     }
 
@@ -112,7 +112,7 @@ public class InformationCommandTests : IDisposable
         var result = CliRunner.Run("--help");
 
         Assert.Equal(0, result.ExitCode);
-        var assembly = typeof(Program).Assembly;
+        var assembly = typeof(Lorlemex.NpxMap.Cli.Program).Assembly;
         Assert.Contains(assembly.GetCustomAttribute<AssemblyProductAttribute>()!.Product, result.Output);
         Assert.Contains(assembly.GetCustomAttribute<AssemblyCopyrightAttribute>()!.Copyright, result.Output);
         Assert.Contains("npx-map-cli", result.Output);
