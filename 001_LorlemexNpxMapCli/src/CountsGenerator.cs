@@ -487,11 +487,12 @@ public static partial class CountsGenerator
         var lowNonControlAssayCount = (int)(nonControlAssaySumCounts / numNonControlAssays);
         var highNonControlAssayCount = lowNonControlAssayCount + 1;
 
-        var shouldAddControlCounts = well.SampleType is SampleType.NegativeControl or SampleType.SampleControl;
+        var shouldAddControlCounts = well.SampleType is SampleType.NegativeControl or SampleType.Empty;
         var shouldNotPassQC = !statusEnum.HasFlag(SampleBlockQcStatus.InvalidNegativeControlPassFlag);
 
-        // For negative controls without the pass flag, the even split is replaced: the high count
-        // becomes the median of the three control counts, and a fixed 10 or 11 assays receive it.
+        // For negative controls and empty wells without the pass flag, the even split is replaced:
+        // the high count becomes the median of the three control counts, and a fixed 10 or 11
+        // assays receive it.
         if (shouldAddControlCounts && shouldNotPassQC)
         {
             highNonControlAssayCount = (int)new List<Counts> { new(incCounts), new(ampCounts), new(extCounts) }.Median();

@@ -312,7 +312,8 @@ public class PavCommand(ILogger<PavCommand> logger) : ICommand
     )
     {
         using var command = Connection.CreateCommand();
-        var metaData = command.ParseMetadata(Input);
+        // Only a parquet input has key-value metadata to carry over; a csv input gives csv output.
+        var metaData = Path.GetExtension(Input.Name) == ".csv" ? new ParquetMetadata() : command.ParseMetadata(Input);
         metaData.Add("PAVCalculationsAddedWith", SoftwareInformation.Current.ToString());
 
         ITransformExportCommand export;

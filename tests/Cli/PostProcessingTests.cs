@@ -26,7 +26,7 @@ public sealed class PostProcessingFixture : IDisposable
         File.WriteAllText(Path.Combine(Dir, "plateB.csv"),
             Ok(CliRunner.Run("generate", "plate-layout", "-s", "2", "--index-plate", "B")));
         var darIds = Enumerable.Range(1, 8).Select(i => $"D{i}0000X").ToArray();
-        Ok(CliRunner.Run(["generate", "explore-ht", "-o", Path.Combine(Dir, "counts"), "-s", "1",
+        Ok(Run(["generate", "explore-ht", "-o", Path.Combine(Dir, "counts"), "-s", "1",
             "-a", Path.Combine(Dir, "plateA.csv"), "-b", Path.Combine(Dir, "plateB.csv"), "-d", .. darIds]));
         var runFolder = Directory.GetFiles(Path.Combine(Dir, "counts"), "run_metadata.json", SearchOption.AllDirectories)
             .Select(Path.GetDirectoryName).Single()!;
@@ -45,7 +45,7 @@ public sealed class PostProcessingFixture : IDisposable
         RunsNpx = Export("runs-npx", "runs", "-i", runs, "-p", Archive, "-t", "NPX");
         RunsExtendedNpx = Export("runs-ext", "runs", "-i", runs, "-p", Archive, "-t", "ExtendedNPX");
         var project = Path.Combine(Dir, "project");
-        Ok(CliRunner.Run("project", "create", "-o", project, "-i", runs, "-p", Archive));
+        Ok(Run("project", "create", "-o", project, "-i", runs, "-p", Archive));
         ProjectNpx = Export("project-npx", "project", "export", "-i", project, "-p", Archive, "--npx");
         ProjectExtendedNpx = Export("project-ext", "project", "export", "-i", project, "-p", Archive, "--extended-npx");
     }
@@ -55,9 +55,13 @@ public sealed class PostProcessingFixture : IDisposable
     {
         var output = Path.Combine(Dir, folder);
         Directory.CreateDirectory(output);
-        Ok(CliRunner.Run([.. args, "-o", output]));
+        Ok(Run([.. args, "-o", output]));
         return Directory.GetFiles(output, "*.parquet").Single();
     }
+
+    /// <summary>npx-map-cli with NPX_MAP_PANEL_DATA_ARCHIVE set to the generated archive.</summary>
+    public CliRunner.Result Run(params string[] args) =>
+        CliRunner.RunProgram(typeof(Lorlemex.NpxMap.Cli.Program).Assembly.Location, Archive, args);
 
     public static string Ok(CliRunner.Result result)
     {
@@ -122,7 +126,7 @@ public class PostProcessingTests(PostProcessingFixture files) : IClassFixture<Po
         Assert.NotEmpty(rows);
         Assert.All(rows, r => Assert.Equal("SAMPLE", r[1]));
         Assert.Equal(["Count", "NPX"], rows.Select(r => r[23]).Distinct().Order());
-        Assert.Equal(["G1", "NA"], rows.Select(r => r[21]).Distinct().Order());
+        Assert.Equal(["\"NA\"", "G1"], rows.Select(r => r[21]).Distinct().Order());
         Assert.Contains("UNPIVOT result ON Count,NPX", File.ReadAllText(log));
         Assert.Equal(Convert.ToHexStringLower(SHA256.HashData(File.ReadAllBytes(output))),
             File.ReadAllText(Path.Combine(_dir, "checksum.txt")).Trim().ToLowerInvariant());
@@ -161,7 +165,7 @@ public class PostProcessingTests(PostProcessingFixture files) : IClassFixture<Po
     public void Transform_MissingColumn_EndsInItsMessage_AndUnsafeModeSkipsRequiredColumns()
     {
         var badConfig = Write("bad.json", """{"version": 1, "operations": [{"type": "Sort", "data": {"columns": ["NoSuchColumn"]}}]}""");
-        var unpivot = Write("unpivot.json", """{"version": 1, "operations": [{"type": "Unpivot", "data": {"columns": ["NPX"]}}]}""");
+        var unpivot = Write("unpivot.json", """{"version": 1, "fileType": "Delimited", "operations": [{"type": "Unpivot", "data": {"columns": ["NPX"]}}]}""");
         var plain = Write("plain.json", """{"version": 1, "fileType": "Delimited"}""");
         var unpivoted = Path.Combine(_dir, "unpivoted.csv");
         PostProcessingFixture.Ok(CliRunner.Run("transform", "-i", files.RunsNpx, "-o", unpivoted, "-c", unpivot));
@@ -186,7 +190,7 @@ public class PostProcessingTests(PostProcessingFixture files) : IClassFixture<Po
         Directory.CreateDirectory(output);
         var noLorlemexId = Path.Combine(_dir, "no-id.csv");
         PostProcessingFixture.Ok(CliRunner.Run("transform", "-i", files.RunsNpx, "-o", noLorlemexId, "-c",
-            Write("drop.json", """{"version": 1, "operations": [{"type": "DropColumn", "data": {"column": "LorlemexID"}}]}""")));
+            Write("drop.json", """{"version": 1, "fileType": "Delimited", "operations": [{"type": "DropColumn", "data": {"column": "LorlemexID"}}]}""")));
 
         var result = CliRunner.Run("pav", "-i", files.RunsExtendedNpx, "-o", output, "--memory-limit", "1024");
         var missing = CliRunner.Run("pav", "-i", noLorlemexId, "-o", output);
@@ -199,6 +203,9 @@ public class PostProcessingTests(PostProcessingFixture files) : IClassFixture<Po
         Assert.Equal([.. inputColumns, "TimeToCentrifugation", "RelativeTimeToCentrifugation",
             "RelativePreparationTemperature", "RelativePAVScore", "PAVScore"], columns);
         Assert.Equal(inputRows.Count, rows.Count);
+        int sampleType = columns.IndexOf("SampleType"), score = columns.IndexOf("PAVScore");
+        Assert.Contains(rows, r => (string)r[sampleType]! == "SAMPLE" && r[score]!.ToString() is "1" or "2" or "3");
+        Assert.All(rows.Where(r => (string)r[sampleType]! != "SAMPLE"), r => Assert.Equal("0", r[score]!.ToString()));
         Assert.Equal(1, missing.ExitCode);
         Assert.Contains("Expected column \"LorlemexID\" not found", missing.Error);
     }
@@ -213,7 +220,15 @@ public class PostProcessingTests(PostProcessingFixture files) : IClassFixture<Po
             Assert.True(result.ExitCode == 0, result.Error);
             Assert.Contains("AssayQC results have been checked and no errors were found.", result.Output);
         }
+        var noCount = Path.Combine(_dir, "no-count.parquet");
+        PostProcessingFixture.Ok(CliRunner.Run("transform", "-i", files.RunsNpx, "-o", noCount, "-c",
+            Write("drop.json", """{"version": 1, "fileType": "Parquet", "operations": [{"type": "DropColumn", "data": {"column": "Count"}}]}""")));
+
+        var missing = CliRunner.Run("verify", "assay-qc", "-i", noCount, "-p", files.Archive);
         var csv = CliRunner.Run("verify", "assay-qc", "-i", Path.ChangeExtension(files.RunsNpx, ".csv"), "-p", files.Archive);
+
+        Assert.Equal(1, missing.ExitCode);
+        Assert.Contains("Input file does not contain column \"Count\"", missing.Error);
         Assert.Contains("Input must be a valid parquet file", csv.Error);
     }
 
@@ -229,8 +244,8 @@ public class PostProcessingTests(PostProcessingFixture files) : IClassFixture<Po
         var folder = Path.Combine(Path.GetDirectoryName(dll)!, "Benchmark");
         try
         {
-            var save = CliRunner.RunProgram(dll, files.Archive, "benchmark", "run", "SaveLargeProject");
-            var load = CliRunner.RunProgram(dll, files.Archive, "benchmark", "run", "LoadLargeProject");
+            var save = files.Run("benchmark", "run", "SaveLargeProject");
+            var load = files.Run("benchmark", "run", "LoadLargeProject");
 
             Assert.True(save.ExitCode == 0, save.Error);
             Assert.Contains("Running benchmark SaveLargeProject", save.Output);

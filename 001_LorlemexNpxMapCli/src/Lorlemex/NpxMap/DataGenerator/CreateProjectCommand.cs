@@ -213,7 +213,7 @@ public class CreateProjectCommand : ICommand
                 {
                     PlateLayout = c.PlateLayout.PlateId,
                     LibraryNumber = new LibraryNumber(1),
-                    IndexPlate = i < 8 ? IndexPlateName.IndexPlateA : IndexPlateName.IndexPlateB,
+                    IndexPlate = c.PlateLayout.IndexPlate,
                     Panel = c.Lot.Panel,
                 });
             }

@@ -1,0 +1,175 @@
+using System.Text.Json;
+
+namespace Lorlemex.NpxMap.Tests.Cli;
+
+/// <summary>
+/// Input made once through the program, as a user makes it: a fake panel data archive, two plate
+/// layouts (index plates A and B), an Explore HT run of two blocks and a runs.json over them.
+/// </summary>
+public sealed class RunsAndProjectFixture : IDisposable
+{
+    public string Dir { get; } = Directory.CreateTempSubdirectory("npx-runs-").FullName;
+    public string Archive { get; }
+    public string PlateA { get; }
+    public string PlateB { get; }
+    public string RunFolder { get; }
+    public string RunsJson { get; }
+
+    public RunsAndProjectFixture()
+    {
+        Archive = Path.Combine(Dir, "panel.dat");
+        Ok(Run("generate", "fake-panel-data-archive", "-o", Archive,
+            "-n", "21", "22", "23", "24", "25", "26", "27", "28", "-v", "1.0.0", "-m", "1.0.0"));
+        PlateA = Write("plateA.csv", Ok(Run("generate", "plate-layout", "-s", "1")));
+        PlateB = Write("plateB.csv", Ok(Run("generate", "plate-layout", "-s", "2", "--index-plate", "B")));
+        Ok(Run("generate", "explore-ht", "-o", Path.Combine(Dir, "counts"), "-s", "1", "-a", PlateA, "-b", PlateB,
+            "-d", "D10000X", "D20000X"));
+        RunFolder = Path.GetDirectoryName(Directory.GetFiles(Path.Combine(Dir, "counts"), "run_metadata.json",
+            SearchOption.AllDirectories).Single())!;
+        RunsJson = Write("runs.json", RunsDefinition());
+    }
+
+    /// <summary>The runs.json (and project.json) of README, over the generated run; extra fields go at its top.</summary>
+    public string RunsDefinition(string extra = "", string plateB = "plateB")
+    {
+        var runUnits = string.Join(",", from plate in new[] { "A", "B" }
+            from block in new[] { 1, 2 }
+            select $$"""{"plateLayout": "plate{{plate}}", "libraryNumber": 1, "indexPlate": "{{plate}}", "panel": "Block_{{block}}", "included": true}""");
+        return $$"""
+            {{{extra}} "projectName": "RunsTest", "productType": "ExploreHT", "normalization": "Intensity",
+             "sampleMatrix": "Blood plasma", "selectedDataAnalysisRefIds": ["D10000X", "D20000X"],
+             "plateLayouts": [{"path": "plateA.csv", "plateId": "plateA"}, {"path": "plateB.csv", "plateId": "{{plateB}}"}],
+             "runs": [{"path": {{JsonSerializer.Serialize(RunFolder)}}, "runUnits": [{{runUnits}}]}]}
+            """;
+    }
+
+    public string Write(string name, string text)
+    {
+        var path = Path.Combine(Dir, name);
+        File.WriteAllText(path, text);
+        return path;
+    }
+
+    /// <summary>npx-map-cli with NPX_MAP_PANEL_DATA_ARCHIVE set to the generated archive.</summary>
+    public CliRunner.Result Run(params string[] args) =>
+        CliRunner.RunProgram(typeof(Lorlemex.NpxMap.Cli.Program).Assembly.Location,
+            File.Exists(Archive) ? Archive : null, args);
+
+    public static string Ok(CliRunner.Result result)
+    {
+        Assert.True(result.ExitCode == 0, result.Error + result.Output);
+        return result.Output;
+    }
+
+    /// <summary>The command fails and tells why.</summary>
+    public static void Fails(CliRunner.Result result, string message)
+    {
+        Assert.NotEqual(0, result.ExitCode);
+        Assert.Contains(message, result.Error + result.Output);
+    }
+
+    /// <summary>The values of one column of a parquet file.</summary>
+    public static List<object?> Column(string parquet, string column)
+    {
+        var (columns, rows) = PostProcessingFixture.ReadParquet(parquet);
+        var index = columns.IndexOf(column);
+        Assert.True(index >= 0, $"{column} not in {Path.GetFileName(parquet)}");
+        return rows.Select(row => row[index]).ToList();
+    }
+
+    public void Dispose() => Directory.Delete(Dir, true);
+}
+
+/// <summary>The runs and project tests share one generated input.</summary>
+[CollectionDefinition("runs and project")]
+public class RunsAndProjectCollection : ICollectionFixture<RunsAndProjectFixture>;
+
+/// <summary>
+/// Issue 10: runs, batch, generate batch and generate project run through the program on
+/// generated input.
+/// </summary>
+[Collection("runs and project")]
+public class RunsAndProjectTests(RunsAndProjectFixture input) : IDisposable
+{
+    private readonly string _dir = Directory.CreateTempSubdirectory("npx-runs-test-").FullName;
+
+    public void Dispose() => Directory.Delete(_dir, true);
+
+    private string Folder(string name) => Directory.CreateDirectory(Path.Combine(_dir, name)).FullName;
+
+    [Fact]
+    public void Runs_WritesEachExportTypeWithNpxAndQc()
+    {
+        foreach (var (type, name) in new[] { ("NPX", "NPX_"), ("ExtendedNPX", "Extended_NPX_"), ("CLIDataExport", "CLI_Data_Export_") })
+        {
+            var output = Folder(type);
+            RunsAndProjectFixture.Ok(input.Run("runs", "-i", input.RunsJson, "-o", output, "-t", type));
+            var file = Assert.Single(Directory.GetFiles(output));
+            Assert.StartsWith(name, Path.GetFileName(file));
+            Assert.All(RunsAndProjectFixture.Column(file, "SampleQC"), qc => Assert.Equal("PASS", qc));
+            Assert.DoesNotContain(RunsAndProjectFixture.Column(file, "NPX"), npx => double.IsNaN((double)npx!));
+        }
+        Assert.Contains(RunsAndProjectFixture.Column(Directory.GetFiles(Path.Combine(_dir, "CLIDataExport")).Single(), "InterCV"),
+            cv => !double.IsNaN((double)cv!));
+
+        var skipped = Folder("skip");
+        RunsAndProjectFixture.Ok(input.Run("runs", "-i", input.RunsJson, "-o", skipped, "--skip-aggregation"));
+        Assert.All(RunsAndProjectFixture.Column(Directory.GetFiles(skipped).Single(), "InterCV"),
+            cv => Assert.True(double.IsNaN((double)cv!)));
+
+        var wrong = input.Write("wrong-plate.json", input.RunsDefinition(plateB: "plateX"));
+        RunsAndProjectFixture.Fails(input.Run("runs", "-i", wrong, "-o", Folder("wrong")), "Plate layout plateB does not exist in project");
+    }
+
+    [Fact]
+    public void GenerateBatch_ThenBatch_WritesAllFilesAndCvSummary()
+    {
+        var generated = Path.Combine(_dir, "generated");
+        RunsAndProjectFixture.Ok(input.Run("generate", "batch", "-o", generated, "-p", input.PlateA, input.PlateB,
+            "-d", "D10000X", "D20000X", "-s", "3", "-n", "-c"));
+        var batch = Path.Combine(generated, "testdefinition.csv");
+        Assert.Equal(5, File.ReadAllLines(batch).Length);
+
+        var output = Folder("batch");
+        RunsAndProjectFixture.Ok(input.Run("batch", "-i", batch, "-o", output, "--all", "--cv-summary"));
+        var files = Directory.GetFiles(output).Select(Path.GetFileName).Order(StringComparer.Ordinal).ToList();
+        Assert.Equal(["CLI_Data_Export_", "Extended_NPX_", "NPX_", "testdefinition.parquet", "testdefinition_CV_SUMMARY.csv"],
+            files.Select(f => f!.StartsWith("testdefinition") ? f : f![..(f.LastIndexOf('_') + 1)]));
+        var summary = File.ReadAllLines(Path.Combine(output, "testdefinition_CV_SUMMARY.csv"));
+        Assert.StartsWith("DataAnalysisRefID;Block;IntraCVMeanBlock;InterCVMeanBlock", summary[0]);
+        Assert.Contains(summary, line => line.StartsWith("D20000X;2;"));
+        var npx = Directory.GetFiles(output, "NPX_*").Single();
+        Assert.All(RunsAndProjectFixture.Column(npx, "SampleQC"), qc => Assert.Equal("PASS", qc));
+
+        var wrong = Path.Combine(generated, "wrong.csv");
+        File.WriteAllText(wrong, File.ReadAllText(batch).Replace(";Intensity;", ";Foo;"));
+        RunsAndProjectFixture.Fails(input.Run("batch", "-i", wrong, "-o", Folder("wrong")), "Unexpected normalization type Foo");
+        RunsAndProjectFixture.Fails(input.Run("generate", "batch", "-o", Folder("none"), "-d", "D10000X"),
+            "No plate layouts were provided");
+    }
+
+    [Fact]
+    public void GenerateProject_AndDefinition_LoadAndRunAgain()
+    {
+        var output = Path.Combine(_dir, "generated");
+        RunsAndProjectFixture.Ok(input.Run("generate", "project", "-o", output, "-r", "2", "-n", "GenProj",
+            "-d", "D10000X", "D20000X", "-s", "5"));
+        using (var project = JsonDocument.Parse(RunsAndProjectFixture.Ok(
+                   input.Run("project", "inspect", "-i", Path.Combine(output, "GenProj")))))
+        {
+            Assert.Equal(4, project.RootElement.GetProperty("RunUnits").GetArrayLength());
+        }
+
+        var definitionFolder = Path.Combine(_dir, "definition");
+        RunsAndProjectFixture.Ok(input.Run("generate", "project", "-o", definitionFolder, "-r", "2", "-n", "GenDef",
+            "-d", "D10000X", "D20000X", "-s", "5", "--generate-definition"));
+        var definition = Path.Combine(definitionFolder, "GenDef.json");
+        RunsAndProjectFixture.Ok(input.Run("project", "create", "-i", definition, "-o", Path.Combine(_dir, "fromDefinition")));
+        var runs = Folder("runs");
+        RunsAndProjectFixture.Ok(input.Run("runs", "-i", definition, "-o", runs, "-t", "NPX"));
+        Assert.Equal(2, RunsAndProjectFixture.Column(Directory.GetFiles(runs).Single(), "PlateID").Distinct().Count());
+
+        RunsAndProjectFixture.Fails(input.Run("generate", "project", "-o", Path.Combine(_dir, "mixed"), "-r", "1",
+            "-n", "Mixed", "-d", "D10000X", "infX"), "Found DarIDs from multiple products");
+    }
+}
