@@ -512,7 +512,7 @@ public static partial class CountsGenerator
     }
 
     /// <summary>
-    /// Gives every excluded or not-used assay that is not in the Ok category a fixed count of 2000.
+    /// Gives every excluded or not-used assay that is not in the Included category a fixed count of 2000.
     /// </summary>
     private static IEnumerable<CountsRecord> GenerateExcludedAndNotUsedAssayCounts(Block block, Lot lot, string sampleIndex)
     {
@@ -804,7 +804,7 @@ public static partial class CountsGenerator
 
     /// <summary>
     /// The first numBlocksFail blocks, in lot order, get control counts of 150 instead of 10,000.
-    /// Non-control assays stay at 1000, plus CV noise for passed-QC wells.
+    /// Non-control assays stay at 1000, plus CV noise for sample control wells.
     /// </summary>
     public static List<CountsRecord> GetCountsBlocksFail(GenPlateLayout plateLayout, Lot lot, int numBlocksFail, Random random, bool addNoiseCV = false)
     {

@@ -8,7 +8,7 @@ namespace Lorlemex.NpxMap.Cli;
 /// number here is an expected result, so a count may change only when the expected output of the
 /// processing itself changes, never to make a failing run pass. The data has 112 blocks: eight
 /// panels, each pairing one Panel value with one Block value, and each panel holding fourteen
-/// DarIds numbered 0001 to 0014 under a panel-specific prefix, so Panel1 uses D1xxxx and Panel8
+/// DarIds numbered 0001 to 0014 under a panel-specific prefix, so Block_1 uses D1xxxx and Block_8
 /// uses D8xxxx. Every entry in SpotChecks names one of these DarIds.
 /// </summary>
 public static class ExploreHTSpotCheckData

@@ -115,7 +115,7 @@ public class GenerateRunExploreHTCommand : ICommand
         // Checks that all plate layouts are the same product type
         foreach (var plateLayout in plateLayouts)
         {
-            // Every layout above is built with ExploreHt, so this check throws only if that is
+            // Every layout above is built with ExploreHT, so this check throws only if that is
             // changed.
             if (plateLayout.ProductType != ProductType.ExploreHT)
             {

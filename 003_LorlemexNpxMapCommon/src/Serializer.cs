@@ -25,6 +25,7 @@ public static class Serializer {
   /// <returns>JSON serialization options with the added converters.</returns>
   public static JsonSerializerOptions AddConverters(this JsonSerializerOptions options) {
     options.Converters.Add(new DoubleConverter());
+    options.Converters.Add(new EnumConverter<AgreementInfo>());
     options.Converters.Add(new EnumConverter<Block>());
     options.Converters.Add(new EnumConverter<FilterType>());
     options.Converters.Add(new EnumConverter<IncludeReason>());

@@ -423,7 +423,7 @@ internal class RecordGenerator<T>
 						projectStatistics, sampleExportData, blockExportData));
 				}
 
-				// assayIndex advances only for ASSAY-category entries, because it indexes
+				// assayIndex advances only for Included-category entries, because it indexes
 				// block.AssayQcWarns; non-assay entries reuse the current index and their data
 				// points never read AssayQcWarns.
 				if (assay.AssayCategory == AssayCategory.Included)

@@ -190,15 +190,15 @@ public static partial class ParquetWriters
     }
     
     /// <summary> 
-    /// Intensity-normalized value without QC (<c>double</c>); all NaN when no sample is among the filtered samples.
+    /// Intensity-normalized value without QC (<c>double</c>); all NaN when no sample control is among the filtered samples.
     /// Expanded N×M.
     /// </summary>
     internal static void WriteNoQcIntensityNormalizeValue(RowGroupWriter writer, RunUnitData runUnit, ParquetWriterContext context)
     {
         var data = new List<double>(context.NumDatapoints);
 
-        // If there are no filtered samples, no normalization has been performed
-        if (runUnit.Info.GetFilteredSamples(context.SampleFilter).All(x => x.SampleType != SampleType.Sample))
+        // If there are no filtered sample control samples, no normalization has been performed
+        if (runUnit.Info.GetFilteredSamples(context.SampleFilter).All(x => x.SampleType != SampleType.SampleControl))
             data.AddRange(Enumerable.Repeat(double.NaN, context.NumDatapoints));
         else
             foreach (var blockData in runUnit.Blocks)

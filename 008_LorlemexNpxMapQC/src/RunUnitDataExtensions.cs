@@ -21,7 +21,7 @@ namespace Lorlemex.NpxMap.QC
             var ncFilter = runUnit.GetSampleFilter(SampleType.NegativeControl);
             var pcFilter = runUnit.GetSampleFilter(SampleType.PlateControl);
 
-            // PC and SC samples are pooled for the count check, just as NC and calibrators are
+            // PC and SC samples are pooled for the count check, just as NC and empty wells are
             // pooled above.
             var pcCountsFilter = runUnit.GetSampleFilter([SampleType.PlateControl, SampleType.SampleControl]);
 

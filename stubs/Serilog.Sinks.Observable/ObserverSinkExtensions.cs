@@ -14,15 +14,14 @@ public static class ObserverSinkExtensions
     /// subscribe to it.
     /// </summary>
     public static LoggerConfiguration Observers(this LoggerSinkConfiguration sinkConfiguration,
-        Action<IObservable<LogEvent>> configure,
-        LogEventLevel restrictedToMinimumLevel = LevelAlias.Minimum)
+        Action<IObservable<LogEvent>> configure)
     {
         var sink = new ObservableSink();
         configure(sink);
-        return sinkConfiguration.Sink(sink, restrictedToMinimumLevel);
+        return sinkConfiguration.Sink(sink);
     }
 
-    private sealed class ObservableSink : ILogEventSink, IObservable<LogEvent>, IDisposable
+    private sealed class ObservableSink : ILogEventSink, IObservable<LogEvent>
     {
         private readonly object _lock = new();
         private readonly List<IObserver<LogEvent>> _observers = [];
@@ -38,17 +37,6 @@ public static class ObserverSinkExtensions
             IObserver<LogEvent>[] observers;
             lock (_lock) observers = [.. _observers];
             foreach (var observer in observers) observer.OnNext(logEvent);
-        }
-
-        public void Dispose()
-        {
-            IObserver<LogEvent>[] observers;
-            lock (_lock)
-            {
-                observers = [.. _observers];
-                _observers.Clear();
-            }
-            foreach (var observer in observers) observer.OnCompleted();
         }
 
         private sealed class Unsubscriber(ObservableSink sink, IObserver<LogEvent> observer) : IDisposable

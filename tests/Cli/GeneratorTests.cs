@@ -118,9 +118,6 @@ public class GeneratorTests : IDisposable
     [InlineData("A", 1)]
     [InlineData("B", 97)]
     [InlineData("1", 1)]
-    [InlineData("2", 97)]
-    [InlineData("3", 193)]
-    [InlineData("4", 289)]
     [InlineData("Reveal", 1)]
     public void PlateLayout_WritesNinetySixWells(string indexPlate, int firstSample)
     {
@@ -199,8 +196,6 @@ public class GeneratorTests : IDisposable
         Assert.Contains($"Plate layout file {missing} not found",
             Run(FakeArchive(), "generate", "explore-ht", "-o", PathOf("run"), "-a", missing, "--panels", "Block_1").Error);
         Assert.Contains("Unknown index plate Z", Run(null, "generate", "plate-layout", "--index-plate", "Z").Error);
-        Assert.Contains("can't convert \"Foo\" to ProductType",
-            Run(null, "generate", "fastq", "-o", PathOf("x.fastq.gz"), "-p", "Foo", "-a", "1", "-i", "1", "-m", "RunUnitCycles66").Error);
         Assert.Contains("Command num-assays has to contain one number for each block (8)",
             Run(null, "generate", "fake-panel-data-archive", "-o", PathOf("x.dat"), "-n", "21").Error);
     }

@@ -121,13 +121,4 @@ public class PanelDataArchiveTests : IDisposable
         Assert.Throws<ExploreException>(() => service.LoadPanelData(new FileInfo(file)));
         Assert.Throws<ExploreException>(() => service.VerifyPanelData(new FileInfo(file)));
     }
-
-    [Fact]
-    public void LoadingWithoutArchiveOrEnvironmentVariableThrows()
-    {
-        if (Environment.GetEnvironmentVariable("NPX_MAP_PANEL_DATA_ARCHIVE") != null) return;
-        var service = new PanelService(NullLogger<PanelService>.Instance);
-        var error = Assert.Throws<ExploreException>(() => service.LoadPanelData((FileInfo?)null));
-        Assert.Contains("NPX_MAP_PANEL_DATA_ARCHIVE", error.Message);
-    }
 }

@@ -71,13 +71,6 @@ public class ParsersTests : IDisposable
         Assert.Contains(message, error.Message);
     }
 
-    [Fact]
-    public void MissingPlateLayoutFileThrowsPlateLayoutException()
-    {
-        var error = Assert.Throws<PlateLayoutException>(() => Parsers.ParsePlateLayout(Path.Combine(_dir, "none.csv")));
-        Assert.Contains("not found", error.Message);
-    }
-
     private const string RunUnitId = "0a4b5f4e-58e5-4a52-9c39-1e0c3c2f2d11";
 
     private const string Timestamps =

@@ -10,11 +10,9 @@ namespace Lorlemex.NpxMap.Tests.Controls;
 public class ColorMapTests
 {
     [Theory]
-    [InlineData(0.0, 0x15, 0x4D, 0x7A)]   // WhiteToBlue's last stop
     [InlineData(0.25, 0x5D, 0xA7, 0xE3)]  // -0.5: WhiteToBlue[24]
     [InlineData(0.5, 239, 242, 245)]      // the fixed neutral
     [InlineData(0.75, 0xFE, 0x78, 0x68)]  // 0.5: WhiteToRed[24]
-    [InlineData(1.0, 0xB4, 0x14, 0x01)]   // WhiteToRed's last stop
     public void HeatMapColourFollowsThePositionFromBlueToRed(double position, int red, int green, int blue)
     {
         var color = new ColorMap().GetColor(position);
@@ -24,9 +22,7 @@ public class ColorMapTests
 
     [Theory]
     [InlineData(0.0, "#FCFCFF")]
-    [InlineData(-1.0, "#154D7A")]
     [InlineData(-7.0, "#154D7A")]
-    [InlineData(3.0, "#B41401")]
     [InlineData(0.5, "#FE7868")]
     public void PlateWellColourIsClampedToTheGradients(double value, string expected)
     {

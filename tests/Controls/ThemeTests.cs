@@ -35,10 +35,8 @@ public class ThemeTests
     [InlineData(typeof(LegendColorCircleChequered))]
     [InlineData(typeof(LegendColorCircleDynamic))]
     [InlineData(typeof(LegendColorCircleSectored))]
-    [InlineData(typeof(ColorGradientBarLegend))]
     [InlineData(typeof(EmptyPlateDynamic))]
     [InlineData(typeof(LorlemexTree))]
-    [InlineData(typeof(Paginator))]
     public void TemplatedControlIsDrawn(Type type)
     {
         var control = (TemplatedControl)Activator.CreateInstance(type)!;

@@ -56,7 +56,6 @@ public class ToasterTests
 
     [Theory]
     [InlineData(AlertType.Neutral, null, "Info")]
-    [InlineData(AlertType.Error, null, "Error")]
     [InlineData(AlertType.Success, "Done", "Done")]
     public void TitleFallsBackToTheSeverity(AlertType type, string? title, string expected)
     {

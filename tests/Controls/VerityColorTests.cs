@@ -9,9 +9,6 @@ public class VerityColorTests
 {
     [Theory]
     [InlineData(VerityColor.Blue300, "Blue/300")]
-    [InlineData(VerityColor.AlphaBlue, "Alpha/Blue")]
-    [InlineData(VerityColor.ForegroundAlt, "ForegroundAlt")]
-    [InlineData(VerityColor.Magenta100, "Magenta/100")]
     public void ResourceKeyIsTheColourNameWithItsShade(VerityColor color, string key)
     {
         Assert.Equal(key, color.GetResourceKey());

@@ -4,28 +4,10 @@ using Lorlemex.NpxMap.PreProcessing;
 namespace Lorlemex.NpxMap.Tests.PreProcessing;
 
 /// <summary>
-/// Matching of sequencer reads and trimmer rows to assay and index barcodes.
+/// Matching of sequencer reads to assay and index barcodes (trimmer rows: CountsPerRunUnitTests).
 /// </summary>
 public class BarcodeMatchingTests
 {
-    private static UltimaTrimmerFile.TrimmerRecord Row(string forward, string reverse) =>
-        new() { ForwardBarcodes = forward, ReverseBarcodes = reverse, SampleIndex = "i5001", Count = 7 };
-
-    [Fact]
-    public void TrimmerRowWithOneSharedAssayIndexMatchesThatAssay()
-    {
-        Assert.True(UltimaTrimmerFile.TryGetMatchedBarcode(Row("FB100012+FB100040", "RB100012"), out var record));
-        Assert.Equal(
-            new BarcodeRecord(new ForwardBarcode("FB100012"), new ReverseBarcode("RB100012"), new IndexBarcode("i5001")),
-            record);
-    }
-
-    [Theory]
-    [InlineData("FB100012", "RB100040")]
-    [InlineData("FB100012+FB100040", "RB100040+RB100012")]
-    public void TrimmerRowWithNoneOrSeveralSharedAssayIndicesIsRejected(string forward, string reverse) =>
-        Assert.False(UltimaTrimmerFile.TryGetMatchedBarcode(Row(forward, reverse), out _));
-
     [Fact]
     public void ReadsOf24And66CyclesMapToTheSameDatapoint()
     {

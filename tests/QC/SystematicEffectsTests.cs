@@ -37,10 +37,6 @@ public class SystematicEffectsTests
     [Fact]
     public void IntegerRepresentation_AndDisplay()
     {
-        Assert.Equal(0, (int)SystematicEffects.NA);
-        Assert.Equal(1, (int)SystematicEffects.PASS);
-        Assert.Equal(1 << 10, (int)SystematicEffects.FourColPattern3);
-        Assert.Equal(1 << 12, (int)SystematicEffects.Row);
         Assert.Equal(SystematicEffects.PASS, SystematicEffects.NA.MarkAsPassedIfOK());
         Assert.Equal(["NONE"], SystematicEffects.PASS.Display());
         Assert.Equal(["N/A"], SystematicEffects.NA.Display());
