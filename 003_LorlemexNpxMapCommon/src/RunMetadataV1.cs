@@ -70,6 +70,7 @@ public class RunMetadataV1
                         FlowcellType = runMetadataV1.FlowcellType,
                         FlowcellSide = runMetadataV1.FlowcellSide,
                         SequencingRecipeName = "NA",
+                        ReadsPassedFilter = panelMetadata.ReadsPf,
                     },
                 };
                 return runUnitMetadata;

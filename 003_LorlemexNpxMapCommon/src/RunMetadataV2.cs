@@ -73,6 +73,7 @@ public class RunMetadataV2
                         FlowcellSide = runMetadataV2.FlowcellSide,
                         SequencingRecipeName = runMetadataV2.SequencingRecipeName,
                         IlluminaLibraryId = runMetadataV2.IlluminaLibraryId,
+                        ReadsPassedFilter = libraryMetadata.ReadsPf,
                     },
                 };
                 return newRunUnitMetadata;

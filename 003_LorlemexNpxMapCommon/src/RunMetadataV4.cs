@@ -78,6 +78,7 @@ public class RunMetadataV4
                         FlowcellSide = runMetadataV4.FlowcellSide,
                         SequencingRecipeName = runMetadataV4.SequencingRecipeName,
                         IlluminaLibraryId = runMetadataV4.IlluminaLibraryId,
+                        ReadsPassedFilter = libraryMetadata.ReadsPf,
                     },
                 };
                 return newRunUnitMetadata;

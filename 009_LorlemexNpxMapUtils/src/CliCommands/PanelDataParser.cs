@@ -6,6 +6,7 @@ using System.Linq;
 using CsvHelper;
 using CsvHelper.Configuration;
 
+using Lorlemex.NpxMap.Cli;
 using Lorlemex.NpxMap.Common;
 
 
@@ -64,7 +65,7 @@ public static class PanelDataParser
         _ = csvReader.Context.RegisterClassMap<RecordMap>();
 
         // Grouping first by DAR ID and then by panel means one DAR ID that covers two panels gives
-        // two lots. For IO products, every lot is labelled Oncology1 whatever panel its rows list.
+        // two lots.
         return csvReader.GetRecords<Record>()
                         .Where(x => x.Category.IncludeInBatch())
                         .GroupBy(x => x.DarId)
@@ -72,11 +73,7 @@ public static class PanelDataParser
                                                     .Select(panelGroup => new Lot
                                                     {
                                                         ProductType = productType,
-                                                        Panel = productType switch
-                                                        {
-                                                            ProductType.IO => Panels.Oncology1,
-                                                            _ => panelGroup.First().Panel
-                                                        },
+                                                        Panel = panelGroup.First().Panel,
                                                         DarId = panelGroup.First().DarId,
                                                         CorrelationAssays = panelGroup.Where(x => x.IsCorrelationAssay())
                                                                                       .Select(x => x.GeneName)

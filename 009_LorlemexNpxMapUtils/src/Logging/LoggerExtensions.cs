@@ -1,3 +1,4 @@
+using Lorlemex.NpxMap.Common.Logging;
 using Microsoft.Extensions.Logging;
 
 using Serilog;
