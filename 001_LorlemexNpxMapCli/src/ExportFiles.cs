@@ -30,7 +30,7 @@ public class ExportFiles : IBenchmark
         var project = _projectFactory.Load(_path);
         var stopwatch = new Stopwatch(); 
         stopwatch.Start();
-        new CsvFile(project.GetAllRunUnitData(), NormalizationType.PlateControl, _panelService).Write("csv_export.csv");
+        new CsvFile(project.GetAllRunUnitData(), NormalizationType.PlateControl, _panelService).Write("csv_export.csv", false);
         stopwatch.Stop();
         _logger.LogInformation("Exporting csv file took {Elapsed} seconds", stopwatch.Elapsed.TotalSeconds);
         

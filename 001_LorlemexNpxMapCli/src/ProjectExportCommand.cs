@@ -152,7 +152,8 @@ public class ProjectExportCommand(
             new AnalysisReportPdfGenerator(report).SavePdfFile(outputFile);
         }
 
-        if (Npx || All)
+        // With no file switch the NPX parquet file is the default export.
+        if (Npx || All || !(AnalysisReport || NpxCsv || ExtendedNpx || ExtendedNpxCsv || CliDataExport))
         {
             var outputFile = Path.Join(commandOutput.Value,
                 ExportFileType.Npx.ToFileName(prefix, DateTimeFormat));

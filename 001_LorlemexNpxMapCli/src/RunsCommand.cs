@@ -304,7 +304,7 @@ public class RunsCommand(PanelService panelService, ILogger<RunsCommand> logger)
                 }
                 
                 var lot = selectedLots.Single(x => x.Panel == panel);
-                yield return RunUnitData.Create(lot, plateLayout, countsFile, runUnitMetadata, true);
+                yield return RunUnitData.Create(lot, plateLayout, countsFile, runUnitMetadata, runUnit.Included);
             }
         }
     }

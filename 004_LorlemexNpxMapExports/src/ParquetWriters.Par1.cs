@@ -55,7 +55,7 @@ public static partial class ParquetWriters
     internal static void WriteRunId(RowGroupWriter writer, RunUnitData runUnit, ParquetWriterContext context)
     {
         using var c = writer.NextColumn().LogicalWriter<string>();
-        c.WriteBatch(Enumerable.Repeat(runUnit.Info.Metadata.Id.ToString(),
+        c.WriteBatch(Enumerable.Repeat(runUnit.Info.Metadata.RunId,
             context.NumDatapoints).ToArray());
     }
 

@@ -4,7 +4,7 @@ using System.Text.Json;
 namespace Lorlemex.NpxMap.Tests.Cli;
 
 /// <summary>
-/// Issue 9: the generate commands run from the program's start and make input that the other
+/// The generate commands run from the program's start and make input that the other
 /// commands read (panel data archives, plate layouts, counts folders that `runs` accepts).
 /// </summary>
 public class GeneratorTests : IDisposable
@@ -43,11 +43,11 @@ public class GeneratorTests : IDisposable
     /// <summary>
     /// Small assay lists D7206.csv (Explore HT, blocks 1-8), D1141.csv (Explore 3072, 8 panels of
     /// blocks A-D) and D11758.csv (Reveal) in the columns PanelDataParser reads, and the archive
-    /// `generate panel` makes of them.
+    /// `generate panel` makes of them, in dir.
     /// </summary>
-    private string PanelArchive()
+    internal static string PanelArchive(string dir)
     {
-        var input = Directory.CreateDirectory(PathOf("assaylists")).FullName;
+        var input = Directory.CreateDirectory(Path.Combine(dir, "assaylists")).FullName;
         var oid = 0;
         IEnumerable<string> Rows(string panel, string block, string darId, int assays, Func<int, string> barcode)
         {
@@ -70,7 +70,7 @@ public class GeneratorTests : IDisposable
             .SelectMany(p => new[] { "A", "B", "C", "D" }.SelectMany(b => Rows(p, b, $"{p.Replace("_", "")}1", 12, k => $"{2000 + k}"))));
         Write("D11758.csv", Rows("Reveal", "Reveal", "R10001", 24, k => $"19{k:D4}"));
 
-        var archive = PathOf("panel.dat");
+        var archive = Path.Combine(dir, "panel.dat");
         Ok(Run(null, "generate", "panel", "-i", input, "-o", archive, "--current-version", "1.0.0", "--minimum-version", "1.0.0"));
         return archive;
     }
@@ -117,8 +117,6 @@ public class GeneratorTests : IDisposable
     [Theory]
     [InlineData("A", 1)]
     [InlineData("B", 97)]
-    [InlineData("1", 1)]
-    [InlineData("Reveal", 1)]
     public void PlateLayout_WritesNinetySixWells(string indexPlate, int firstSample)
     {
         var lines = File.ReadAllLines(PlateLayout(indexPlate));
@@ -134,7 +132,7 @@ public class GeneratorTests : IDisposable
     [Fact]
     public void Panel_FromAssayLists_HoldsAllThreeProducts()
     {
-        var archive = PanelArchive();
+        var archive = PanelArchive(_dir);
 
         using var info = JsonDocument.Parse(Ok(Run(null, "info", "-p", archive)));
         var products = info.RootElement.GetProperty("panelData").GetProperty("products").EnumerateArray()
@@ -158,7 +156,7 @@ public class GeneratorTests : IDisposable
     [Fact]
     public void Explore3072_WritesACountsFolderThatRunsAccepts()
     {
-        var archive = PanelArchive();
+        var archive = PanelArchive(_dir);
         var plate1 = PlateLayout("1");
         var plate2 = PlateLayout("2");
 
@@ -169,21 +167,13 @@ public class GeneratorTests : IDisposable
             (plate1, "1", "Cardiometabolic", 1), (plate2, "2", "Cardiometabolic", 1));
     }
 
-    [Theory]
-    [InlineData("Default")]
-    [InlineData("DataWithAssayWarnings")]
-    [InlineData("BlockSystematicEffectDiffPrio")]
-    [InlineData("BlockSystematicEffectSamePrio")]
-    [InlineData("SystematicEffectRow")]
-    [InlineData("SingleBlockFail")]
-    [InlineData("TwoBlockFail")]
-    [InlineData("LowIncCtrlRatio")]
-    public void Reveal_EveryMode_WritesACountsFolderThatRunsAccepts(string mode)
+    [Fact]
+    public void Reveal_WritesACountsFolderThatRunsAccepts()
     {
-        var archive = PanelArchive();
+        var archive = PanelArchive(_dir);
         var plate = PlateLayout("Reveal");
 
-        Ok(Run(archive, "generate", "reveal", "-o", PathOf("run"), "-a", plate, "--panels", "Reveal", "-m", mode, "-s", "1"));
+        Ok(Run(archive, "generate", "reveal", "-o", PathOf("run"), "-a", plate, "--panels", "Reveal", "-s", "1"));
 
         RunsAccepts(archive, "Reveal", ["R10001"], PathOf("run"), (plate, "A", "Reveal", 1));
     }

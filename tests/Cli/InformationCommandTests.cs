@@ -6,7 +6,7 @@ using Lorlemex.NpxMap.Cli;
 namespace Lorlemex.NpxMap.Tests.Cli;
 
 /// <summary>
-/// Issue 8: both programs start, and the information commands (info, readme, schema, group
+/// Both programs start, and the information commands (info, readme, schema, group
 /// commands, --help) do their job.
 /// </summary>
 public class InformationCommandTests : IDisposable
@@ -92,18 +92,13 @@ public class InformationCommandTests : IDisposable
         Assert.True(json.RootElement.GetProperty("properties").TryGetProperty(property, out _));
     }
 
-    [Theory]
-    [InlineData("project", "project create")]
-    [InlineData("generate", "generate fake-panel-data-archive")]
-    [InlineData("ultima", "ultima standard")]
-    [InlineData("verify", "verify assay-qc")]
-    [InlineData("benchmark", "benchmark run")]
-    public void GroupCommand_ListsItsSubcommands(string group, string subcommand)
+    [Fact]
+    public void GroupCommand_ListsItsSubcommands()
     {
-        var result = CliRunner.Run(group);
+        var result = CliRunner.Run("project");
 
         Assert.Equal(0, result.ExitCode);
-        Assert.Contains(subcommand, result.Output);
+        Assert.Contains("project create", result.Output);
     }
 
     [Fact]

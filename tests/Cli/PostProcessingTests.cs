@@ -91,7 +91,7 @@ public sealed class PostProcessingFixture : IDisposable
 }
 
 /// <summary>
-/// Issue 11: transform, transform template, pav, verify assay-qc and the benchmarks run through the
+/// Transform, transform template, pav, verify assay-qc and the benchmarks run through the
 /// program on files the program exported, with their output read back.
 /// </summary>
 public class PostProcessingTests(PostProcessingFixture files) : IClassFixture<PostProcessingFixture>, IDisposable
@@ -233,7 +233,7 @@ public class PostProcessingTests(PostProcessingFixture files) : IClassFixture<Po
     }
 
     [Fact]
-    public void Benchmark_ListsItsBenchmarks_AndSavesAndLoadsTheLargeProject()
+    public void Benchmark_ListsItsBenchmarks_AndSavesLoadsAndExportsTheLargeProject()
     {
         var list = CliRunner.Run("benchmark", "list");
         Assert.Equal(["SaveLargeProject", "LoadLargeProject", "ExportFiles"],
@@ -242,19 +242,26 @@ public class PostProcessingTests(PostProcessingFixture files) : IClassFixture<Po
         // The benchmarks work in ./Benchmark beside the program, where CliRunner starts it.
         var dll = typeof(Lorlemex.NpxMap.Cli.Program).Assembly.Location;
         var folder = Path.Combine(Path.GetDirectoryName(dll)!, "Benchmark");
+        // Explore 3072 lots of 4 blocks x 12 assays: more data points than a csv file takes by default.
+        var archive = GeneratorTests.PanelArchive(_dir);
+        string[] exports = [Path.Combine(Path.GetDirectoryName(dll)!, "csv_export.csv"), Path.Combine(Path.GetDirectoryName(dll)!, "parquet_export.parquet")];
         try
         {
-            var save = files.Run("benchmark", "run", "SaveLargeProject");
-            var load = files.Run("benchmark", "run", "LoadLargeProject");
+            var save = CliRunner.RunProgram(dll, archive, "benchmark", "run", "SaveLargeProject");
+            var load = CliRunner.RunProgram(dll, archive, "benchmark", "run", "LoadLargeProject");
+            var export = CliRunner.RunProgram(dll, archive, "benchmark", "run", "ExportFiles");
 
             Assert.True(save.ExitCode == 0, save.Error);
             Assert.Contains("Running benchmark SaveLargeProject", save.Output);
             Assert.Equal(512, Directory.GetFiles(Path.Combine(folder, "SaveLargeProject", "data")).Length);
             Assert.True(load.ExitCode == 0, load.Error);
+            Assert.True(export.ExitCode == 0, export.Error);
+            Assert.All(exports, file => Assert.True(File.Exists(file), file));
         }
         finally
         {
             if (Directory.Exists(folder)) Directory.Delete(folder, true);
+            foreach (var file in exports) File.Delete(file);
         }
     }
 }

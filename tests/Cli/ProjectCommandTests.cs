@@ -5,7 +5,7 @@ using UglyToad.PdfPig;
 namespace Lorlemex.NpxMap.Tests.Cli;
 
 /// <summary>
-/// Issue 10: every project command through the program, on the generated run of
+/// Every project command through the program, on the generated run of
 /// <see cref="RunsAndProjectFixture"/>.
 /// </summary>
 [Collection("runs and project")]
@@ -60,6 +60,8 @@ public class ProjectCommandTests(RunsAndProjectFixture input) : IDisposable
                 "Mine_Extended_NPX.parquet", "Mine_NPX.csv", "Mine_NPX.parquet"],
             Directory.GetFiles(exported).Select(Path.GetFileName).Order(StringComparer.Ordinal));
         Assert.All(RunsAndProjectFixture.Column(Path.Combine(exported, "Mine_NPX.parquet"), "SampleQC"), qc => Assert.Equal("PASS", qc));
+        Assert.All(RunsAndProjectFixture.Column(Path.Combine(exported, "Mine_CLI_Data_Export.parquet"), "RunID"),
+            id => Assert.Equal(input.RunId, id));
         Assert.StartsWith("SampleID;SampleType;WellID;PlateID", File.ReadLines(Path.Combine(exported, "Mine_Extended_NPX.csv")).First());
         using (var pdf = PdfDocument.Open(Path.Combine(exported, "Mine_Analysis_Report.pdf")))
         {
@@ -72,6 +74,9 @@ public class ProjectCommandTests(RunsAndProjectFixture input) : IDisposable
         Assert.Equal([$"Study_Analysis_Report_{year}.pdf", $"Study_CLI_Data_Export_{year}.parquet",
                 $"Study_Extended_NPX_{year}.parquet", $"Study_NPX_{year}.parquet"],
             Directory.GetFiles(all).Select(Path.GetFileName).Order(StringComparer.Ordinal));
+        var plain = Directory.CreateDirectory(Path.Combine(_dir, "plain")).FullName;
+        Ok("project", "export", "-i", project, "-o", plain, "--datetime-format", "");
+        Assert.Equal(["Study_NPX.parquet"], Directory.GetFiles(plain).Select(Path.GetFileName));
         RunsAndProjectFixture.Fails(input.Run("project", "export", "-i", Path.Combine(_dir, "nowhere"), "--npx"), "does not exist");
 
         var corrupt = Path.Combine(_dir, "corrupt");

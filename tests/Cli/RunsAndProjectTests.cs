@@ -43,6 +43,10 @@ public sealed class RunsAndProjectFixture : IDisposable
             """;
     }
 
+    /// <summary>The run's id in its run_metadata.json.</summary>
+    public string RunId => JsonDocument.Parse(File.ReadAllText(Path.Combine(RunFolder, "run_metadata.json")))
+        .RootElement.GetProperty("id").GetString()!;
+
     public string Write(string name, string text)
     {
         var path = Path.Combine(Dir, name);
@@ -85,7 +89,7 @@ public sealed class RunsAndProjectFixture : IDisposable
 public class RunsAndProjectCollection : ICollectionFixture<RunsAndProjectFixture>;
 
 /// <summary>
-/// Issue 10: runs, batch, generate batch and generate project run through the program on
+/// Runs, batch, generate batch and generate project run through the program on
 /// generated input.
 /// </summary>
 [Collection("runs and project")]
@@ -109,8 +113,15 @@ public class RunsAndProjectTests(RunsAndProjectFixture input) : IDisposable
             Assert.All(RunsAndProjectFixture.Column(file, "SampleQC"), qc => Assert.Equal("PASS", qc));
             Assert.DoesNotContain(RunsAndProjectFixture.Column(file, "NPX"), npx => double.IsNaN((double)npx!));
         }
-        Assert.Contains(RunsAndProjectFixture.Column(Directory.GetFiles(Path.Combine(_dir, "CLIDataExport")).Single(), "InterCV"),
-            cv => !double.IsNaN((double)cv!));
+        var cliDataExport = Directory.GetFiles(Path.Combine(_dir, "CLIDataExport")).Single();
+        Assert.Contains(RunsAndProjectFixture.Column(cliDataExport, "InterCV"), cv => !double.IsNaN((double)cv!));
+        Assert.All(RunsAndProjectFixture.Column(cliDataExport, "RunID"), id => Assert.Equal(input.RunId, id));
+
+        var excluded = input.Write("excluded.json", input.RunsDefinition().Replace("\"included\": true}]", "\"included\": false}]"));
+        var notIncluded = Folder("notIncluded");
+        RunsAndProjectFixture.Ok(input.Run("runs", "-i", excluded, "-o", notIncluded, "-t", "CLIDataExport"));
+        Assert.Equal([false, true], RunsAndProjectFixture.Column(Directory.GetFiles(notIncluded).Single(), "Included")
+            .Select(included => (bool)included!).Distinct().Order());
 
         var skipped = Folder("skip");
         RunsAndProjectFixture.Ok(input.Run("runs", "-i", input.RunsJson, "-o", skipped, "--skip-aggregation"));
@@ -140,6 +151,7 @@ public class RunsAndProjectTests(RunsAndProjectFixture input) : IDisposable
         Assert.Contains(summary, line => line.StartsWith("D20000X;2;"));
         var npx = Directory.GetFiles(output, "NPX_*").Single();
         Assert.All(RunsAndProjectFixture.Column(npx, "SampleQC"), qc => Assert.Equal("PASS", qc));
+        Assert.All(RunsAndProjectFixture.Column(Directory.GetFiles(output, "CLI_Data_Export_*").Single(), "RunID"), Assert.Null);
 
         var wrong = Path.Combine(generated, "wrong.csv");
         File.WriteAllText(wrong, File.ReadAllText(batch).Replace(";Intensity;", ";Foo;"));
@@ -164,6 +176,7 @@ public class RunsAndProjectTests(RunsAndProjectFixture input) : IDisposable
         RunsAndProjectFixture.Ok(input.Run("generate", "project", "-o", definitionFolder, "-r", "2", "-n", "GenDef",
             "-d", "D10000X", "D20000X", "-s", "5", "--generate-definition"));
         var definition = Path.Combine(definitionFolder, "GenDef.json");
+        Assert.Contains("\"normalization\": \"PlateControl\"", File.ReadAllText(definition));
         RunsAndProjectFixture.Ok(input.Run("project", "create", "-i", definition, "-o", Path.Combine(_dir, "fromDefinition")));
         var runs = Folder("runs");
         RunsAndProjectFixture.Ok(input.Run("runs", "-i", definition, "-o", runs, "-t", "NPX"));

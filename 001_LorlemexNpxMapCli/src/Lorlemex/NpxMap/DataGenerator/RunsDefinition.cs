@@ -13,7 +13,7 @@ internal class RunsDefinition
         this.ProjectName = new ProjectName(projectName);
         // Product type and normalization are fixed here, regardless of the DarIds passed in.
         this.ProductType = ProductType.ExploreHT;
-        this.Normalization = NormalizationType.Intensity;
+        this.Normalization = NormalizationType.PlateControl;
         // The list is kept by reference, not copied, so later changes to the caller's list show up
         // in the definition.
         this.SelectedDataAnalysisRefIds = selectedDataAnalysisRefIds;
