@@ -7,31 +7,31 @@ namespace Lorlemex.NpxMap.Common;
 /// </summary>
 public enum InstrumentType
 {
-    [Description("NextSeq 500/550")]
+    [Description("Illumina NextSeq 550")]
     NextSeq550,
 
-    [Description("NextSeq 1000")]
+    [Description("Illumina NextSeq 1000")]
     NextSeq1000,
 
-    [Description("NextSeq 2000")]
+    [Description("Illumina NextSeq 2000")]
     NextSeq2000,
 
-    [Description("NovaSeq 6000")]
+    [Description("Illumina NovaSeq 6000")]
     NovaSeq6000,
 
-    [Description("NovaSeq X")]
+    [Description("Illumina NovaSeq X")]
     NovaSeqX,
 
-    [Description("NovaSeq X Plus")]
+    [Description("Illumina NovaSeq X Plus")]
     NovaSeqXPlus,
 
-    [Description("AVITI")]
+    [Description("Element Biosciences AVITI")]
     AVITI,
 
-    [Description("DNBSEQ-T7")]
+    [Description("MGI Tech DNBSEQ T7")]
     DNBSEQT7,
 
-    [Description("UG 100")]
+    [Description("Ultima Genomics UG100")]
     UG100,
 
     [Description("G4")]

@@ -60,12 +60,16 @@ public class Fastq
             return SequenceCorrection.None;
         }
 
-        // Every other product gets LorlemexShift, and Illumina instruments add the TA-to-TC
-        // correction on top.
+        // Every other product gets LorlemexShift; Illumina instruments add the TA-to-TC correction
+        // and Ultima instruments the homopolymer correction on top.
         var corrections = SequenceCorrection.LorlemexShift;
         if (instrument.IsIlluminaInstrument())
         {
             corrections |= SequenceCorrection.IlluminaTAtoTC;
+        }
+        else if (instrument.IsUltimaSupported())
+        {
+            corrections |= SequenceCorrection.UltimaHomopolymer;
         }
 
         return corrections;

@@ -76,7 +76,7 @@ public partial class UltimaTrimmerFile
             ExperimentName = _experimentName,
             PreProcessingDataFormat = PreProcessingDataFormat.UltimaTrimmerHistogram.ToString(),
             PreProcessingMethod = (int)SequenceCorrection.None,
-            Reads = barcodeRecordCounts.Values.Sum(c => (long)c),
+            Reads = 0,
         };
 
         long totalMatchedCounts = 0;

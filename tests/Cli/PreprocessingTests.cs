@@ -67,17 +67,17 @@ public class PreprocessingTests : IDisposable
     }
 
     /// <summary>Reads made by generate fastq (Reveal, small) and the fastq.json over them.</summary>
-    private string FastqInput(string inputType)
+    private string FastqInput(string inputType, string mode = "RunUnitDarkCycles24", string instrument = "NovaSeq6000")
     {
         var folder = Directory.CreateDirectory(PathOf("fastq")).FullName;
         var fastq = Path.Combine(folder, "reads.fastq.gz");
-        Ok(Run("generate", "fastq", "-o", fastq, "-p", "Reveal", "-a", "1", "-i", "1", "-m", "RunUnitDarkCycles24", "-s", "Small"));
+        Ok(Run("generate", "fastq", "-o", fastq, "-p", "Reveal", "-a", "1", "-i", "1", "-m", mode, "-s", "Small"));
         var json = PathOf("fastq.json");
         var definition = new Dictionary<string, object>
         {
             ["inputType"] = inputType,
             ["productType"] = "Reveal",
-            ["instrumentType"] = "NovaSeq6000",
+            ["instrumentType"] = instrument,
             ["uniqueRunIdentifier"] = "Generated" + inputType,
         };
         if (inputType == "FastqFiles") definition["fastqFiles"] = new[] { fastq };
@@ -88,19 +88,21 @@ public class PreprocessingTests : IDisposable
 
     private void AssertRevealCountsFolder(string output)
     {
-        var runUnit = RunMetadata(output).GetProperty("runUnits").EnumerateArray().Single();
+        var metadata = RunMetadata(output);
+        var runUnit = metadata.GetProperty("runUnits").EnumerateArray().Single();
         Assert.Equal("Reveal", runUnit.GetProperty("detectedAssayLibrary").GetString());
-        Assert.True(runUnit.GetProperty("matchedCounts").GetInt64() > 0);
+        Assert.True(runUnit.GetProperty("matchedCounts").GetInt64() * 2 > metadata.GetProperty("reads").GetInt64());
     }
 
     [Theory]
     [InlineData("FastqFiles")]
     [InlineData("FastqFolder")]
-    public void Fastq_FromFiles_WritesACountsFolder(string inputType)
+    [InlineData("FastqFiles", "RunUnitHomopolymerError66", "UG100")]
+    public void Fastq_FromFiles_WritesACountsFolder(string inputType, string mode = "RunUnitDarkCycles24", string instrument = "NovaSeq6000")
     {
         var output = PathOf("counts");
 
-        Ok(Run("fastq", "-i", FastqInput(inputType), "-o", output));
+        Ok(Run("fastq", "-i", FastqInput(inputType, mode, instrument), "-o", output));
 
         AssertRevealCountsFolder(output);
     }
@@ -142,6 +144,7 @@ public class PreprocessingTests : IDisposable
 
         Ok(Run("generate", "ultima", "-v", "-o", output));
         Assert.Equal(16, RunMetadata(output).GetProperty("runUnits").GetArrayLength());
+        Assert.Equal(0, RunMetadata(output).GetProperty("reads").GetInt64());
     }
 
     [Fact]

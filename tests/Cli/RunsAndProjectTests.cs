@@ -107,6 +107,7 @@ public class RunsAndProjectTests(RunsAndProjectFixture input) : IDisposable
             var file = Assert.Single(Directory.GetFiles(output));
             Assert.StartsWith(name, Path.GetFileName(file));
             Assert.All(RunsAndProjectFixture.Column(file, "SampleQC"), qc => Assert.Equal("PASS", qc));
+            Assert.All(RunsAndProjectFixture.Column(file, "InstrumentType"), type => Assert.Equal("Illumina NovaSeq 6000", type));
             Assert.DoesNotContain(RunsAndProjectFixture.Column(file, "NPX"), npx => double.IsNaN((double)npx!));
         }
         Assert.Contains(RunsAndProjectFixture.Column(Directory.GetFiles(Path.Combine(_dir, "CLIDataExport")).Single(), "InterCV"),
