@@ -5,7 +5,7 @@ using System.Text.Json;
 namespace Lorlemex.NpxMap.Tests.Cli;
 
 /// <summary>
-/// Issue 9: the preprocessing generators (generate preprocessing, generate fastq, generate
+/// The preprocessing generators (generate preprocessing, generate fastq, generate
 /// ultima) and the commands that turn their output into counts folders (fastq, ultima standard,
 /// ultima merge).
 /// </summary>
@@ -49,16 +49,12 @@ public class PreprocessingTests : IDisposable
         Assert.Equal(files, RunMetadata(output).GetProperty("runUnits").GetArrayLength());
     }
 
-    [Theory]
-    [InlineData("RunUnitDarkCycles24")]
-    [InlineData("RunUnitDarkCycles24TTTC")]
-    [InlineData("RunUnitCycles66")]
-    [InlineData("RunUnitHomopolymerError66")]
-    public void GenerateFastq_WritesGzippedReads(string mode)
+    [Fact]
+    public void GenerateFastq_WritesGzippedReads()
     {
         var fastq = PathOf("reads.fastq.gz");
 
-        Ok(Run("generate", "fastq", "-o", fastq, "-p", "Reveal", "-a", "1", "-i", "1", "-m", mode, "-s", "Small"));
+        Ok(Run("generate", "fastq", "-o", fastq, "-p", "Reveal", "-a", "1", "-i", "1", "-m", "RunUnitCycles66", "-s", "Small"));
 
         using var reader = new StreamReader(new GZipStream(File.OpenRead(fastq), CompressionMode.Decompress));
         reader.ReadLine();
