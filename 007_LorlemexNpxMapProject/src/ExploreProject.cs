@@ -77,10 +77,11 @@ internal class ExploreProject : IExploreProject
 
     /// <summary>
     /// This constructor sets no file path and creates no directories, so Save(string) must be
-    /// called before Save().
+    /// called before Save(). The run units' data and counts are kept until that save writes them.
     /// </summary>
     internal ExploreProject(ProductType productType, PanelService panelService, ILogger logger, 
-        RunData runData, IProjectInformation projectInformation, IHistory history, ProjectState projectState)
+        RunData runData, IProjectInformation projectInformation, IHistory history, ProjectState projectState,
+        IEnumerable<RunUnitResult> runUnitResults)
     {
         ProductType = productType;
         _panelService = panelService;
@@ -91,6 +92,11 @@ internal class ExploreProject : IExploreProject
         ProjectState = projectState;
         _projectSignature = new EmptySignature();
         _data = runData;
+        foreach (var result in runUnitResults)
+        {
+            _loadedRunUnits[result.RunUnitData.Info.Id] = result.RunUnitData;
+            _unsavedCounts[result.RunUnitData.Info.Id] = result.Counts;
+        }
     }
 
     public ProjectMetadataDto Metadata() => new()

@@ -1,4 +1,3 @@
-using System.Security.Cryptography;
 using System.Text.Json;
 using UglyToad.PdfPig;
 
@@ -115,37 +114,5 @@ public class ProjectCommandTests(RunsAndProjectFixture input) : IDisposable
             (metadata.GetProperty("SamplePlate").GetString(), metadata.GetProperty("SampleSourcePlate").GetString()));
         RunsAndProjectFixture.Fails(input.Run("project", "add-plate-layout", "-i", input.PlateB, "-o", plates, "--sp", "SP000002"),
             "SamplePlate and SampleSourcePlate must be specified together");
-    }
-
-    [Fact]
-    public void Migrate_LegacyFolder_LoadsAgainLocked()
-    {
-        var legacy = Directory.CreateDirectory(Path.Combine(_dir, "legacy")).FullName;
-        var projectFile = Path.Combine(legacy, "project.explore");
-        File.WriteAllText(projectFile, """
-            {"name": "Legacy study", "type": "Explore3072", "sampleType": "Plasma", "finalized": true,
-             "plateLayouts": {"1a2b3c4d-5e6f-4a1b-9c2d-3e4f5a6b7c8d": {"plateName": "Plate1",
-               "wells": [{"wellId": "A1", "sampleName": "S1", "sampleType": "Sample"}]}},
-             "panels": {"6f1c2a8e-3b4d-4e5f-8a9b-0c1d2e3f4a5b": {"panelId": "6f1c2a8e-3b4d-4e5f-8a9b-0c1d2e3f4a5b",
-               "panelType": "Inflammation", "lotNr": "infX", "plateName": "Plate1", "included": true,
-               "samples": [{"wellId": "A1", "sampleName": "S1", "sampleType": "Sample"}]}},
-             "runMetadata": [{"flowcellId": "FC0001", "instrumentType": "NovaSeq 6000", "instrumentId": "A00001",
-               "preProcessingRunTimestamp": "2021-05-01T10:00:00Z", "preProcessingVersion": "1.0.0",
-               "panels": [{"id": "6f1c2a8e-3b4d-4e5f-8a9b-0c1d2e3f4a5b", "indexPlate": "1", "sampleIndexVersion": 1,
-                 "countsFileName": "counts.csv", "libraryNumber": 1, "estimatedPanelType": "Inflammation",
-                 "matchedCounts": 1000, "reads": 2000, "readsPf": 1500}]}],
-             "events": [{"timestamp": "2021-05-02T08:00:00Z", "user": {"id": "u1", "name": "Old user"}, "reason": "Project created"}]}
-            """);
-        File.WriteAllText(Path.Combine(legacy, "checksum.txt"),
-            Convert.ToHexStringLower(SHA256.HashData(File.ReadAllBytes(projectFile))));
-
-        var migrated = Path.Combine(_dir, "migrated");
-        Ok("project", "migrate", "-i", legacy, "-o", migrated);
-        var project = Inspect(migrated);
-        Assert.Equal(("Explore3072", "Locked", 1),
-            (project.GetProperty("ProductType").GetString(), project.GetProperty("ProjectState").GetString(),
-                project.GetProperty("RunUnits").GetArrayLength()));
-        RunsAndProjectFixture.Fails(input.Run("project", "migrate", "-i", Path.Combine(_dir, "nowhere"), "-o", Path.Combine(_dir, "x")),
-            "does not exist");
     }
 }

@@ -1,13 +1,15 @@
+using System.Text.Json;
 using Lorlemex.NpxMap.Common;
 using Lorlemex.NpxMap.Project;
+using Lorlemex.NpxMap.Tests.Cli;
 using Microsoft.Extensions.Logging.Abstractions;
 
 namespace Lorlemex.NpxMap.Tests.Project;
 
 /// <summary>
-/// A legacy project folder (project.explore, a camel-cased JSON document, and checksum.txt, the
-/// lower-case hex SHA-256 of that file) made here, migrated through ProjectFactory and saved in the
-/// current format.
+/// A legacy project folder (project.explore, a camel-cased JSON document, checksum.txt, the
+/// lower-case hex SHA-256 of that file, and the counts file each panel names) made here from the
+/// counts `generate explore-3072` writes, migrated with `project migrate` and exported.
 /// </summary>
 public sealed class LegacyMigrationTests : IDisposable
 {
@@ -18,7 +20,20 @@ public sealed class LegacyMigrationTests : IDisposable
 
     public void Dispose() => Directory.Delete(_dir, true);
 
-    private static readonly string LegacyProject = $$"""
+    private string PathOf(string name) => Path.Join(_dir, name);
+
+    /// <summary>npx-map-cli with NPX_MAP_PANEL_DATA_ARCHIVE set to the archive made here.</summary>
+    private CliRunner.Result Run(params string[] args) =>
+        CliRunner.RunProgram(typeof(Lorlemex.NpxMap.Cli.Program).Assembly.Location, PathOf("panel.dat"), args);
+
+    private string Ok(params string[] args)
+    {
+        var result = Run(args);
+        Assert.True(result.ExitCode == 0, result.Error + result.Output);
+        return result.Output;
+    }
+
+    private static string LegacyProject(string wells) => $$"""
         {
           "name": "Liver study #2",
           "type": "Explore3072",
@@ -28,26 +43,16 @@ public sealed class LegacyMigrationTests : IDisposable
           "comment": "Imported from the old tool",
           "finalized": true,
           "plateLayouts": {
-            "{{LayoutId}}": {
-              "plateName": "Plate1",
-              "wells": [
-                { "wellId": "A1", "sampleName": "S1", "sampleType": "Sample" },
-                { "wellId": "A2", "sampleName": "CTRL", "sampleType": "Control" },
-                { "wellId": "A3", "sampleName": "X", "sampleType": "ManuallyNotUsed" }
-              ]
-            }
+            "{{LayoutId}}": { "plateName": "Plate1", "wells": {{wells}} }
           },
           "panels": {
             "{{PanelId}}": {
               "panelId": "{{PanelId}}",
               "panelType": "Inflammation",
-              "lotNr": "D200",
+              "lotNr": "Inflammation1",
               "plateName": "Plate1",
               "included": true,
-              "samples": [
-                { "wellId": "A1", "sampleName": "S1", "sampleType": "Sample" },
-                { "wellId": "A2", "sampleName": "CTRL", "sampleType": "Control" }
-              ]
+              "samples": {{wells}}
             }
           },
           "runMetadata": [
@@ -57,7 +62,7 @@ public sealed class LegacyMigrationTests : IDisposable
               "instrumentType": "NovaSeq 6000",
               "instrumentId": "A00001",
               "preProcessingRunTimestamp": "2021-05-01T10:00:00Z",
-              "preProcessingVersion": "1.0.0",
+              "preProcessingVersion": "4.0.0",
               "flowcellType": "S1",
               "flowcellSide": "A",
               "sequencingRecipeName": "recipe",
@@ -82,46 +87,56 @@ public sealed class LegacyMigrationTests : IDisposable
         }
         """;
 
-    private static ProjectFactory Factory()
+    private static ProjectFactory Factory(string? archive = null)
     {
         var panelService = new PanelService(NullLogger<PanelService>.Instance);
-        panelService.LoadPanelData(
-        [
-            new Lot
-            {
-                ProductType = ProductType.Explore3072,
-                Panel = Panel.Inflammation,
-                DarId = new DarId("D200"),
-                CorrelationAssays = [],
-                BimodalAssays = [],
-                CVAssays = [],
-                ExtensionControls = [],
-                IncubationControls = [],
-                AmplificationControls = [],
-                Assays = [],
-                Version = SoftwareInformation.Current.Version,
-            }
-        ]);
+        if (archive != null) panelService.LoadPanelData(new FileInfo(archive));
         return new ProjectFactory(panelService, NullLogger<ProjectFactory>.Instance);
     }
 
-    private string WriteLegacyFolder()
+    /// <summary>
+    /// An archive from assay lists with one lot per product (Inflammation1 for Explore 3072), the
+    /// layout Plate1.csv of index plate 1 and its counts from `generate explore-3072`; returns the
+    /// run folder.
+    /// </summary>
+    private string GenerateCounts()
     {
-        var folder = Path.Join(_dir, "legacy");
-        Directory.CreateDirectory(folder);
-        File.WriteAllText(folder.LegacyProjectFile(), LegacyProject);
+        var lists = Directory.CreateDirectory(PathOf("assaylists")).FullName;
+        var oid = 0;
+        foreach (var (file, panel, blocks, darId) in new[] { ("D7206.csv", "Explore_HT", new[] { "1" }, "D10001"),
+                     ("D1141.csv", "Inflammation", ["A", "B", "C", "D"], "Inflammation1"), ("D11758.csv", "Reveal", ["Reveal"], "R10001") })
+        {
+            File.WriteAllLines(Path.Join(lists, file), ["oid;uniprot;gene_name;category;assay_type;panel;block;fb;rb;bimodal_distribution;pc_lower_limit;pc_upper_limit;pc_lot_fct;data_analysis_ref_id;in_cv",
+                .. from block in blocks
+                   from type in Enumerable.Repeat("assay", 12).Concat(["inc_ctrl", "ext_ctrl", "amp_ctrl"])
+                   let id = ++oid
+                   select $"OID{id:D5};P{id:D5};G{id};Included;{type};{panel};{block};FB{2000 + id};RB{2000 + id};false;{(type == "assay" ? "NA;NA" : "-5;-3")};0.0;{darId};{type == "assay"}"]);
+        }
+        Ok("generate", "panel", "-i", lists, "-o", PathOf("panel.dat"), "--current-version", "1.0.0", "--minimum-version", "1.0.0");
+        File.WriteAllText(PathOf("Plate1.csv"), Ok("generate", "plate-layout", "--index-plate", "1", "-s", "1"));
+        Ok("generate", "explore-3072", "-o", PathOf("run"), "--plate-1", PathOf("Plate1.csv"), "--panels", "Inflammation", "-s", "1");
+        return Path.GetDirectoryName(Directory.GetFiles(PathOf("run"), "run_metadata.json", SearchOption.AllDirectories).Single())!;
+    }
+
+    /// <summary>The legacy folder; its wells are those of Plate1.csv under their legacy type names.</summary>
+    private string WriteLegacyFolder(string? runFolder = null)
+    {
+        var folder = Directory.CreateDirectory(PathOf("legacy")).FullName;
+        IEnumerable<object> wells = runFolder == null ? [] : File.ReadAllLines(PathOf("Plate1.csv")).Skip(1).Select(line => line.Split(';'))
+            .Select(x => new { wellId = x[0], sampleName = x[1], sampleType = x[2] == "SAMPLE_CONTROL"
+                ? "Control" : string.Concat(x[2].Split('_').Select(w => w[0] + w[1..].ToLowerInvariant())) });
+        File.WriteAllText(folder.LegacyProjectFile(), LegacyProject(JsonSerializer.Serialize(wells)));
         File.WriteAllText(folder.HashFile(), new FileInfo(folder.LegacyProjectFile()).ComputeSha256Hash());
+        if (runFolder != null) File.Copy(Directory.GetFiles(runFolder, "counts_*.csv").Single(), Path.Join(folder, "counts.csv"));
         return folder;
     }
 
     [Fact]
-    public void LegacyProjectIsMigratedSavedAndLoadedAgain()
+    public void LegacyProjectIsMigratedAndExportsTheNpxOfItsCounts()
     {
-        var factory = Factory();
-        var output = Path.Join(_dir, "migrated");
-
-        factory.LoadAndMigrateLegacy(WriteLegacyFolder()).Save(output);
-        var project = factory.Load(output);
+        var runFolder = GenerateCounts();
+        Ok("project", "migrate", "-i", WriteLegacyFolder(runFolder), "-o", PathOf("migrated"));
+        var project = Factory(PathOf("panel.dat")).Load(PathOf("migrated"));
 
         Assert.Equal(ProductType.Explore3072, project.ProductType);
         Assert.Equal(ProjectState.Locked, project.ProjectState);
@@ -132,24 +147,39 @@ public sealed class LegacyMigrationTests : IDisposable
         Assert.Equal("Imported from the old tool", Assert.Single(project.ProjectInformation.Comments).Comment.Value);
 
         var layout = Assert.Single(project.PlateLayouts());
-        Assert.Equal("Plate1", layout.PlateId.Value);
-        Assert.Equal([SampleType.Sample, SampleType.SampleControl, SampleType.NotUsed],
-            layout.Wells.Select(x => x.SampleType));
+        Assert.Equal(("Plate1", 96, 2), (layout.PlateId.Value, layout.Wells.Count,
+            layout.Wells.Count(x => x.SampleType == SampleType.SampleControl)));
 
         var runUnit = Assert.Single(project.RunUnits());
         Assert.Equal(new RunUnitId(Guid.Parse(PanelId)), runUnit.Id);
-        Assert.Equal((Panel.Inflammation, "D200", "Plate1", true),
+        Assert.Equal((Panel.Inflammation, "Inflammation1", "Plate1", true),
             (runUnit.Panel, runUnit.DarId.Value, runUnit.PlateId.Value, runUnit.Included));
-        Assert.Equal(["S1", "CTRL"], runUnit.Samples.Select(x => x.SampleId.Value));
         Assert.Equal(("FC0001", InstrumentType.NovaSeq6000, IndexPlateName.IndexPlate1, 2000L),
             (runUnit.Metadata!.RunIdentifier, runUnit.Metadata.InstrumentType,
                 runUnit.Metadata.IndexPlate.Name, runUnit.Metadata.Reads));
-        Assert.Equal([new DarId("D200")], project.SelectedDarIds());
+        Assert.Equal([new DarId("Inflammation1")], project.SelectedDarIds());
 
         var reasons = project.History.Events.Select(x => x.Reason).ToList();
         Assert.Equal("Project created", reasons[0]);
         Assert.Contains("Old project name \"Liver study #2\" was replaced with \"Liverstudy2\"", reasons);
         Assert.Equal("Project migration to counts QC started", reasons[^1]);
+
+        // The same counts added with add-run to a new project give the same NPX file.
+        Ok("project", "create", "-o", PathOf("added"), "-n", "Liverstudy2", "-t", "Explore3072", "-d", "Inflammation1");
+        Ok("project", "add-plate-layout", "-i", PathOf("Plate1.csv"), "-o", PathOf("added"));
+        Ok("project", "add-run", "-i", runFolder, "-o", PathOf("added"), "-a", "Plate1");
+        foreach (var name in new[] { "added", "migrated" })
+        {
+            Ok("project", "export", "-i", PathOf(name), "-o", PathOf($"{name}-export"), "--npx", "--npx-csv", "--analysis-report", "--datetime-format", "");
+        }
+        Assert.Equal(["Liverstudy2_Analysis_Report.pdf", "Liverstudy2_NPX.csv", "Liverstudy2_NPX.parquet"],
+            Directory.GetFiles(PathOf("migrated-export")).Select(Path.GetFileName).Order());
+        Assert.Equal(File.ReadAllLines(PathOf("added-export/Liverstudy2_NPX.csv")), File.ReadAllLines(PathOf("migrated-export/Liverstudy2_NPX.csv")));
+        // The generated blocks fail QC, so the export leaves NPX out; the run units' data holds the values.
+        using var metadata = JsonDocument.Parse(File.ReadAllText(Path.Join(runFolder, "run_metadata.json")));
+        Assert.Equal(Ok("project", "inspect", "-i", PathOf("added"), "--run-unit", metadata.RootElement.GetProperty("runUnits")[0].GetProperty("id").GetString()!),
+            Ok("project", "inspect", "-i", PathOf("migrated"), "--run-unit", PanelId));
+        Assert.Contains("does not exist", Run("project", "migrate", "-i", PathOf("nowhere"), "-o", PathOf("x")).Error);
     }
 
     [Fact]

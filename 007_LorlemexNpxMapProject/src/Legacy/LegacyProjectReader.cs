@@ -1,6 +1,7 @@
 using System.Text.Json;
 using System.Text.Json.Serialization;
 using Lorlemex.NpxMap.Common;
+using Lorlemex.NpxMap.QC;
 using Microsoft.Extensions.Logging;
 using Lorlemex.NpxMap.Project.Legacy.Model;
 
@@ -64,11 +65,24 @@ internal static class LegacyProjectReader
             .WithProjectComments(projectData.Comments.Into())
             .Build();
 
-        var runUnits = projectData.Panels.Into(projectData.RunMetadata, panelService);
+        // Each run unit's counts file lies beside project.explore; its data is calculated from the
+        // counts the way add-run does, keeping the legacy run unit id and Included flag.
+        var plateLayouts = projectData.PlateLayouts.Into();
+        var runUnitResults = projectData.Panels.Into(projectData.RunMetadata, panelService).Values.Select(x =>
+        {
+            var counts = Parsers.ParseCounts(Path.Join(filePath, x.Metadata!.CountsFileName));
+            return new RunUnitResult
+            {
+                RunUnitData = RunUnitData.Create(panelService.Lot(x.DarId), plateLayouts[x.PlateId], counts,
+                    x.Metadata, x.Included),
+                Counts = counts
+            };
+        }).ToList();
+        var runUnits = runUnitResults.ToDictionary(x => x.RunUnitData.Info.Id, x => x.RunUnitData.Info);
         var runData = new RunData
         {
             SelectedDarIds = runUnits.Values.GroupBy(x => x.Panel).ToDictionary(x => x.Key, x => x.First().DarId),
-            PlateLayouts = projectData.PlateLayouts.Into(),
+            PlateLayouts = plateLayouts,
             RunUnits = runUnits,
             RunUnitChecksums = new Dictionary<RunUnitId, string>(),
             CountsFileChecksums = new Dictionary<RunUnitId, string>(),
@@ -80,6 +94,6 @@ internal static class LegacyProjectReader
 
         logger.LogInformation("Migrated legacy project at {File}", filePath);
         return new ExploreProject(productType, panelService, logger, runData, projectInformation, history,
-            projectData.ProjectState);
+            projectData.ProjectState, runUnitResults);
     }
 }
