@@ -108,7 +108,7 @@ public sealed class LegacyMigrationTests : IDisposable
         {
             File.WriteAllLines(Path.Join(lists, file), ["oid;uniprot;gene_name;category;assay_type;panel;block;fb;rb;bimodal_distribution;pc_lower_limit;pc_upper_limit;pc_lot_fct;data_analysis_ref_id;in_cv",
                 .. from block in blocks
-                   from type in Enumerable.Repeat("assay", 12).Concat(["inc_ctrl", "ext_ctrl", "amp_ctrl"])
+                   from type in Enumerable.Repeat("assay", 20).Concat(["inc_ctrl", "ext_ctrl", "amp_ctrl"])
                    let id = ++oid
                    select $"OID{id:D5};P{id:D5};G{id};Included;{type};{panel};{block};FB{2000 + id};RB{2000 + id};false;{(type == "assay" ? "NA;NA" : "-5;-3")};0.0;{darId};{type == "assay"}"]);
         }
@@ -175,10 +175,7 @@ public sealed class LegacyMigrationTests : IDisposable
         Assert.Equal(["Liverstudy2_Analysis_Report.pdf", "Liverstudy2_NPX.csv", "Liverstudy2_NPX.parquet"],
             Directory.GetFiles(PathOf("migrated-export")).Select(Path.GetFileName).Order());
         Assert.Equal(File.ReadAllLines(PathOf("added-export/Liverstudy2_NPX.csv")), File.ReadAllLines(PathOf("migrated-export/Liverstudy2_NPX.csv")));
-        // The generated blocks fail QC, so the export leaves NPX out; the run units' data holds the values.
-        using var metadata = JsonDocument.Parse(File.ReadAllText(Path.Join(runFolder, "run_metadata.json")));
-        Assert.Equal(Ok("project", "inspect", "-i", PathOf("added"), "--run-unit", metadata.RootElement.GetProperty("runUnits")[0].GetProperty("id").GetString()!),
-            Ok("project", "inspect", "-i", PathOf("migrated"), "--run-unit", PanelId));
+        Assert.Contains(RunsAndProjectFixture.Column(PathOf("migrated-export/Liverstudy2_NPX.parquet"), "NPX"), npx => !double.IsNaN((double)npx!));
         Assert.Contains("does not exist", Run("project", "migrate", "-i", PathOf("nowhere"), "-o", PathOf("x")).Error);
     }
 
