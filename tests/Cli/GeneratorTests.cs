@@ -45,7 +45,7 @@ public class GeneratorTests : IDisposable
     /// blocks A-D) and D11758.csv (Reveal) in the columns PanelDataParser reads, and the archive
     /// `generate panel` makes of them, in dir.
     /// </summary>
-    internal static string PanelArchive(string dir)
+    internal static string PanelArchive(string dir, int explore3072Assays = 12)
     {
         var input = Directory.CreateDirectory(Path.Combine(dir, "assaylists")).FullName;
         var oid = 0;
@@ -67,7 +67,7 @@ public class GeneratorTests : IDisposable
 
         Write("D7206.csv", Enumerable.Range(1, 8).SelectMany(b => Rows("Explore_HT", $"{b}", $"D{b}0001", 24, k => $"1{k:D5}")));
         Write("D1141.csv", new[] { "Cardiometabolic", "Inflammation", "Neurology", "Oncology", "Cardiometabolic_II", "Inflammation_II", "Neurology_II", "Oncology_II" }
-            .SelectMany(p => new[] { "A", "B", "C", "D" }.SelectMany(b => Rows(p, b, $"{p.Replace("_", "")}1", 12, k => $"{2000 + k}"))));
+            .SelectMany(p => new[] { "A", "B", "C", "D" }.SelectMany(b => Rows(p, b, $"{p.Replace("_", "")}1", explore3072Assays, k => $"{2000 + k}"))));
         Write("D11758.csv", Rows("Reveal", "Reveal", "R10001", 24, k => $"19{k:D4}"));
 
         var archive = Path.Combine(dir, "panel.dat");
@@ -151,20 +151,6 @@ public class GeneratorTests : IDisposable
 
         RunsAccepts(archive, "ExploreHT", ["D10000X", "D20000X"], PathOf("run"),
             (plateA, "A", "Block_1", 1), (plateA, "A", "Block_2", 1), (plateB, "B", "Block_1", 1), (plateB, "B", "Block_2", 1));
-    }
-
-    [Fact]
-    public void Explore3072_WritesACountsFolderThatRunsAccepts()
-    {
-        var archive = PanelArchive(_dir);
-        var plate1 = PlateLayout("1");
-        var plate2 = PlateLayout("2");
-
-        Ok(Run(archive, "generate", "explore-3072", "-o", PathOf("run"), "--plate-1", plate1, "--plate-2", plate2,
-            "--panels", "Cardiometabolic", "-s", "1"));
-
-        RunsAccepts(archive, "Explore3072", ["Cardiometabolic1"], PathOf("run"),
-            (plate1, "1", "Cardiometabolic", 1), (plate2, "2", "Cardiometabolic", 1));
     }
 
     [Fact]

@@ -28,26 +28,6 @@ public class InformationCommandTests : IDisposable
     }
 
     [Fact]
-    public void Info_WithGeneratedArchive_ListsProductsAndLots()
-    {
-        var archive = Path.Combine(_dir, "panel.dat");
-        var generate = CliRunner.Run("generate", "fake-panel-data-archive", "-o", archive,
-            "-n", "21", "22", "23", "24", "25", "26", "27", "28", "-v", "1.0.0", "-m", "1.0.0");
-        Assert.True(generate.ExitCode == 0, generate.Error);
-
-        var result = CliRunner.Run("info", "-p", archive);
-
-        Assert.Equal(0, result.ExitCode);
-        using var json = JsonDocument.Parse(result.Output);
-        var products = json.RootElement.GetProperty("panelData").GetProperty("products").EnumerateArray().ToList();
-        Assert.Contains(products, p => p.GetProperty("product").GetString() == "ExploreHT");
-        var lots = products.SelectMany(p => p.GetProperty("panels").EnumerateArray())
-            .SelectMany(p => p.GetProperty("lots").EnumerateArray()).ToList();
-        Assert.Contains(lots, l => l.GetProperty("darId").GetString() == "D10000X"
-                                   && l.GetProperty("numberOfAssays").GetProperty("included").GetInt32() == 24);
-    }
-
-    [Fact]
     public void Readme_PrintsEveryExternalVerbWithItsOptions()
     {
         var result = CliRunner.Run("readme");

@@ -241,10 +241,11 @@ public class PostProcessingTests(PostProcessingFixture files) : IClassFixture<Po
 
         // The benchmarks work in ./Benchmark beside the program, where CliRunner starts it.
         var dll = typeof(Lorlemex.NpxMap.Cli.Program).Assembly.Location;
-        var folder = Path.Combine(Path.GetDirectoryName(dll)!, "Benchmark");
+        var bin = Path.GetDirectoryName(dll)!;
+        var folder = Path.Combine(bin, "Benchmark");
         // Explore 3072 lots of 4 blocks x 12 assays: more data points than a csv file takes by default.
         var archive = GeneratorTests.PanelArchive(_dir);
-        string[] exports = [Path.Combine(Path.GetDirectoryName(dll)!, "csv_export.csv"), Path.Combine(Path.GetDirectoryName(dll)!, "parquet_export.parquet")];
+        string[] exports = [Path.Combine(bin, "csv_export.csv"), Path.Combine(bin, "parquet_export.parquet")];
         try
         {
             var save = CliRunner.RunProgram(dll, archive, "benchmark", "run", "SaveLargeProject");

@@ -1,7 +1,7 @@
 using System.Reflection;
-using DuckDB.NET.Data;
 using Lorlemex.NpxMap.Common;
 using Lorlemex.NpxMap.Exports;
+using static Lorlemex.NpxMap.Tests.Cli.PostProcessingFixture;
 using static Lorlemex.NpxMap.Tests.Exports.ExportTestData;
 
 namespace Lorlemex.NpxMap.Tests.Exports;
@@ -23,24 +23,6 @@ public class NpxFileTests : IDisposable
             .Where(f => f.GetCustomAttribute<ParquetDescriptionAttribute>()!.Profile <= profile)
             .Select(f => ((ParquetColumn)f.GetValue(null)!).Column.Name)
             .ToList();
-
-    internal static (List<string> Columns, List<object[]> Rows) ReadParquet(string path)
-    {
-        using var connection = new DuckDBConnection("Data Source=:memory:");
-        connection.Open();
-        using var command = connection.CreateCommand();
-        command.CommandText = $"SELECT * FROM read_parquet('{path}')";
-        using var reader = command.ExecuteReader();
-        var columns = Enumerable.Range(0, reader.FieldCount).Select(reader.GetName).ToList();
-        var rows = new List<object[]>();
-        while (reader.Read())
-        {
-            var row = new object[reader.FieldCount];
-            reader.GetValues(row);
-            rows.Add(row);
-        }
-        return (columns, rows);
-    }
 
     [Theory]
     [InlineData(ExportProfile.NPXFile, 24)]

@@ -95,24 +95,13 @@ public sealed class LegacyMigrationTests : IDisposable
     }
 
     /// <summary>
-    /// An archive from assay lists with one lot per product (Inflammation1 for Explore 3072), the
-    /// layout Plate1.csv of index plate 1 and its counts from `generate explore-3072`; returns the
-    /// run folder.
+    /// An archive from assay lists (lot Inflammation1 of 20 assays a block, so the generated
+    /// blocks pass QC), the layout Plate1.csv of index plate 1 and its counts from
+    /// `generate explore-3072`; returns the run folder.
     /// </summary>
     private string GenerateCounts()
     {
-        var lists = Directory.CreateDirectory(PathOf("assaylists")).FullName;
-        var oid = 0;
-        foreach (var (file, panel, blocks, darId) in new[] { ("D7206.csv", "Explore_HT", new[] { "1" }, "D10001"),
-                     ("D1141.csv", "Inflammation", ["A", "B", "C", "D"], "Inflammation1"), ("D11758.csv", "Reveal", ["Reveal"], "R10001") })
-        {
-            File.WriteAllLines(Path.Join(lists, file), ["oid;uniprot;gene_name;category;assay_type;panel;block;fb;rb;bimodal_distribution;pc_lower_limit;pc_upper_limit;pc_lot_fct;data_analysis_ref_id;in_cv",
-                .. from block in blocks
-                   from type in Enumerable.Repeat("assay", 20).Concat(["inc_ctrl", "ext_ctrl", "amp_ctrl"])
-                   let id = ++oid
-                   select $"OID{id:D5};P{id:D5};G{id};Included;{type};{panel};{block};FB{2000 + id};RB{2000 + id};false;{(type == "assay" ? "NA;NA" : "-5;-3")};0.0;{darId};{type == "assay"}"]);
-        }
-        Ok("generate", "panel", "-i", lists, "-o", PathOf("panel.dat"), "--current-version", "1.0.0", "--minimum-version", "1.0.0");
+        GeneratorTests.PanelArchive(_dir, 20);
         File.WriteAllText(PathOf("Plate1.csv"), Ok("generate", "plate-layout", "--index-plate", "1", "-s", "1"));
         Ok("generate", "explore-3072", "-o", PathOf("run"), "--plate-1", PathOf("Plate1.csv"), "--panels", "Inflammation", "-s", "1");
         return Path.GetDirectoryName(Directory.GetFiles(PathOf("run"), "run_metadata.json", SearchOption.AllDirectories).Single())!;
