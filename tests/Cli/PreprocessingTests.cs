@@ -139,8 +139,9 @@ public class PreprocessingTests : IDisposable
         Ok(Run("ultima", "standard", "-i", runFolder, "-o", output));
 
         Ok(Run("generate", "ultima", "-v", "-o", output));
-        Assert.Equal(16, RunMetadata(output).GetProperty("runUnits").GetArrayLength());
-        Assert.Equal(0, RunMetadata(output).GetProperty("reads").GetInt64());
+        var metadata = RunMetadata(output);
+        Assert.Equal(16, metadata.GetProperty("runUnits").GetArrayLength());
+        Assert.Equal(0, metadata.GetProperty("reads").GetInt64());
     }
 
     [Fact]

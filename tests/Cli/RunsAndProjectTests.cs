@@ -13,6 +13,8 @@ public sealed class RunsAndProjectFixture : IDisposable
     public string PlateA { get; }
     public string PlateB { get; }
     public string RunFolder { get; }
+    /// <summary>The run's id in its run_metadata.json.</summary>
+    public string RunId { get; }
     public string RunsJson { get; }
 
     public RunsAndProjectFixture()
@@ -26,6 +28,10 @@ public sealed class RunsAndProjectFixture : IDisposable
             "-d", "D10000X", "D20000X"));
         RunFolder = Path.GetDirectoryName(Directory.GetFiles(Path.Combine(Dir, "counts"), "run_metadata.json",
             SearchOption.AllDirectories).Single())!;
+        using (var metadata = JsonDocument.Parse(File.ReadAllText(Path.Combine(RunFolder, "run_metadata.json"))))
+        {
+            RunId = metadata.RootElement.GetProperty("id").GetString()!;
+        }
         RunsJson = Write("runs.json", RunsDefinition());
     }
 
@@ -42,10 +48,6 @@ public sealed class RunsAndProjectFixture : IDisposable
              "runs": [{"path": {{JsonSerializer.Serialize(RunFolder)}}, "runUnits": [{{runUnits}}]}]}
             """;
     }
-
-    /// <summary>The run's id in its run_metadata.json.</summary>
-    public string RunId => JsonDocument.Parse(File.ReadAllText(Path.Combine(RunFolder, "run_metadata.json")))
-        .RootElement.GetProperty("id").GetString()!;
 
     public string Write(string name, string text)
     {
