@@ -170,6 +170,10 @@ public class BatchCommand : ICommand
         // Only the first row's normalization is used, so every row is expected to carry the same
         // value.
         var normalizationType = batch.First().GetNormalizationType();
+        if (batch.Select(b => b.GetNormalizationType()).Distinct().Skip(1).Any())
+        {
+            throw new CommandException("Only one normalization type can be specified per batch calculation");
+        }
         // Single throws when the rows name more than one product type, so a mixed batch stops here
         // before any panel data is loaded.
         var productType = batch.Select(b => b.ProductType).Distinct().Single();
