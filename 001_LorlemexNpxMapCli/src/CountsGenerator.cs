@@ -861,9 +861,9 @@ public static partial class CountsGenerator
                     });
                 }
 
-                // This adds the excluded and not-used assays of all blocks, and it runs once per
-                // block for each well.
-                countsRecords.AddRange(GenerateExcludedAndNotUsedAssayCounts(blocks, lot, sampleIndex));
+                // This adds the excluded and not-used assays of the current block, and it runs
+                // once per block for each well.
+                countsRecords.AddRange(GenerateExcludedAndNotUsedAssayCounts(block, lot, sampleIndex));
             }
         }
 
