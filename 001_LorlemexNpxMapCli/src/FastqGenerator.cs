@@ -17,7 +17,7 @@ public static class FastqGenerator
         foreach (var sequenceCount in sequences)
             foreach (var read in Enumerable.Range(0, sequenceCount.Count))
             {
-                writer.WriteLine("This file was created by NPX Map FASTQ generator");
+                writer.WriteLine("@This file was created by NPX Map FASTQ generator");
                 writer.WriteLine(sequenceCount.Sequence);
                 writer.WriteLine("+");
                 // The quality line must be as long as the sequence line. A '?' is written for
