@@ -54,10 +54,10 @@ public class CreateFakePanelDataArchiveCommand : ICommand
     private void ValidateOptions()
     {
         // The list is null when the option is omitted, since it is not required. Null is rejected
-        // here together with a wrong count and non-positive values.
-        if (NumberOfAssaysPerBlock is null || NumberOfAssaysPerBlock.Count != 8 || NumberOfAssaysPerBlock.Any(x => x <= 0))
+        // here together with a wrong count and values below 21.
+        if (NumberOfAssaysPerBlock is null || NumberOfAssaysPerBlock.Count != 8 || NumberOfAssaysPerBlock.Any(x => x < 21))
         {
-            throw new CommandException("Command num-assays has to contain one number for each block (8) and has to be above 0.");
+            throw new CommandException("Command num-assays has to contain one number for each block (8) and has to be at least 21.");
         }
 
         // The comparison is ordinal and case-sensitive, so "x.DAT" is rejected as well as a
@@ -115,8 +115,8 @@ public class CreateFakePanelDataArchiveCommand : ICommand
             // "D80000X", so lots.Add never sees a duplicate key.
             var darId = new DarId($"D{i + 1}0000X");
             // Every block must have at least 21 assays, because CVAssays takes the first 21 with
-            // GetRange, which throws ArgumentException on a shorter list. ValidateOptions only
-            // checks for counts above 0, so a count from 1 to 20 passes validation and fails here.
+            // GetRange, which throws ArgumentException on a shorter list. ValidateOptions
+            // rejects counts below 21, so every list here is long enough.
             var lot = new Lot()
             {
                 Version = CurrentVersion,
