@@ -98,10 +98,10 @@ public class TransformCommand : ICommand
 
             //Parse out metadata from original file (if parquet), which we add to the result
             var metadata = Input.Extension == ".parquet" ? ParseMetadata(command, Input) : [];
-            // Add throws on a duplicate key, so a source file whose metadata already holds
-            // OriginalFileName or TransformedWith stops the run here.
-            metadata.Add("OriginalFileName", Input.FullName);
-            metadata.Add("TransformedWith", SoftwareInformation.Current.ToString());
+            // Setting by key replaces any OriginalFileName or TransformedWith value the source
+            // file's metadata already holds.
+            metadata["OriginalFileName"] = Input.FullName;
+            metadata["TransformedWith"] = SoftwareInformation.Current.ToString();
 
             //Load data into database table
             var table = new TableName("result");
