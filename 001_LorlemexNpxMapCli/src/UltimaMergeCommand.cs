@@ -160,13 +160,14 @@ public class UltimaMergeCommand : ICommand
             // The first folder given is passed as the first run and the last as the second; the
             // log file path is also handed over so the run can refer to it.
             var run = new UltimaMergeRun(logger, logFile, Input.First(), Input.Last(), outputFolder.GetDirectory(), runMetaData, IgnoreXml);
-            // A PreProcessingException from the run is logged and swallowed, so the command still
-            // completes normally; other exception types are not caught here.
+            // A PreProcessingException from the run is logged and reported as a command failure;
+            // other exception types are not caught here.
             run.ProcessRun(null);
         }
         catch (PreProcessingException e)
         {
             logger.LogError(e, "Error occurred during the preprocessing: {Exception}",  e.Message);
+            throw new CommandException("Error occurred during the preprocessing: " + e.Message);
         }
         
         // The work above is synchronous, so a completed ValueTask is returned instead of using
