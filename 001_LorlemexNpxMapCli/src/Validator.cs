@@ -97,9 +97,10 @@ public class Validator
             }
             if (numberOfControlAssays != controlAssayTypesDistinct.Count)
             {
-                // This mismatch is only logged and does not set the error flag, so it never fails
-                // validation on its own.
+                // This mismatch is logged and sets the error flag, so it fails validation on its
+                // own.
                 _logger.LogError("Missing control assay types for {DarId}, {Block}. Found only [{Found}]", block.DarId, block.Block, controlAssayTypesDistinct);
+                _errorsDetected = true;
             }
         }
     }
