@@ -16,9 +16,9 @@ public static class Encryption
         ICryptoTransform encryptor = aesAlg.CreateEncryptor(aesAlg.Key, aesAlg.IV);
 
         using MemoryStream memoryStream = new MemoryStream();
+        memoryStream.Write(aesAlg.IV, 0, aesAlg.IV.Length);
         using (CryptoStream cryptoStream = new CryptoStream(memoryStream, encryptor, CryptoStreamMode.Write))
         {
-            cryptoStream.Write(aesAlg.IV, 0, aesAlg.IV.Length);
             cryptoStream.Write(content, 0, content.Length);
         }
 
