@@ -38,8 +38,9 @@ public readonly struct LibraryNumber : IIntegerType
     /// <summary>
     /// Default constructor, uses library number 0.
     /// </summary>
-    public LibraryNumber() : this(0)
+    public LibraryNumber()
     {
+        Value = 0;
     }
 
     /// <summary>
