@@ -199,11 +199,15 @@ SELECT result.* EXCLUDE({except}),
 """;
         command.ExecuteNonQuery();
 
-        // Selecting only the text column list means the CSV table holds the cleaned text columns
-        // and none of the numeric ones.
+        var allColumns = string.Join(", ", new ExportFileColumns()
+            .GetNPXFileColumns()
+            .Select(x => x.Name));
+
+        // Selecting the full column list restores the original column order, with the cleaned
+        // text columns and the numeric ones.
         command.CommandText =
 $"""
-CREATE OR REPLACE TABLE {tableName} AS SELECT {except} FROM preResult
+CREATE OR REPLACE TABLE {tableName} AS SELECT {allColumns} FROM preResult
 """;
         command.ExecuteNonQuery();
 
