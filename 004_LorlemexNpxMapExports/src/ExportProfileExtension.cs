@@ -33,17 +33,17 @@ public static class ExportProfileExtension
     public static Dictionary<string, string> GetMetadata(this ExportProfile profile, ProjectMetadataDto projectMetadata)
     {
         // The project annotations are copied first, so an annotation using one of the fixed keys
-        // below makes the collection initializer throw on the duplicate key.
+        // below is overridden by the fixed value.
         var metadata = new Dictionary<string, string>(projectMetadata.Annotations)
         {
-            { "FileVersion", LorlemexVersion.OutputFileFormatSpecification.ToString() },
-            { "SoftwareVersion", SoftwareInformation.Current.Version.ToString() },
-            { "SoftwareName", SoftwareInformation.Current.Name },
-            { "DataFileType", profile.GetDataFileType() },
-            { "ProjectName", projectMetadata.ProjectName.Value },
-            { "Product", projectMetadata.ProductType.ToString() },
-            { "SampleMatrix", projectMetadata.SampleMatrix?.Value ?? "NA" },
-            { "RUO", SoftwareInformation.Current.Description }
+            ["FileVersion"] = LorlemexVersion.OutputFileFormatSpecification.ToString(),
+            ["SoftwareVersion"] = SoftwareInformation.Current.Version.ToString(),
+            ["SoftwareName"] = SoftwareInformation.Current.Name,
+            ["DataFileType"] = profile.GetDataFileType(),
+            ["ProjectName"] = projectMetadata.ProjectName.Value,
+            ["Product"] = projectMetadata.ProductType.ToString(),
+            ["SampleMatrix"] = projectMetadata.SampleMatrix?.Value ?? "NA",
+            ["RUO"] = SoftwareInformation.Current.Description
         };
 
         return metadata;
