@@ -67,9 +67,8 @@ public class MappingOperation : ITransformOperation
         // The key column has to exist in the data already, because the join matches on it.
         context.EnsureColumnExists(MappingColumn);
 
-        // Every column after the first counts as added; this assumes the key is the leftmost
-        // column.
-        var additionalColumns = _mappingColumns.Slice(1, _mappingColumns.Count - 1);
+        // Every column other than the key column counts as added.
+        var additionalColumns = _mappingColumns.Where(x => x != MappingColumn);
         foreach (var addition in additionalColumns)
         {
             context.AddColumn(addition);
@@ -190,6 +189,10 @@ public class MappingOperation : ITransformOperation
         var values = new HashSet<string>();
         while (reader.Read())
         {
+            if (reader.IsDBNull(0))
+            {
+                continue;
+            }
             values.Add(reader.GetString(0));
         }
         return values;
