@@ -23,9 +23,8 @@ public class SortOperation(List<ColumnName> SortColumns) : ITransformOperation
 
     public void Apply(DuckDBCommand command, TableName tableName, ILogger logger)
     {
-        // DESC NULLS LAST applies only to the last column listed. The earlier columns sort
-        // ascending, DuckDB's default.
-        command.CommandText = $"CREATE OR REPLACE TABLE {tableName} AS SELECT * FROM {tableName} ORDER BY {string.Join(", ", SortColumns)} DESC NULLS LAST;";
+        // Every column listed sorts ascending with NULLS LAST.
+        command.CommandText = $"CREATE OR REPLACE TABLE {tableName} AS SELECT * FROM {tableName} ORDER BY {string.Join(" ASC NULLS LAST, ", SortColumns)} ASC NULLS LAST;";
         command.ExecuteNonQuery();
     }
 }
