@@ -112,9 +112,8 @@ public class ValidationContext
         // validate that the required columns exist in the export
         foreach (var column in _requiredColumns)
         {
-            // With an explicit list, every required column must appear in it, whatever steps ran
-            // before.
-            if (!exportedColumns.Contains(column)) throw new ExploreValidationException($"Required column {column} is not present in final export column list");
+            // With an explicit list, every required column still in the column set must appear in it.
+            if (_columns.Contains(column) && !exportedColumns.Contains(column)) throw new ExploreValidationException($"Required column {column} is not present in final export column list");
         }
     }
 }
