@@ -289,11 +289,12 @@ public class Fastq
         int medianLength = MedianLengthReads(reads);
         logger.LogDebug("Median length of reads is {MedianLengthReads}", medianLength);
         long counter = 0L;
-        while (reads.Count != 0 && !cancellationToken.IsCancellationRequested)
+        while ((reads.Count != 0 || !channel.Reader.Completion.IsCompleted) &&
+               !cancellationToken.IsCancellationRequested)
         {
             MapReadsSwitch(counts, reads, medianLength);
             reads = await ReadChannel(channel, cancellationToken);
-            // An empty batch, from a completed channel or an empty final push, ends the loop.
+            // An empty batch ends the loop only once the channel is completed and drained.
             TotalNumReads += reads.Count;
             if (UpdateProgress != null)
             {
