@@ -7,7 +7,7 @@ public static class BlockDataExtensions
     // these are used to determine some fails/warns during QC, and
     // having a collection makes the code nicer and more streamlined.
     private static readonly SampleType[] CONTROL_SAMPLES =
-        Enum.GetValues<SampleType>().Where(st => st.IsAnyValidType()).ToArray();
+        Enum.GetValues<SampleType>().Where(st => st.IsAnyValidType() && st != SampleType.Sample).ToArray();
 
     internal static void PerformCountsQc(
         this BlockData blockData, Lot lot, List<SampleType> sampleTypes, SampleFilter ncFilter, SampleFilter pcFilter,

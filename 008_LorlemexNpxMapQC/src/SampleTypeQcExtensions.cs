@@ -5,9 +5,8 @@ namespace Lorlemex.NpxMap.QC;
 internal static class SampleTypeQcExtensions
 {
     /// <summary>
-    /// True for the control sample types (plate, negative and sample controls), which fail the
-    /// internal control count checks where an ordinary sample only warns.
+    /// True for every sample type that holds a sample or a control, false for Empty and NotUsed.
     /// </summary>
     internal static bool IsAnyValidType(this SampleType sampleType) =>
-        sampleType is SampleType.PlateControl or SampleType.NegativeControl or SampleType.SampleControl;
+        sampleType is not (SampleType.Empty or SampleType.NotUsed);
 }
