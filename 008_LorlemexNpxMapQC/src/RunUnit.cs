@@ -57,7 +57,7 @@ public class RunUnit
     /// Gets or sets whether the run unit is included, i.e. not manually excluded by the user.
     /// </summary>
     [JsonPropertyOrder(7)]
-    public bool Included { get; set; } = false;
+    public bool Included { get; set; } = true;
 
     /// <summary>
     /// Gets or sets the metadata of the run unit.
