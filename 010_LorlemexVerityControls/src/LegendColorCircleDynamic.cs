@@ -13,7 +13,7 @@ public class LegendColorCircleDynamic : ContentControl
     /// never pushes its value back to the source.
     /// </summary>
     public static readonly StyledProperty<IBrush> ColorProperty =
-        AvaloniaProperty.Register<LegendColorBoxDynamic, IBrush>(
+        AvaloniaProperty.Register<LegendColorCircleDynamic, IBrush>(
             nameof(Color),
             new SolidColorBrush(Colors.White, 1),
             defaultBindingMode: BindingMode.OneWay);
