@@ -57,9 +57,9 @@ public partial class LorlemexCompleteBox : UserControl
     {
         base.OnLoaded(e);
         var cb = this.FindControl<ComboBox>("cbItems");
-        if (cb?.Items.Count > 0)
+        if (cb?.Items.Count > 0 && cb.SelectedItem is ItemValueTuple selected)
         {
-            SelectedValue = ((ItemValueTuple)cb.SelectedItem!).Value;
+            SelectedValue = selected.Value;
         }
     }
 
@@ -140,5 +140,5 @@ public partial class LorlemexCompleteBox : UserControl
     /// <summary>
     /// A null argument means the current SelectedValue is used.
     /// </summary>
-    ItemValueTuple? SelectedItem(object? selectedValue = null) => Items.FirstOrDefault(x => x.Value == (selectedValue ?? SelectedValue));
+    ItemValueTuple? SelectedItem(object? selectedValue = null) => Items.FirstOrDefault(x => object.Equals(x.Value, selectedValue ?? SelectedValue));
 }
