@@ -60,14 +60,19 @@ public partial class LorlemexCompleteBox : UserControl
         get => GetValue(IsDropDownOpenProperty);
         set => SetValue(IsDropDownOpenProperty, value);
     }
-    public string SearchText { get; private set; } = "";
+    private string? _searchText = "";
+    public string SearchText { get => _searchText ?? ""; private set => SetAndRaise(SearchTextProperty, ref _searchText, value); }
+
+    static LorlemexCompleteBox()
+    {
+        ItemsSourceProperty.Changed.AddClassHandler<LorlemexCompleteBox>((x, e) => x.OnItemsSourcePropertyChanged(e));
+        SelectedItemProperty.Changed.AddClassHandler<LorlemexCompleteBox>((x, e) => x.OnSelectedItemPropertyChanged(e));
+        IsDropDownOpenProperty.Changed.AddClassHandler<LorlemexCompleteBox>((x, e) => x.OnIsDropDownOpenPropertyChanged(e));
+    }
 
     public LorlemexCompleteBox()
     {
         InitializeComponent();
-        ItemsSourceProperty.Changed.AddClassHandler<LorlemexCompleteBox>((x, e) => x.OnItemsSourcePropertyChanged(e));
-        SelectedItemProperty.Changed.AddClassHandler<LorlemexCompleteBox>((x, e) => x.OnSelectedItemPropertyChanged(e));
-        IsDropDownOpenProperty.Changed.AddClassHandler<LorlemexCompleteBox>((x, e) => x.OnIsDropDownOpenPropertyChanged(e));
         TextBox.AddHandler(PointerPressedEvent, TextBox_OnPointerPressed, RoutingStrategies.Tunnel);
     }
 
@@ -192,6 +197,8 @@ public partial class LorlemexCompleteBox : UserControl
                 {
                     SelectedItem = ListBox.SelectedItem ?? ItemsSource?.Cast<object>().FirstOrDefault();
                     TextBox.Text = null;
+                    Popup.IsOpen = false;
+                    break;
                 }
                 Popup.IsOpen = !Popup.IsOpen;
                 break;
