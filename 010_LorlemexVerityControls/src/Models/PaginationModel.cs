@@ -89,7 +89,7 @@ namespace Lorlemex.Verity.Controls.Models
                 .GroupBy(x => x.Index / ItemsPerPage)
                 .Select(x => x.Select(v => v.Value).ToList())
                 .ToList();
-            DisplayedItems = displayedItems.Count == 0
+            DisplayedItems = displayedItems.Count == 0 || CurrentPage > displayedItems.Count
                 ? new ReadOnlyCollection<T>(new List<T>())
                 : new ReadOnlyCollection<T>(displayedItems[CurrentPage - 1]);
         }
