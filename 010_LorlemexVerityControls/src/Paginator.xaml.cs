@@ -48,9 +48,9 @@ public class Paginator : ContentControl
         get => (int)(GetValue(ItemsPerPageProperty) ?? DefaultItemsPerPageOptions.First());
         set
         {
-            // While the selector is shown, only sizes from the default list are kept and anything
-            // else, including null, becomes 10. Zero always becomes 10.
-            if (DefaultItemsPerPageOptions.Contains(value ?? 1) || !ItemsPerPageVisible)
+            // While the selector is shown, only sizes from the default list or the current options
+            // are kept and anything else, including null, becomes 10. Zero always becomes 10.
+            if (DefaultItemsPerPageOptions.Contains(value ?? 1) || ItemsPerPageOptions.Contains(value ?? 1) || !ItemsPerPageVisible)
             {
                 SetValue(ItemsPerPageProperty, value == 0 ? 10 : value);
             }
@@ -148,7 +148,9 @@ public class Paginator : ContentControl
             if (change.Property == ItemCountProperty && ItemsPerPageVisible)
             {
                 // Page-size choices are rebuilt only when ItemCount changes, and only while the
-                // selector is shown.
+                // selector is shown. The current size is read first, because new choices that lack
+                // it clear the selector's selection, and with it ItemsPerPage.
+                var itemsPerPage = ItemsPerPage ?? 1;
                 ItemsPerPageOptions = ItemCount switch
                 {
                     >= 100 => [
@@ -177,7 +179,7 @@ public class Paginator : ContentControl
                 // Picks the option nearest the current page size; on a tie the later, larger
                 // option wins. With 25 per page and 40 items the options are 10, 15 and 30, at
                 // distances 15, 10 and 5, so 30 is chosen.
-                ItemsPerPage = ItemsPerPageOptions.Aggregate((x, y) => Math.Abs(x - (ItemsPerPage ?? 1)) >= Math.Abs(y - (ItemsPerPage ?? 1)) ? y : x);
+                ItemsPerPage = ItemsPerPageOptions.Aggregate((x, y) => Math.Abs(x - itemsPerPage) >= Math.Abs(y - itemsPerPage) ? y : x);
             }
 
             // Rounds up so a partly filled last page counts: 95 items at 25 per page gives 4
