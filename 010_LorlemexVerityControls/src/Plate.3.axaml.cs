@@ -17,8 +17,9 @@ public partial class Plate : UserControl
     public Plate()
     {
         InitializeComponent();
-        // The control is its own data context, so XAML bindings resolve against the PlateViewModel
+        // The control's content uses the control as its data context, so XAML bindings resolve against the PlateViewModel
         // property on this control.
-        DataContext = this;
+        if (Content is Control content)
+            content.DataContext = this;
     }
 }
