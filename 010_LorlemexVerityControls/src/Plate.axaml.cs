@@ -32,4 +32,21 @@ public partial class Plate : UserControl
     {
         InitializeComponent();
     }
+
+    protected override void OnPropertyChanged(AvaloniaPropertyChangedEventArgs change)
+    {
+        base.OnPropertyChanged(change);
+
+        if (change.Property == HideSampleTypeProperty)
+        {
+            if (change.GetNewValue<bool>())
+            {
+                Classes.Add("hide-sample-type");
+            }
+            else
+            {
+                Classes.Remove("hide-sample-type");
+            }
+        }
+    }
 }
