@@ -21,7 +21,7 @@ public partial class Toaster : UserControl
     }
 
     /// <summary>
-    /// Once loaded, bindings in the control's XAML resolve against its own ToastMessages property.
+    /// Once loaded, if no data context is present, bindings in the control's XAML resolve against its own ToastMessages property.
     /// </summary>
-    private void OnLoaded(object? sender, EventArgs e) => DataContext = this;
+    private void OnLoaded(object? sender, EventArgs e) => DataContext ??= this;
 }
