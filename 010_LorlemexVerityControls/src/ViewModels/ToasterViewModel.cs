@@ -32,7 +32,7 @@ public partial class ToasterViewModel : ObservableObject,
         if (toastToClose != null)
         {
             toastToClose.ToastVisible = false;
-            Task.Delay(300).ContinueWith(t => toastToClose.ToastVisible = true);
+            Task.Delay(300).ContinueWith(t => toastToClose.ToastVisible = false);
         }
     }
 
