@@ -1,5 +1,6 @@
 using CliFx;
 using CliFx.Attributes;
+using CliFx.Exceptions;
 using CliFx.Infrastructure;
 using Microsoft.Extensions.Logging;
 using Lorlemex.NpxMap.Cli.Dto;
@@ -94,9 +95,10 @@ public class FastqCommand : ICommand
         }
         catch (PreProcessingException e)
         {
-            // A preprocessing error is logged and the command still ends normally; any other
+            // A preprocessing error is logged and reported as a command failure; any other
             // exception escapes.
             logger.LogError(e, "Error occurred during the preprocessing: {Exception}", e.Message);
+            throw new CommandException("Error occurred during the preprocessing: " + e.Message);
         }
     }
 }

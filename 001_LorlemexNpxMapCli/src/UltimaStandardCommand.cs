@@ -2,6 +2,7 @@ using System.IO;
 using System.Threading.Tasks;
 using CliFx;
 using CliFx.Attributes;
+using CliFx.Exceptions;
 using CliFx.Infrastructure;
 using Microsoft.Extensions.Logging;
 using Lorlemex.NpxMap.Common;
@@ -121,8 +122,7 @@ public class UltimaStandardCommand : ICommand
             InstrumentId = InstrumentId ?? "NA",
             InstrumentType = InstrumentType.UG100
         };
-        // Preprocessing failures are written to the log and swallowed, so the command still
-        // returns normally; only other exception types reach CliFx.
+        // Preprocessing failures are written to the log and reported as a command failure.
         try
         {
             new UltimaStandardRun(logger, logFilePath, Input, directory, runMetadataWriterDto, IgnoreXml)
@@ -131,6 +131,7 @@ public class UltimaStandardCommand : ICommand
         catch (PreProcessingException e)
         {
             logger.LogError(e, "Error occurred during the preprocessing: {Exception}", e.Message);
+            throw new CommandException("Error occurred during the preprocessing: " + e.Message);
         }
 
         // The command does its work synchronously, so it returns a completed ValueTask.
