@@ -10,7 +10,7 @@ public class ProjectRadioButton : RadioButton
     /// Label text shown on the button; it is "Product" until another value is set.
     /// </summary>
     public static readonly StyledProperty<string> TextProperty =
-        AvaloniaProperty.Register<Card, string>(name: nameof(Text), defaultValue: "Product");
+        AvaloniaProperty.Register<ProjectRadioButton, string>(name: nameof(Text), defaultValue: "Product");
 
     public string Text
     {
