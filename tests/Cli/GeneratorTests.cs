@@ -174,5 +174,7 @@ public class GeneratorTests : IDisposable
         Assert.Contains("Unknown index plate Z", Run(null, "generate", "plate-layout", "--index-plate", "Z").Error);
         Assert.Contains("Command num-assays has to contain one number for each block (8)",
             Run(null, "generate", "fake-panel-data-archive", "-o", PathOf("x.dat"), "-n", "21").Error);
+        Assert.Contains("has to be at least 21",
+            Run(null, "generate", "fake-panel-data-archive", "-o", PathOf("x.dat"), "-n", "21", "21", "21", "21", "21", "21", "21", "20").Error);
     }
 }

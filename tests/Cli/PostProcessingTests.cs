@@ -156,6 +156,9 @@ public class PostProcessingTests(PostProcessingFixture files) : IClassFixture<Po
         Assert.Equal(["SampleID", "Plate", "Assay", "UniProt", "NPX", "AssayQC", "SampleQC"], columns);
         Assert.NotEmpty(rows);
         Assert.DoesNotContain(rows, r => ((string)r[2]!).Contains("Control"));
+        Assert.Equal(rows.OrderBy(r => (string)r[1]!, StringComparer.Ordinal).ThenBy(r => (string)r[0]!, StringComparer.Ordinal), rows);
+        var plain = Write("plain.json", """{"version": 1, "fileType": "Parquet"}""");
+        PostProcessingFixture.Ok(CliRunner.Run("transform", "-i", output, "-o", Path.Combine(_dir, "again.parquet"), "-c", plain));
         Assert.Equal(1, again.ExitCode);
         Assert.Contains("already exists", again.Error);
         Assert.Equal(0, overwritten.ExitCode);
@@ -169,6 +172,8 @@ public class PostProcessingTests(PostProcessingFixture files) : IClassFixture<Po
         var plain = Write("plain.json", """{"version": 1, "fileType": "Delimited"}""");
         var unpivoted = Path.Combine(_dir, "unpivoted.csv");
         PostProcessingFixture.Ok(CliRunner.Run("transform", "-i", files.RunsNpx, "-o", unpivoted, "-c", unpivot));
+        var listed = Write("listed.json", """{"version": 1, "fileType": "Delimited", "operations": [{"type": "Unpivot", "data": {"columns": ["NPX"]}}], "exportedColumns": ["SampleID", "Assay", "UniProt", "AssayQC", "SampleQC", "ValueType", "Value"]}""");
+        PostProcessingFixture.Ok(CliRunner.Run("transform", "-i", files.RunsNpx, "-o", Path.Combine(_dir, "listed.csv"), "-c", listed));
 
         var badConfigRun = CliRunner.Run("transform", "-i", files.RunsNpx, "-o", Path.Combine(_dir, "bad.csv"), "-c", badConfig);
         var safe = CliRunner.Run("transform", "-i", unpivoted, "-o", Path.Combine(_dir, "safe.csv"), "-c", plain);

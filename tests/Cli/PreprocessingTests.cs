@@ -168,5 +168,9 @@ public class PreprocessingTests : IDisposable
         Assert.Contains("None is not a valid product type",
             Run("generate", "preprocessing", "-p", "None", "--block-or-panels", "1", "--plates", "A", "--libraries", "1", "-o", PathOf("run")).Error);
         Assert.Contains("No run_metadata.json found", Run("generate", "ultima", "-v", "-o", _dir).Error);
+        var empty = Directory.CreateDirectory(PathOf("empty")).FullName;
+        var merge = Run("ultima", "merge", "-i", empty, empty, "-o", PathOf("merged"));
+        Assert.Equal(1, merge.ExitCode);
+        Assert.Contains("No library info XML file was found", merge.Error);
     }
 }

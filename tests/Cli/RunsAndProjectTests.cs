@@ -159,6 +159,11 @@ public class RunsAndProjectTests(RunsAndProjectFixture input) : IDisposable
         var wrong = Path.Combine(generated, "wrong.csv");
         File.WriteAllText(wrong, File.ReadAllText(batch).Replace(";Intensity;", ";Foo;"));
         RunsAndProjectFixture.Fails(input.Run("batch", "-i", wrong, "-o", Folder("wrong")), "Unexpected normalization type Foo");
+        var mixed = Path.Combine(generated, "mixed.csv");
+        var rows = File.ReadAllLines(batch);
+        File.WriteAllLines(mixed, [.. rows[..^1], rows[^1].Replace(";Intensity;", ";Plate control;")]);
+        RunsAndProjectFixture.Fails(input.Run("batch", "-i", mixed, "-o", Folder("mixed")),
+            "Only one normalization type can be specified per batch calculation");
         RunsAndProjectFixture.Fails(input.Run("generate", "batch", "-o", Folder("none"), "-d", "D10000X"),
             "No plate layouts were provided");
     }
