@@ -87,6 +87,9 @@ public class PlateTests
 
         plate.HideSampleType = false;
         Assert.DoesNotContain("hide-sample-type", plate.Classes);
+
+        plate.SetValue(Plate.HideSampleTypeProperty, true);
+        Assert.Contains("hide-sample-type", plate.Classes);
     }
 
     private static Plate Show(PlateViewModel viewModel)

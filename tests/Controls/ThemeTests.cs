@@ -73,6 +73,8 @@ public class ThemeTests
         Assert.Equal(2, paginator.CurrentPage);
         Assert.True(parts["PART_Previous"].IsEnabled);
         Assert.Equal(2, ((ListBox)parts["PART_Pages"]).SelectedItem);
+        paginator.ItemCount = 40;
+        Assert.Equal(30, paginator.ItemsPerPage);
     }
 
     private static void Show(Control control)
