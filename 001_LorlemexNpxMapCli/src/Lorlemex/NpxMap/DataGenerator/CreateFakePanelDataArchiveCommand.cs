@@ -9,7 +9,7 @@ using CliFx.Exceptions;
 using CliFx.Infrastructure;
 using Lorlemex.NpxMap.Common;
 
-namespace Lorlemex.NpxMap.DataGenerator.Foo;
+namespace Lorlemex.NpxMap.DataGenerator;
 
 [Command("generate fake-panel-data-archive", Description = "Creates a fake panel data archive file for HT with defined number of assays in each block")]
 public class CreateFakePanelDataArchiveCommand : ICommand
