@@ -1,36 +1,54 @@
+using Lorlemex.NpxMap.Common;
+using Lorlemex.NpxMap.QC;
+
 namespace Lorlemex.NpxMap.Project;
 
-/// <summary>
-/// Stands for the absence of a checksum, so validation always succeeds and EnsureValid never
-/// throws.
-/// </summary>
-public struct EmptySignature : IChecksumSignature
+public struct ChecksumSignature : IChecksumSignature, IEquatable<ChecksumSignature>
 {
-    public bool IsValid() => true;
+    public string Stored { get; private set; }
+    public string Actual { get; private set; }
 
-    public void EnsureValid() { }
-
-    public bool IsEmpty() => true;
-}
-
-public class ProjectSignatureException(string storedChecksum, string actualChecksum) : ProjectException($"Signature validation failed for project: {storedChecksum} [stored] != {actualChecksum} [actual]");
-
-/// <summary>
-/// Holds both checksums so a mismatch can be reported with the stored and the actual value.
-/// </summary>
-public class ChecksumSignatureResult
-{
-    public string Stored { get; set; }
-    public string Actual { get; set; }
-
-    public ChecksumSignatureResult(string stored, string actual)
+    public ChecksumSignature(string stored, string actual)
     {
         Stored = stored;
         Actual = actual;
     }
 
     /// <summary>
-    /// Ordinal string comparison; checksums that differ only in letter case count as different.
+    /// Ordinal, case-sensitive comparison: checksums differing only in letter case count as
+    /// mismatched.
     /// </summary>
     public bool IsValid() => Stored == Actual;
+
+    /// <summary>
+    /// Throws ProjectSignatureException carrying both values when they differ, and returns silently
+    /// on a match.
+    /// </summary>
+    public void EnsureValid()
+    {
+        if (Stored != Actual)
+        {
+            throw new ProjectSignatureException(Stored, Actual);
+        }
+    }
+
+    /// <summary>
+    /// Always false, so any constructed signature is treated as present.
+    /// </summary>
+    public bool IsEmpty() => false;
+
+    public bool Equals(ChecksumSignature other) =>
+        Stored.Equals(other.Stored) && Actual.Equals(other.Actual);
+
+    public override bool Equals(object? obj) =>
+        obj is ChecksumSignature && Equals((ChecksumSignature)obj);
+
+    public static bool operator ==(ChecksumSignature o1, ChecksumSignature o2) =>
+        o1.Equals(o2);
+
+    public static bool operator !=(ChecksumSignature o1, ChecksumSignature o2) =>
+        !o1.Equals(o2);
+
+    public override int GetHashCode() =>
+        HashCode.Combine(Stored.GetHashCode(), Actual.GetHashCode());
 }
