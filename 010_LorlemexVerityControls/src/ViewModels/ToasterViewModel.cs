@@ -1,69 +1,107 @@
+using System;
 using System.Collections.ObjectModel;
-using System.Threading.Tasks;
-using Avalonia.Media;
+using System.Linq;
+using Avalonia.Threading;
 using CommunityToolkit.Mvvm.ComponentModel;
-using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
 
 namespace Lorlemex.Verity.Controls.ViewModels;
 
-public partial class ToasterViewModel : ObservableObject,
-    IRecipient<ToastMessage>
+public partial class ToasterViewModel : ObservableRecipient, IRecipient<ToastMessage>, IDisposable
 {
     /// <summary>
-    /// Assigns through the generated property, so ToastMessages is never null after construction.
+    /// Gets or sets a value indicating the duration of the toaster in milliseconds. The default value is 5000 millisecond.
+    /// </summary>
+    public int ToasterDuration { get; set; } = 5000;
+    /// <summary>
+    /// Gets or sets a value indicating the maximum number of simultaneously shown toasters. The default value is 6.
+    /// </summary>
+    public int MaximumNumberOfToasts { get; set; } = 6;
+    private readonly DispatcherTimer _disTimer = new DispatcherTimer();
+    [ObservableProperty] private ObservableCollection<ToastMessage> _toastMessages = [];
+
+    /// <summary>
+    /// Constructor setting the IsActive property for the ObservableRecipient. Setting up the internal dispatcher timer for emptying the Toasters collection.
     /// </summary>
     public ToasterViewModel()
     {
-        ToastMessages = [];
-        CloseButtonCommand = new RelayCommand<ToastMessage>(CloseToast);
+        // Activating the recipient registers Receive with the messenger, so ToastMessages sent
+        // there arrive without further setup.
+        IsActive = true;
+
+        // Expiry is checked once a second, so with the default 5000 ms a toast goes between about
+        // 5 and 6 seconds after its DateTime.
+        _disTimer.Interval = TimeSpan.FromSeconds(1);
+        _disTimer.Tick += DispatcherTimer_Tick;
+        _disTimer.Start();
+    }
+    /// <summary>
+    /// Handles the message and posts it to the Toasters collection, removing the oldest toasts when the maximum number is reached.
+    /// </summary>
+    /// <param name="message">Message directed to the <see cref="IRecipient{TMessage}"/></param>
+    public void Receive(ToastMessage message)
+    {
+        message.SetToaster(this);
+
+        // The oldest toast sits at index 0, so trimming from the front makes room for the new one
+        // and keeps the newest.
+        while (ToastMessages.Count >= MaximumNumberOfToasts)
+        {
+            ToastMessages.RemoveAt(0);
+        }
+
+        ToastMessages.Add(message);
+    }
+    /// <summary>
+    /// Removes the object of T from the Toasters collection.
+    /// </summary>
+    /// <param name="message"></param>
+    public void Remove(ToastMessage message) => ToastMessages.Remove(message);
+
+    public void SetPointerover(Guid id)
+    {
+        // Unknown ids are ignored, e.g. a toast the timer has already removed.
+        var msg = ToastMessages.FirstOrDefault(msg => msg.Id == id);
+        if (msg == null) return;
+
+        msg.Pointerover = true;
     }
 
-    public IRelayCommand CloseButtonCommand { get; }
+    public void SetPointerExited(Guid id)
+    {
+        var msg = ToastMessages.FirstOrDefault(msg => msg.Id == id);
+        if (msg == null) return;
 
-    [ObservableProperty]
-    private ObservableCollection<ToastMessage> _toastMessages;
+        msg.Pointerover = false;
+        // Restarting the clock on exit gives a full duration after hovering, not whatever was
+        // left.
+        msg.DateTime = DateTime.Now;
+    }
 
     /// <summary>
-    /// A null parameter, such as from a command invoked without one, is ignored.
+    /// Dispatcher for removing any toast with an approved datetime variable. Unless the Bool for pointer over is set to true (user is interacting with the toaster).
     /// </summary>
-    public static void CloseToast(ToastMessage toastToClose)
+    void DispatcherTimer_Tick(object? sender, EventArgs e)
     {
-        if (toastToClose != null)
+        if (ToastMessages.Count == 0) return;
+
+        // ToList takes a snapshot because Remove changes the collection being enumerated. Hovered
+        // toasts stay however old they are.
+        foreach (var msg in ToastMessages.Where(message => message.DateTime.AddMilliseconds(ToasterDuration) < System.DateTime.Now && !message.Pointerover).ToList())
         {
-            toastToClose.ToastVisible = false;
-            Task.Delay(300).ContinueWith(t => toastToClose.ToastVisible = false);
+            Remove(msg);
         }
     }
 
     /// <summary>
-    /// Colours are set before the toast enters the collection, so any view bound to it sees them
-    /// from the start.
+    /// Disposer for unsubscribing events due to cleanup operation
     /// </summary>
-    public void Receive(ToastMessage toast)
+    public void Dispose()
     {
-        (var backgroundColor, var titleColor) = GetToastColors(toast.ToastType);
-
-        toast.BackgroundColor = backgroundColor;
-        toast.TitleColor = titleColor;
-
-        ToastMessages.Add(toast);
-    }
-
-    private static (Color BackgroundColor, Color TitleColor) GetToastColors(ToastType toastType)
-    {
-        // Any other ToastType falls back to white for both background and title.
-        return toastType switch
+        if (_disTimer != null)
         {
-            ToastType.Information => ((Color)Colors.InformationToastBackgroundColor,
-                (Color)Colors.InformationToastTitleColor),
-            ToastType.Success => ((Color)Colors.SuccessToastBackgroundColor,
-                (Color)Colors.SuccessToastTitleColor),
-            ToastType.Warning => ((Color)Colors.WarningToastBackgroundColor,
-                (Color)Colors.WarningToastTitleColor),
-            ToastType.Error => ((Color)Colors.ErrorToastBackgroundColor,
-                (Color)Colors.ErrorToastTitleColor),
-            _ => (Colors.White, Colors.White)
-        };
+            // Detaches the tick handler so ticks no longer reach this instance.
+            _disTimer.Tick -= DispatcherTimer_Tick;
+        }
     }
 }
