@@ -161,14 +161,14 @@ public static partial class CountsGenerator
     private static bool ShouldAddNoise(SampleType sampleType, bool isControlAssay, bool addNoiseCV, bool addNoise)
     {
         var isSample = sampleType == SampleType.Sample;
-        var isSampleOrPass = sampleType is SampleType.Sample or SampleType.SampleControl;
+        var isSampleOrSampleControl = sampleType is SampleType.Sample or SampleType.SampleControl;
 
         // CV noise applies only to non-control assays of samples and sample controls. Plain noise
         // applies only to control assays of samples.
-        var result1 = addNoiseCV && isSampleOrPass && !isControlAssay;
-        var result2 = addNoise && isControlAssay && isSample;
+        var cvNoiseApplies = addNoiseCV && isSampleOrSampleControl && !isControlAssay;
+        var controlNoiseApplies = addNoise && isControlAssay && isSample;
 
-        return result1 || result2;
+        return cvNoiseApplies || controlNoiseApplies;
     }
 
     /// <summary>
@@ -178,7 +178,7 @@ public static partial class CountsGenerator
     private static List<SampleBlockQcStatus> GetSampleBlockQcStatusEnum(SampleId sampleId, SampleType sampleType)
     {
         var reg = Regex();
-        var sampleBlockQcSect = new List<SampleBlockQcStatus>();
+        var qcStatuses = new List<SampleBlockQcStatus>();
         var qcStatusMatches = reg.Matches(sampleId.Value);
         foreach (Match match in qcStatusMatches)
         {
@@ -203,15 +203,15 @@ public static partial class CountsGenerator
                     break;
             }
 
-            sampleBlockQcSect.Add(rawStatus);
+            qcStatuses.Add(rawStatus);
         }
 
         // A sample id with no QC tag, or with a count of tags other than one or four, is rejected.
         // Every well therefore needs such a tag.
-        if (sampleBlockQcSect.Count != 1 && sampleBlockQcSect.Count != 4)
-            throw new Exception($"Invalid number of QC flags. Expected 1 or 4, got {sampleBlockQcSect.Count}");
+        if (qcStatuses.Count != 1 && qcStatuses.Count != 4)
+            throw new Exception($"Invalid number of QC flags. Expected 1 or 4, got {qcStatuses.Count}");
 
-        return sampleBlockQcSect;
+        return qcStatuses;
     }
 
     private static int GetSumCounts(SampleBlockQcStatus statusEnum, SampleType sampleType)

@@ -63,18 +63,18 @@ public static class GenPlateLayoutExtensions
     /// </summary>
     private static SampleType GetSampleType(string wellId)
     {
-        List<string> au2 = ["A1", "A12", "B12"];
-        List<string> sc = ["G11", "H11"];
-        List<string> ns = ["D12", "E12", "F12", "G12", "H12"];
+        List<string> plateControls = ["A1", "A12", "B12"];
+        List<string> sampleControls = ["G11", "H11"];
+        List<string> negativeControls = ["D12", "E12", "F12", "G12", "H12"];
 
-        if (au2.Contains(wellId))
+        if (plateControls.Contains(wellId))
         {
             return SampleType.PlateControl;
         }
-        if (sc.Contains(wellId))
+        if (sampleControls.Contains(wellId))
         {
             return SampleType.SampleControl;
         }
-        return ns.Contains(wellId) ? SampleType.NegativeControl : SampleType.Sample;
+        return negativeControls.Contains(wellId) ? SampleType.NegativeControl : SampleType.Sample;
     }
 }

@@ -99,8 +99,8 @@ public class Fastq
 
     public void WriteCountsFolder(ILogger logger, DirectoryInfo output, RunMetadataDto runMetadataDto)
     {
-        var nrf = new InMemoryNgsRunFolder(DetectedRunUnits, runMetadataDto, Corrections, TotalNumReads);
-        nrf.WriteCountsFolder(logger, output);
+        var runFolder = new InMemoryNgsRunFolder(DetectedRunUnits, runMetadataDto, Corrections, TotalNumReads);
+        runFolder.WriteCountsFolder(logger, output);
     }
 
     internal async Task<Dictionary<ISequence, int>> StartStdin(ILogger logger, IConsole console,
@@ -335,9 +335,9 @@ public class Fastq
             return 0;
         }
 
-        var maxLengths = reads.Select(read => read.Value.Length).ToList();
-        maxLengths.Sort();
-        return maxLengths[maxLengths.Count / 2];
+        var readLengths = reads.Select(read => read.Value.Length).ToList();
+        readLengths.Sort();
+        return readLengths[readLengths.Count / 2];
     }
 
     internal void MapReadsSwitch(Dictionary<ISequence, int> counts, List<Read> reads,

@@ -106,8 +106,8 @@ public class UltimaMergeRun
     /// <summary>
     /// Builds "{barcode}_{pool}", or just "{barcode}" without a pool.
     /// </summary>
-    private static string CreateExperimentName(UltimaBarcodeId barcodeIdn, string? libraryPoolId)
+    private static string CreateExperimentName(UltimaBarcodeId barcodeId, string? libraryPoolId)
     {
-        return barcodeIdn.Value + (libraryPoolId == null ? "" : "_" + libraryPoolId);
+        return barcodeId.Value + (libraryPoolId == null ? "" : "_" + libraryPoolId);
     }
 }

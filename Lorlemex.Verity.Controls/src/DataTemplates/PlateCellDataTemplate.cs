@@ -186,7 +186,7 @@ public class PlateCellDataTemplate
     {
         // The outer outline draws the well frame over the inner background. It has no background,
         // so it does not hide the content.
-        var swedge = new Border
+        var outerBorder = new Border
         {
             Name = "PlateLayoutWellBorderOuter",
             CornerRadius = new CornerRadius(3.5),
@@ -304,7 +304,7 @@ public class PlateCellDataTemplate
         // border sits in the 1px margin left around the inner background.
         var stackPanelLayout = new Panel();
         stackPanelLayout.Children.Add(border);
-        stackPanelLayout.Children.Add(swedge);
+        stackPanelLayout.Children.Add(outerBorder);
         return stackPanelLayout;
     }
 
@@ -419,12 +419,12 @@ public class PlateCellDataTemplate
         // darkest quarter of either gradient. With a cut-off of 0.75 and 20 stops, Skip(15) keeps
         // the last 5 stops. The test compares colours for equality, so a value between two stops
         // only matches if GetColor returns a stop colour for it.
-        var whiteTextColorRanges = ColorGradient.WhiteToRed.Skip((int)(DarkerColorCutOff * (float)ColorGradient.WhiteToRed.Length));
-        var red = ColorGradient.WhiteToBlue.Skip((int)(DarkerColorCutOff * (float)ColorGradient.WhiteToBlue.Length));
+        var darkRedStops = ColorGradient.WhiteToRed.Skip((int)(DarkerColorCutOff * (float)ColorGradient.WhiteToRed.Length));
+        var darkBlueStops = ColorGradient.WhiteToBlue.Skip((int)(DarkerColorCutOff * (float)ColorGradient.WhiteToBlue.Length));
 
         // This runs after the NaN branch, so a NaN well keeps its Neutral600 symbol unless
         // Alpha400 happens to equal one of the dark stop colours.
-        if (whiteTextColorRanges.Any(c => ColorGradient.GetColor(c) == backgroundColor) || red.Any(c => ColorGradient.GetColor(c) == backgroundColor))
+        if (darkRedStops.Any(c => ColorGradient.GetColor(c) == backgroundColor) || darkBlueStops.Any(c => ColorGradient.GetColor(c) == backgroundColor))
         {
             textColor = VerityColor.White.GetAvaloniaColor();
             symbolColor = VerityColor.White;
