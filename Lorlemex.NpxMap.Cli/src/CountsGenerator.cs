@@ -607,11 +607,8 @@ public static partial class CountsGenerator
             }
         }
 
-        var test = new List<CountsRecord>();
         // OrderBy is stable, so records stay in generation order within each sample index.
-        test.AddRange(countsRecords.OrderBy(x => x.ToCountsRow().SampleIndex.Value));
-
-        return test;
+        return countsRecords.OrderBy(x => x.ToCountsRow().SampleIndex.Value).ToList();
     }
 
     /// <summary>

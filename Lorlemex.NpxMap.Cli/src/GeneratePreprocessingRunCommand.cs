@@ -238,8 +238,7 @@ public class GeneratePreprocessingRunCommand : ICommand
     /// </summary>
     private int AddNoiseToCount(int count, Random random)
     {
-        var newLocal = (int)(count * (random.Next(1000 - NoiseDiff * 10, 1000 + NoiseDiff * 10) * 0.001));
-        int resultCount = newLocal;
+        var resultCount = (int)(count * (random.Next(1000 - NoiseDiff * 10, 1000 + NoiseDiff * 10) * 0.001));
         // Noise never pushes a count below 1, even where the source count was 0.
         if (resultCount < 1)
         {

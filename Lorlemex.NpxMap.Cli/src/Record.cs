@@ -115,7 +115,7 @@ internal class Record
     /// </summary>
     public ControlAssay ToControlAssay(ProductType productType)
     {
-        var autogenControlAssay = new ControlAssay
+        return new ControlAssay
         {
             AssayName = GeneName,
             LorlemexId = OID,
@@ -129,7 +129,5 @@ internal class Record
             UpperLimit = UpperLimit ?? throw new ExploreValidationException("Control assay must have a upper limit"),
             PlateControlLotFactor = PlateControlLotFactor
         };
-
-        return autogenControlAssay;
     }
 }

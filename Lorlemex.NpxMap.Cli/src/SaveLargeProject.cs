@@ -138,10 +138,8 @@ public class SaveLargeProject : IBenchmark
     {
         var plateId = new PlateId($"Plate{plateIndex}");
         List<Well> wells = CreateWells(plateIndex);
-        
-        var plateLayout = new PlateLayout(plateId, wells);
 
-        return plateLayout;
+        return new PlateLayout(plateId, wells);
     }
 
     private static List<Well> CreateWells(int plateIndex)

@@ -57,8 +57,7 @@ public static class FileOperations
 
         // Compression runs before encryption, and ReadPanelData undoes the steps in reverse order:
         // decrypt, then decompress.
-        var crypt = Encryption.Encrypt(bytes);
-        return crypt;
+        return Encryption.Encrypt(bytes);
     }
 
     public static List<ProductConfiguration> ReadPanelDataArchive(string file)

@@ -41,7 +41,7 @@ public struct ChecksumSignature : IChecksumSignature, IEquatable<ChecksumSignatu
         Stored.Equals(other.Stored) && Actual.Equals(other.Actual);
 
     public override bool Equals(object? obj) =>
-        obj is ChecksumSignature && Equals((ChecksumSignature)obj);
+        obj is ChecksumSignature other && Equals(other);
 
     public static bool operator ==(ChecksumSignature o1, ChecksumSignature o2) =>
         o1.Equals(o2);

@@ -13,9 +13,8 @@ internal struct Datapoint
 
     public override bool Equals(object? obj)
     {
-        if (obj is Datapoint)
+        if (obj is Datapoint o)
         {
-            Datapoint o = (Datapoint)obj;
             return this.SampleId == o.SampleId && this.DarId == o.DarId;
         }
         else

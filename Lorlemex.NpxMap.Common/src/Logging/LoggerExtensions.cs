@@ -48,8 +48,7 @@ public static class LoggerExtensions {
   }
 
   public static LoggerConfiguration GetLoggerConfiguration() {
-    var loggerConfiguration = new LoggerConfiguration();
-    return loggerConfiguration;
+    return new LoggerConfiguration();
   }
 
   /// Parses log-level from LORLEMEX_LOG_LEVEL environment variable.

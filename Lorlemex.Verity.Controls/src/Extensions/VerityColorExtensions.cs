@@ -110,9 +110,8 @@ public static class VerityColorExtensions
 
         // A key that exists but holds something other than a Color is treated as not found.
         if (Application.Current.TryGetResource(resourceKey, ThemeVariant.Default, out var value) &&
-            value is Color)
+            value is Color color)
         {
-            var color = (Color)value;
             return color;
         }
 
@@ -128,7 +127,6 @@ public static class VerityColorExtensions
     /// </summary>
     public static SolidColorBrush GetSolidColorBrush(this VerityColor verityColor)
     {
-        var solidColorBrush = new SolidColorBrush(verityColor.GetAvaloniaColor());
-        return solidColorBrush;
+        return new SolidColorBrush(verityColor.GetAvaloniaColor());
     }
 }
