@@ -89,8 +89,8 @@ public class ReadmeCommand : ICommand
         console.Output.WriteLine("# Appendix");
         console.Output.WriteLine();
         console.Output.WriteLine(Readme.ParquetParagraph);
-        ParquetSection section1 = ParseParquetDefinitions(true);
-        section1.Print();
+        ParquetSection parquetSection = ParseParquetDefinitions(true);
+        parquetSection.Print();
         console.Output.WriteLine(Readme.IntegerRepresentationQCStatusParagraph);
         console.Output.WriteLine(Readme.IntegerRepresentationSystematicEffectsParagraph);
 
@@ -105,20 +105,20 @@ public class ReadmeCommand : ICommand
         {
             // A type without a CommandAttribute keeps a null Name. It can then never be selected
             // with --verb and prints as an empty bullet.
-            if (attribute is CommandAttribute a)
+            if (attribute is CommandAttribute command)
             {
-                section.Name = a.Name;
-                section.Header = a.Description;
+                section.Name = command.Name;
+                section.Header = command.Description;
             }
-            else if (attribute is ReadmeDescriptionAttribute a2)
+            else if (attribute is ReadmeDescriptionAttribute description)
             {
-                section.Description = a2.ReadmeDescription;
+                section.Description = description.ReadmeDescription;
             }
-            else if (attribute is ReadmeExampleAttribute a3)
+            else if (attribute is ReadmeExampleAttribute example)
             {
                 // Each ReadmeExampleAttribute adds one example, in the order reflection returns
                 // them.
-                section.Examples.Add(a3.ReadmeExample);
+                section.Examples.Add(example.ReadmeExample);
             }
         }
 

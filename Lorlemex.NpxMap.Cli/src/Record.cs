@@ -37,60 +37,60 @@ internal class Record
     /// </summary>
     public bool IsCorrelationAssay()
     {
-        List<string> corrleationAssays = [];
+        List<string> correlationAssays = [];
         switch (Panel)
         {
             case Panel.Cardiometabolic:
-                corrleationAssays = ["IL6", "CXCL8"];
+                correlationAssays = ["IL6", "CXCL8"];
                 break;
             case Panel.Inflammation:
-                corrleationAssays = ["IL6", "CXCL8"];
+                correlationAssays = ["IL6", "CXCL8"];
                 break;
             case Panel.Neurology:
-                corrleationAssays = ["IL6", "CXCL8"];
+                correlationAssays = ["IL6", "CXCL8"];
                 break;
             case Panel.Oncology:
-                corrleationAssays = ["IL6", "CXCL8"];
+                correlationAssays = ["IL6", "CXCL8"];
                 break;
             case Panel.Block_1:
-                corrleationAssays = ["LMOD1", "SCRIB", "IDO1"];
+                correlationAssays = ["LMOD1", "SCRIB", "IDO1"];
                 break;
             case Panel.Block_2:
-                corrleationAssays = ["LMOD1", "SCRIB", "IDO1"];
+                correlationAssays = ["LMOD1", "SCRIB", "IDO1"];
                 break;
             case Panel.Block_3:
-                corrleationAssays = ["LMOD1", "SCRIB", "IDO1"];
+                correlationAssays = ["LMOD1", "SCRIB", "IDO1"];
                 break;
             case Panel.Block_4:
-                corrleationAssays = ["LMOD1", "SCRIB", "IDO1"];
+                correlationAssays = ["LMOD1", "SCRIB", "IDO1"];
                 break;
             case Panel.Reveal:
-                corrleationAssays = ["GBP1", "MAP2K1"];
+                correlationAssays = ["GBP1", "MAP2K1"];
                 break;
             case Panel.Block_5:
-                corrleationAssays = ["GBP1", "MAP2K1"];
+                correlationAssays = ["GBP1", "MAP2K1"];
                 break;
             case Panel.Block_6:
-                corrleationAssays = ["GBP1", "MAP2K1"];
+                correlationAssays = ["GBP1", "MAP2K1"];
                 break;
             case Panel.Block_7:
-                corrleationAssays = ["GBP1", "MAP2K1"];
+                correlationAssays = ["GBP1", "MAP2K1"];
                 break;
             case Panel.Block_8:
-                corrleationAssays = ["GBP1", "MAP2K1"];
+                correlationAssays = ["GBP1", "MAP2K1"];
                 break;
             case Panel.Cardiometabolic_II:
-                corrleationAssays = ["GBP1", "MAP2K1"];
+                correlationAssays = ["GBP1", "MAP2K1"];
                 break;
             case Panel.Inflammation_II:
-                corrleationAssays = ["GBP1", "MAP2K1"];
+                correlationAssays = ["GBP1", "MAP2K1"];
                 break;
             case Panel.Neurology_II:
-                corrleationAssays = ["GBP1", "MAP2K1"];
+                correlationAssays = ["GBP1", "MAP2K1"];
                 break;
         }
         // An empty list gives false, so unlisted panels contribute nothing to CorrelationAssays.
-        return corrleationAssays.Contains(GeneName.Value);
+        return correlationAssays.Contains(GeneName.Value);
     }
 
     public Assay ToAssay(ProductType productType)

@@ -26,7 +26,7 @@ public class ExportConfiguration
     /// </summary>
     public void Validate(ValidationContext validationContext, ILogger logger)
     {
-        EnureOnlyOneUnpivotOperation();
+        EnsureOnlyOneUnpivotOperation();
         EnsureExportedColumnsAreUnique();
         EnsureForceQuoteColumnsAreUnique();
 
@@ -46,7 +46,7 @@ public class ExportConfiguration
         }
     }
 
-    private void EnureOnlyOneUnpivotOperation()
+    private void EnsureOnlyOneUnpivotOperation()
     {
         if (this.Operations.OfType<UnpivotOperation>().Count() > 1)
         {

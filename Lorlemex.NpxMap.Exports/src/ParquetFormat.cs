@@ -606,7 +606,7 @@ public static class ParquetFormat
         TypeOfCanBeNaN = "3"
     )]
     public static readonly ParquetColumn NoQcPcNormalizedValue =
-        new(new Column<double>("NoQCPCNormalizedValue"), ParquetWriters.WritNoQcPcNormalizedValue);
+        new(new Column<double>("NoQCPCNormalizedValue"), ParquetWriters.WriteNoQcPcNormalizedValue);
 
     /// <summary>
     /// Same as the column above, but the median is taken over SAMPLE wells. It is NaN on plates

@@ -172,7 +172,7 @@ public static partial class ParquetWriters
     /// PC-normalized value without QC (<c>double</c>); all NaN when no plate control is among the filtered samples.
     /// Expanded N×M.
     /// </summary>
-    internal static void WritNoQcPcNormalizedValue(RowGroupWriter writer, RunUnitData runUnit, ParquetWriterContext context)
+    internal static void WriteNoQcPcNormalizedValue(RowGroupWriter writer, RunUnitData runUnit, ParquetWriterContext context)
     {
         var data = new List<double>(context.NumDatapoints);
 

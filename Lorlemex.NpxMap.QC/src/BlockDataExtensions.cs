@@ -565,7 +565,7 @@ public static class BlockDataExtensions
                 }
             }
             assay.SystematicEffects = assay.SystematicEffects.GetSystematicEffectsByBlockPriority();
-            assay.SystematicEffects = assay.SystematicEffects.MarkAsPassedIfOK();
+            assay.SystematicEffects = assay.SystematicEffects.MarkAsPassedIfOk();
         }
         
         var normalSamplesCount = block.GetNonControlAssays().Count();
@@ -581,7 +581,7 @@ public static class BlockDataExtensions
             }
         }
         block.SystematicEffects = block.SystematicEffects.GetSystematicEffectsByBlockPriority();
-        block.SystematicEffects = block.SystematicEffects.MarkAsPassedIfOK();
+        block.SystematicEffects = block.SystematicEffects.MarkAsPassedIfOk();
     }
 
     internal static void CalculateIntraCV(this BlockData block, RunUnitData runUnit, Lot lot)

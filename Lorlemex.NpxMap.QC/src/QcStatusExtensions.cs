@@ -31,7 +31,7 @@ namespace Lorlemex.NpxMap.QC
         /// <summary>
         /// Will mark given status as passed, if given status is 'OK'.
         /// </summary>
-        public static SystematicEffects MarkAsPassedIfOK(this SystematicEffects enumeration)
+        public static SystematicEffects MarkAsPassedIfOk(this SystematicEffects enumeration)
         {
             // SystematicEffects is treated as a flags enum elsewhere, so only the exact OK value
             // is mapped; a combination that includes other flags is returned as is.

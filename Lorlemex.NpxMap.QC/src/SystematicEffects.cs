@@ -4,7 +4,7 @@ namespace Lorlemex.NpxMap.QC;
 
 /// <summary>
 /// Systematic effects found on an assay or a block, one bit per effect as the readme's
-/// integer representation gives them. OK is the interim value before MarkAsPassedIfOK turns it
+/// integer representation gives them. OK is the interim value before MarkAsPassedIfOk turns it
 /// into PASS; the descriptions are the texts that Display lists.
 /// </summary>
 [Flags]

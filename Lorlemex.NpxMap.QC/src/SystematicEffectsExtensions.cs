@@ -9,24 +9,24 @@ public static class SystematicEffectsExtensions
     /// </summary>
     public static SystematicEffects GetSystematicEffectsByBlockPriority(this SystematicEffects systematicEffects)
     {
-        var temp = SystematicEffects.NA | systematicEffects;
+        var result = SystematicEffects.NA | systematicEffects;
 
         if ((systematicEffects & HighPrioEffects) != 0)
         {
-            temp &= ~SystematicEffects.Column;
-            temp &= ~SystematicEffects.Row;
+            result &= ~SystematicEffects.Column;
+            result &= ~SystematicEffects.Row;
         }
 
-        // Tests temp, not the input, but ColumnGradient is never cleared first, so either one
+        // Tests result, not the input, but ColumnGradient is never cleared first, so either one
         // gives the same result.
-        if (temp.HasFlag(SystematicEffects.ColumnGradient))
+        if (result.HasFlag(SystematicEffects.ColumnGradient))
         {
-            temp &= ~SystematicEffects.FourColPattern1;
-            temp &= ~SystematicEffects.FourColPattern2;
-            temp &= ~SystematicEffects.FourColPattern3;
+            result &= ~SystematicEffects.FourColPattern1;
+            result &= ~SystematicEffects.FourColPattern2;
+            result &= ~SystematicEffects.FourColPattern3;
         }
 
-        return temp;
+        return result;
     }
 
     private const SystematicEffects HighPrioEffects = SystematicEffects.ColumnGradient | SystematicEffects.RowGradient

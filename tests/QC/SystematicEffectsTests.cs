@@ -37,7 +37,7 @@ public class SystematicEffectsTests
     [Fact]
     public void IntegerRepresentation_AndDisplay()
     {
-        Assert.Equal(SystematicEffects.PASS, SystematicEffects.NA.MarkAsPassedIfOK());
+        Assert.Equal(SystematicEffects.PASS, SystematicEffects.NA.MarkAsPassedIfOk());
         Assert.Equal(["NONE"], SystematicEffects.PASS.Display());
         Assert.Equal(["N/A"], SystematicEffects.NA.Display());
         Assert.Equal(["Column Gradient", "Row Effect"], (SystematicEffects.ColumnGradient | SystematicEffects.Row).Display());
