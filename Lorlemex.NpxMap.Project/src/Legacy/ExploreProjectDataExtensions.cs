@@ -88,9 +88,9 @@ public static class ExploreProjectDataExtensions
         if (projectData.TryGetOldStringField("name", out var oldName))
         {
             // A value in the "name" field means that the migration is for a legacy project file
-            var sanitizedName = Regex.Replace(oldName, "[^a-zA-Z0-9\\-_]", "").Truncate(50);
+            var sanitizedName = Regex.Replace(oldName, "[^a-zA-Z0-9\\-_]", "").Truncate(Common.ProjectName.MaxLength);
             // A result shorter than 3 characters falls back to a default name.
-            projectData.ProjectName = sanitizedName.Length < 3
+            projectData.ProjectName = sanitizedName.Length < Common.ProjectName.MinLength
                 ? Common.ProjectName.CreateDefault().Value
                 : new Common.ProjectName(sanitizedName).Value;
             // An event records the change only when the name actually changed.
@@ -147,12 +147,12 @@ public static class ExploreProjectDataExtensions
     {
         if (projectData.TryGetOldStringField("sampleType", out var oldSampleType))
         {
-            projectData.SampleMatrix = oldSampleType.Truncate(100);
+            projectData.SampleMatrix = oldSampleType.Truncate(SampleMatrix.MaxLength);
         }
 
         if (projectData.TryGetOldStringField("customerName", out var oldCustomerName))
         {
-            projectData.AnalysisReport.CustomerName = oldCustomerName.Truncate(100);
+            projectData.AnalysisReport.CustomerName = oldCustomerName.Truncate(Name.MaxLength);
         }
 
         // An invalid email is still removed from the unmapped fields, but it is dropped instead of
@@ -165,7 +165,7 @@ public static class ExploreProjectDataExtensions
 
         if (projectData.TryGetOldStringField("businessDeveloperManagerName", out var oldBdmName))
         {
-            projectData.AnalysisReport.BusinessDevelopmentManagerName = oldBdmName.Truncate(100);
+            projectData.AnalysisReport.BusinessDevelopmentManagerName = oldBdmName.Truncate(Name.MaxLength);
         }
 
         if (projectData.TryGetOldStringField("businessDeveloperManagerEmail", out var oldBdmEmail) &&
@@ -176,7 +176,7 @@ public static class ExploreProjectDataExtensions
 
         if (projectData.TryGetOldStringField("analysisLabName", out var oldAnalysisLabName))
         {
-            projectData.AnalysisReport.AnalysisLabName = oldAnalysisLabName.Truncate(100);
+            projectData.AnalysisReport.AnalysisLabName = oldAnalysisLabName.Truncate(AnalysisLabName.MaxLength);
         }
 
         if (projectData.TryGetOldStringField("analysisLabEmail", out var oldAnalysisLabEmail) &&
@@ -187,7 +187,7 @@ public static class ExploreProjectDataExtensions
 
         if (projectData.TryGetOldStringField("reportComment", out var oldReportComment))
         {
-            projectData.AnalysisReport.ReportComment = oldReportComment.Truncate(5000);
+            projectData.AnalysisReport.ReportComment = oldReportComment.Truncate(ReportComment.MaxLength);
         }
     }
 
