@@ -11,21 +11,7 @@ public partial class Plate : UserControl
     public bool HideSampleType
     {
         get => GetValue(HideSampleTypeProperty);
-        set
-        {
-            // Adds or removes the "hide-sample-type" class, which the plate's styles match to hide
-            // both the SampleTypeShort and SampleTypeFull labels.
-            if (value)
-            {
-                Classes.Add("hide-sample-type");
-            }
-            else
-            {
-                Classes.Remove("hide-sample-type");
-            }
-
-            SetValue(HideSampleTypeProperty, value);
-        }
+        set => SetValue(HideSampleTypeProperty, value);
     }
 
     public Plate()
@@ -37,6 +23,8 @@ public partial class Plate : UserControl
     {
         base.OnPropertyChanged(change);
 
+        // Adds or removes the "hide-sample-type" class, which the plate's styles match to hide
+        // both the SampleTypeShort and SampleTypeFull labels, however the value was set.
         if (change.Property == HideSampleTypeProperty)
         {
             if (change.GetNewValue<bool>())
