@@ -118,7 +118,7 @@ public static class ProjectExtensions
                     Task.Run<RunUnitResult>(() =>
                     {
                         var countsResult = runFolder.GetCountsFile(metadata);
-                        var runUnitData = RunUnitData.Create(lot, plateLayout, countsResult, metadata, runUnit.Included);
+                        var runUnitData = RunUnitData.Create(lot, plateLayout, countsResult, metadata, runUnit.Included ?? true);
                         return new RunUnitResult { RunUnitData = runUnitData, Counts = countsResult };
                     })
                 );

@@ -258,6 +258,7 @@ public class RunsCommand(PanelService panelService, ILogger<RunsCommand> logger)
     // run surface mid-write on the streaming path.
     public IEnumerable<RunUnitData> ProcessRuns(RunsDefinition definition, Dictionary<PlateId, PlateLayout> plateLayouts, List<Lot> selectedLots)
     {
+        var plateBlocks = new HashSet<(PlateId, Panel)>();
         foreach (var runDefinition in definition.Runs)
         {
             INgsRunFolder runFolder;
@@ -304,7 +305,9 @@ public class RunsCommand(PanelService panelService, ILogger<RunsCommand> logger)
                 }
                 
                 var lot = selectedLots.Single(x => x.Panel == panel);
-                yield return RunUnitData.Create(lot, plateLayout, countsFile, runUnitMetadata, runUnit.Included);
+                // Without an included flag, only the first unit of a plate layout and block is included.
+                var first = plateBlocks.Add((runUnit.PlateLayout, panel));
+                yield return RunUnitData.Create(lot, plateLayout, countsFile, runUnitMetadata, runUnit.Included ?? first);
             }
         }
     }

@@ -64,7 +64,7 @@ public class RunUnitDefinition
     public required LibraryNumber LibraryNumber { get; init; }
     public required IndexPlateName IndexPlate { get; init; }
     public Panel? Panel { get; init; }
-    public required bool Included { get; init; }
+    public bool? Included { get; init; }
 
     /// <summary>
     /// Succeeds when either panel is known and, if both are known, they agree by their string form;

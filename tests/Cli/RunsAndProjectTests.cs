@@ -125,6 +125,12 @@ public class RunsAndProjectTests(RunsAndProjectFixture input) : IDisposable
         RunsAndProjectFixture.Ok(input.Run("runs", "-i", excluded, "-o", notIncluded, "-t", "CLIDataExport"));
         Assert.Equal([false, true], RunsAndProjectFixture.Column(Directory.GetFiles(notIncluded).Single(), "Included")
             .Select(included => (bool)included!).Distinct().Order());
+        var twice = input.Write("twice.json", input.RunsDefinition().Replace(", \"included\": true", "").Replace("\"runUnits\": [",
+            "\"runUnits\": [{\"plateLayout\": \"plateA\", \"libraryNumber\": 1, \"indexPlate\": \"A\", \"panel\": \"Block_1\"}, "));
+        var onlyFirst = Folder("onlyFirst");
+        RunsAndProjectFixture.Ok(input.Run("runs", "-i", twice, "-o", onlyFirst, "-t", "CLIDataExport"));
+        Assert.Equal([false, true], RunsAndProjectFixture.Column(Directory.GetFiles(onlyFirst).Single(), "Included")
+            .Select(included => (bool)included!).Distinct().Order());
 
         var skipped = Folder("skip");
         RunsAndProjectFixture.Ok(input.Run("runs", "-i", input.RunsJson, "-o", skipped, "--skip-aggregation"));

@@ -33,11 +33,11 @@ public class RunUnitDto
     public Panel? Block { get; set; }
 
     /// <summary>
-    /// Every unit is included unless the JSON sets this to false.
+    /// Left out, the unit is included only as the first one of its plate layout and block.
     /// </summary>
     [Description("Whether the run unit should be imported as included. Default is true for the first specified run unit for each plateLayout-block pair, false otherwise")]
     [Default(true)]
-    public bool Included { get; set; } = true;
+    public bool? Included { get; set; }
 
     public static explicit operator RunUnitDefinition(RunUnitDto dto)
     {
