@@ -196,6 +196,16 @@ public class RunsAndProjectTests(RunsAndProjectFixture input) : IDisposable
         RunsAndProjectFixture.Ok(input.Run("runs", "-i", definition, "-o", runs, "-t", "NPX"));
         Assert.Equal(2, RunsAndProjectFixture.Column(Directory.GetFiles(runs).Single(), "PlateID").Distinct().Count());
 
+        // Explore 3072 lots give an Explore 3072 project, and a definition that runs reads
+        var archive = GeneratorTests.PanelArchive(Folder("panel"));
+        CliRunner.Result Run3072(params string[] args) => CliRunner.RunProgram(typeof(Lorlemex.NpxMap.Cli.Program).Assembly.Location, archive, args);
+        RunsAndProjectFixture.Ok(Run3072("generate", "project", "-o", Path.Combine(_dir, "explore3072"), "-r", "1", "-n", "Gen3072",
+            "-d", "Cardiometabolic1", "Inflammation1", "-s", "5"));
+        Assert.Contains("\"ProductType\":\"Explore3072\"", RunsAndProjectFixture.Ok(Run3072("project", "inspect", "-i", Path.Combine(_dir, "explore3072", "Gen3072"))));
+        RunsAndProjectFixture.Ok(Run3072("generate", "project", "-o", Path.Combine(_dir, "definition3072"), "-r", "1", "-n", "Def3072",
+            "-d", "Cardiometabolic1", "Inflammation1", "-s", "5", "--generate-definition"));
+        RunsAndProjectFixture.Ok(Run3072("runs", "-i", Path.Combine(_dir, "definition3072", "Def3072.json"), "-o", Folder("runs3072")));
+
         RunsAndProjectFixture.Fails(input.Run("generate", "project", "-o", Path.Combine(_dir, "mixed"), "-r", "1",
             "-n", "Mixed", "-d", "D10000X", "infX"), "Found DarIDs from multiple products");
     }

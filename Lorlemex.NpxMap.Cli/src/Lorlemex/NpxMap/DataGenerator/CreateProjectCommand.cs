@@ -133,8 +133,8 @@ public class CreateProjectCommand : ICommand
     {
         var projectName = new ProjectName(this.Name);
 
-        // The project is always created as the HT product, whatever product the lots belong to.
-        var project = this.projectFactory.Create(ProductType.ExploreHT, Path.Combine(this.Output.FullName, projectName.Value));
+        // The project takes the product of its lots, which all share one.
+        var project = this.projectFactory.Create(this.panelService.Lot(this.DarIds[0]).ProductType, Path.Combine(this.Output.FullName, projectName.Value));
         project.ProjectInformation.ProjectName = new ProjectName(this.Name);
 
         var runUnitResults = new List<Task<RunUnitResult>>();
@@ -178,7 +178,7 @@ public class CreateProjectCommand : ICommand
 
     private void GenerateRunsDefinition(IEnumerable<RunGenerator> runs, Random random)
     {
-        var runsDefinition = new RunsDefinition(this.Name, this.DarIds);
+        var runsDefinition = new RunsDefinition(this.Name, this.DarIds) { ProductType = this.panelService.Lot(this.DarIds[0]).ProductType };
         this.PlateLayoutsDirectory.Create();
         foreach (var run in runs)
         {
@@ -212,7 +212,7 @@ public class CreateProjectCommand : ICommand
                 runDefinition.RunUnits.Add(new RunUnitDefinition
                 {
                     PlateLayout = c.PlateLayout.PlateId,
-                    LibraryNumber = new LibraryNumber(1),
+                    LibraryNumber = new LibraryNumber(runUnitMetadata.LibraryNumber),
                     IndexPlate = c.PlateLayout.IndexPlate,
                     Panel = c.Lot.Panel,
                 });

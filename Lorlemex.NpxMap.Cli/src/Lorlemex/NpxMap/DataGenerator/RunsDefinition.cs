@@ -11,7 +11,7 @@ internal class RunsDefinition
     public RunsDefinition(string projectName, List<DarId> selectedDataAnalysisRefIds)
     {
         this.ProjectName = new ProjectName(projectName);
-        // Product type and normalization are fixed here, regardless of the DarIds passed in.
+        // Normalization is fixed here; the product type is ExploreHT unless the caller sets it.
         this.ProductType = ProductType.ExploreHT;
         this.Normalization = NormalizationType.PlateControl;
         // The list is kept by reference, not copied, so later changes to the caller's list show up
