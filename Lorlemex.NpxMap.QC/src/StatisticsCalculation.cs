@@ -87,7 +87,7 @@ public class StatisticsCalculation(PanelService panelService)
         {
             if (!block.IsFailed)
             {
-                var filter = dataset.GetSampleFilterNoFailed(block, SampleType.Sample);
+                var filter = dataset.GetSampleFilterNoFailed(block, SampleType.SampleControl);
 
                 // Each non-failed block adds one mean per CV assay, so an assay's inter-run CV is
                 // taken over block means across all plates, not over raw samples.
