@@ -77,6 +77,21 @@ public class ThemeTests
         Assert.Equal(30, paginator.ItemsPerPage);
     }
 
+    [AvaloniaFact]
+    public void TypeFlagsFollowTheType()
+    {
+        var alert = new Alert();
+        Show(alert);
+        alert.AlertType = AlertType.Error;
+        Assert.IsType<ErrorIcon>(Assert.Single(alert.GetVisualDescendants().OfType<IconBase>(), icon => icon.IsVisible));
+
+        var chip = new Chip();
+        var isNegative = new TextBlock();
+        isNegative.Bind(TextBlock.TextProperty, new Avalonia.Data.Binding(nameof(Chip.IsNegative)) { Source = chip });
+        chip.ChipType = ChipType.Negative;
+        Assert.Equal("True", isNegative.Text);
+    }
+
     private static void Show(Control control)
     {
         new Window { Content = control, Width = 800, Height = 600 }.Show();
