@@ -54,6 +54,19 @@ public class ToasterTests
         toaster.Dispose();
     }
 
+    [AvaloniaFact]
+    public void ToasterHandsItsPropertiesToItsViewModel()
+    {
+        // XAML attributes, bindings and styles set the property, not the CLR setter
+        var toaster = new Toaster();
+        toaster.SetValue(Toaster.MaximumNumberOfToastsProperty, 3);
+        toaster.SetValue(Toaster.ToasterDurationProperty, 30000);
+
+        var viewModel = Assert.IsType<ToasterViewModel>(toaster.DataContext);
+        Assert.Equal((3, 30000), (viewModel.MaximumNumberOfToasts, viewModel.ToasterDuration));
+        viewModel.Dispose();
+    }
+
     [Theory]
     [InlineData(AlertType.Neutral, null, "Info")]
     [InlineData(AlertType.Success, "Done", "Done")]
